@@ -48,6 +48,7 @@ namespace SyteZa.Windows.Forms
 			// focus. ie. This control can't be focused.
 			// (User is allowed to manualy focus the control though).
 			TabStop = false;
+			SetStyle(ControlStyles.Selectable, false);
 
 			Font = new System.Drawing.Font("Tahoma", 10.0f, System.Drawing.FontStyle.Bold); 
 			BackColor = SystemColors.Control;

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Forms;
 
 namespace SyteZa.Win32
 {
@@ -23,6 +24,14 @@ namespace SyteZa.Win32
 		{
 			if (string.IsNullOrEmpty(text))
 				return;
+			if (Environment.OSVersion.Platform != PlatformID.WinCE)
+			{
+				// No CE input queue here: the text goes into the focused text box of this program.
+				TextBoxBase box = FocusedTextBox();
+				if (box != null)
+					box.SelectedText = text;
+				return;
+			}
 
 			uint[] chars = new uint[text.Length];
 			uint[] down = new uint[text.Length];
@@ -43,8 +52,30 @@ namespace SyteZa.Win32
 		/// </summary>
 		public static void SendKeyboardKey(byte vk)
 		{
+			if (Environment.OSVersion.Platform != PlatformID.WinCE)
+			{
+				TextBoxBase box = FocusedTextBox();
+				if (box != null && vk == (byte)VK.BACK && box.SelectionLength == 0 && box.SelectionStart > 0)
+					box.Select(box.SelectionStart - 1, 1);
+				if (box != null && vk == (byte)VK.BACK)
+					box.SelectedText = "";
+				return;
+			}
 			WinAPI.keybd_event(vk, 0, 0, 0);
 			WinAPI.keybd_event(vk, 0, KeyEventFKeyUp, 0);
+		}
+
+		private static TextBoxBase FocusedTextBox()
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				Control control = form;
+				while (control is ContainerControl && ((ContainerControl)control).ActiveControl != null)
+					control = ((ContainerControl)control).ActiveControl;
+				if (control is TextBoxBase && control.Focused)
+					return (TextBoxBase)control;
+			}
+			return null;
 		}
 	}
 }
