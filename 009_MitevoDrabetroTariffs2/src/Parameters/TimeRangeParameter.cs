@@ -58,7 +58,7 @@ namespace Mitevo.Drabetro.Tariffs2.Parameters
             // Start inclusive, end exclusive. When the start is later than the end the window
             // wraps past midnight: 22:00-06:00 matches 23:00 and 05:59 but not 06:00. Equal bounds
             // give the wrap branch, so 00:00-00:00 matches the whole day.
-            if (fromTime.TimeOfDay <= ToTime.TimeOfDay)
+            if (fromTime.TimeOfDay < ToTime.TimeOfDay)
             {
                 return currentTime.TimeOfDay >= FromTime.TimeOfDay && currentTime.TimeOfDay < ToTime.TimeOfDay;
             }

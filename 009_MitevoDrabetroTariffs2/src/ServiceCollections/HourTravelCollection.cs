@@ -32,7 +32,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
 				throw new NullReferenceException("parameters");
 			}
 
-			IEnumerable<RawTariffParameter> hourTravelParameters = parameters.Where(parameter => parameter.ServiceType == ServiceType.HourTravel);
+			IEnumerable<RawTariffParameter> hourTravelParameters = parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.HourTravel);
 			foreach (RawTariffParameter hourTravelParameter in hourTravelParameters)
 			{
 				Add(new HourTravel(hourTravelParameter));

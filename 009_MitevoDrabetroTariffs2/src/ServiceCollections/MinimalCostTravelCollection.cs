@@ -40,7 +40,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
             if (parameters == null)
                 throw new System.ArgumentNullException("parameters");
 
-            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == ServiceType.MinimalCostTravel))
+            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.MinimalCostTravel))
                 Add(new MinimalCostTravel(parameter));
         }
 

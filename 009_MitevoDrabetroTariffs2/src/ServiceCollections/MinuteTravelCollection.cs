@@ -32,7 +32,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
 				throw new NullReferenceException("parameters");
 			}
 
-			IEnumerable<RawTariffParameter> minuteTravelParameters = parameters.Where(parameter => parameter.ServiceType == ServiceType.MinuteTravel);
+			IEnumerable<RawTariffParameter> minuteTravelParameters = parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.MinuteTravel);
 			foreach (RawTariffParameter minuteTravelParameter in minuteTravelParameters)
 			{
 				Add(new MinuteTravel(minuteTravelParameter));

@@ -31,7 +31,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
 				throw new NullReferenceException("parameters");
 			}
 
-			IEnumerable<RawTariffParameter> minuteWaitingParameters = parameters.Where(parameter => parameter.ServiceType == ServiceType.MinuteWaiting);
+			IEnumerable<RawTariffParameter> minuteWaitingParameters = parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.MinuteWaiting);
 			foreach (RawTariffParameter minuteWaitingParameter in minuteWaitingParameters)
 			{
 				Add(new MinuteWaiting(minuteWaitingParameter));

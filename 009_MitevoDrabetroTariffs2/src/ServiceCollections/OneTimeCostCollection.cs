@@ -31,7 +31,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
 				throw new NullReferenceException("parameters");
 
 			foreach (RawTariffParameter parameter in parameters
-				.Where(parameter => parameter.ServiceType == ServiceType.OneTimeCost))
+				.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.OneTimeCost))
 				Add(new OneTimeCost(parameter));
 		}
 

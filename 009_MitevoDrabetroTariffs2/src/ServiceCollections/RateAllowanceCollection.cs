@@ -19,7 +19,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
         {
             if (parameters == null)
                 throw new NullReferenceException("parameters");
-            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == ServiceType.Allowance))
+            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.RateAllowance))
             {
                 Add(new RateAllowance(parameter));
             }

@@ -40,7 +40,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
             if (parameters == null)
                 throw new System.NullReferenceException("parameters");
 
-            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == ServiceType.RoundCost))
+            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.RoundCost))
                 Add(new RoundCost(parameter));
         }
 

@@ -32,7 +32,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
                 throw new System.NullReferenceException("parameters");
             }
 
-            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == ServiceType.RoundHours))
+            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.RoundHours))
             {
                 Add(new RoundHours(parameter));
             }

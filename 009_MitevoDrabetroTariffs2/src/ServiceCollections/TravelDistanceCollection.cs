@@ -35,7 +35,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceCollections
             if (parameters == null)
                 throw new NullReferenceException("parameters");
 
-            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == ServiceType.TravelDistance))
+            foreach (var parameter in parameters.Where(parameter => parameter.ServiceType == Tariffs2.ServiceType.TravelDistance))
                 Add(new TravelDistance(parameter));
         }
 

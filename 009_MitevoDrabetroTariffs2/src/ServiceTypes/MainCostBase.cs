@@ -15,7 +15,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceTypes
     /// Base for accumulating rate rules. Every condition parameter must be set by the parameter
     /// constructor, because the members below dereference them without null checks.
     /// </summary>
-    public abstract class MainCostBase : IAccumulativeService
+    public abstract class MainCostBase : IAccumulativeService, IServiceConditions
     {
         /// <summary>
         /// Measured in

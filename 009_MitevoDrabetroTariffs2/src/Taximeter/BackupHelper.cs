@@ -23,7 +23,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
         {
             // Determine the directory of the executing assembly
 
-            DataPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\Data";
+            DataPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + @"\Data";
         }
 
         /// <summary>
@@ -35,6 +35,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             try
             {
                 var fileName = string.Format(BackupPath, DataPath, orderId);
+                Directory.CreateDirectory(DataPath + @"\Taximeter");
                 using (var fileStream = File.Create(fileName))
                 {
                     var settings = ObjectFormatter.Default.Format(backupTaximeter, true);

@@ -385,7 +385,9 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             int minuteToApply = 30;
 
             // Integer division rounds down: 125 minutes gives hour 2.
-            var roundHour = m_model.RoundHoursCollection.GetSuitableInstance((int)(m_model.MinutesInWay / 60));
+            var roundHour = m_model.RoundHoursCollection != null
+                ? m_model.RoundHoursCollection.GetSuitableInstance((int)(m_model.MinutesInWay / 60))
+                : null;
 
             if (roundHour != null)
             {

@@ -319,7 +319,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             }
 
             var travelDistance = parameters.Where(parameter => parameter.ServiceType == ServiceType.TravelDistance).ToArray();
-            if (minimalCostTravel.Length > 0)
+            if (travelDistance.Length > 0)
             {
                 TravelDistanceCollection = new ServiceCollections.TravelDistanceCollection(travelDistance);
                 districts.AddRange(
@@ -329,7 +329,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             }
 
             var minuteTravel = parameters.Where(parameter => parameter.ServiceType == ServiceType.MinuteTravel).ToArray();
-            if (minimalCostTravel.Length > 0)
+            if (minuteTravel.Length > 0)
             {
                 MinuteTravelCollection = new ServiceCollections.MinuteTravelCollection(minuteTravel);
                 districts.AddRange(
@@ -338,7 +338,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             }
 
             var minuteWaiting = parameters.Where(parameter => parameter.ServiceType == ServiceType.MinuteWaiting).ToArray();
-            if (minimalCostTravel.Length > 0)
+            if (minuteWaiting.Length > 0)
             {
                 MinuteWaitingCollection = new ServiceCollections.MinuteWaitingCollection(minuteWaiting);
             }

@@ -12,7 +12,13 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
     {
         ExecutionOrder = 0,
         ManualStarting = 1,
-        Unknown = 2
+        Unknown = 2,
+        Waiting,
+        Modeling,
+        Normal,
+        Stop,
+        Move,
+        Manual
     }
 
     /// <summary>

@@ -214,15 +214,9 @@ namespace SyteZa.DORLELIO.TCPCore
 
         static int GetCommandLength(Socket socket)
         {
-            byte[] bytCommandLength = new byte[4];
-
-            // Receive the command length
-            int countRead = socket.Receive(bytCommandLength);
-
-            // Did we really receive something?
-            if (countRead <= 0)
-                throw new InvalidDataException(
-                    "The client's command has an incorrect size: Command Length");
+            // Receive the command length; one Receive may return fewer than 4 bytes, so it is
+            // read in a loop like the payload (which throws when the peer has closed)
+            byte[] bytCommandLength = GetCommandData(socket, 4);
 
             // BitConverter reads in the machine's byte order, so on a little-endian host the
             // header bytes 10 00 00 00 give a length of 16; the sender must use the same order.

@@ -35,7 +35,7 @@ namespace SyteZa.DORLELIO.TCPCore
         public ReceiveCommand(byte[] bytIn, bool isCompress)
         {
             m_cryptoService = new RijndaelManaged();
-            m_secretKey = StringToByte("<secret-key>", 128);
+            m_secretKey = StringToByte("<encryption-key>", 128);
             m_cryptoService.Key = m_secretKey;
             m_cryptoService.IV = m_secretKey;
             m_memStream = new MemoryStream(bytIn);
@@ -492,12 +492,12 @@ namespace SyteZa.DORLELIO.TCPCore
                     longitude = m_binReader.ReadSingle();
                     speed = m_binReader.ReadSingle();
                     gpsStatus = (byte)GPSConnection.Found;
-                    if (Command == DorlelioCommand.SetLocation2 || Command == DorlelioCommand.UpdateLocation2)
+                    if (Command == DorlelioCommand.SetLocation2 || Command == DorlelioCommand.UpdateLocation2 || Command == DorlelioCommand.SetGeoLocationData)
                     {
                         gpsStatus = m_binReader.ReadByte();
                     }
                     utcTime = DateTime.UtcNow;
-                    if (Command == DorlelioCommand.UpdateLocation2)
+                    if (Command == DorlelioCommand.UpdateLocation2 || Command == DorlelioCommand.SetGeoLocationData)
                     {
                         utcTime = new DateTime(m_binReader.ReadInt64());
                     }
@@ -1886,6 +1886,8 @@ namespace SyteZa.DORLELIO.TCPCore
                     addressInfo.HouseNumber = m_binReader.ReadString();
                     addressInfo.PostalCode = m_binReader.ReadString();
                     addressInfo.ObjectName = m_binReader.ReadString();
+                    addressInfo.GeoPoint.Latitude = m_binReader.ReadSingle();
+                    addressInfo.GeoPoint.Longitude = m_binReader.ReadSingle();
                     m_binReader.Close();
                     m_isReceived = false;
                     return true;

@@ -145,7 +145,7 @@ namespace SyteZa.DORLELIO.Common
             }
             // minDist is in degrees. It is converted to meters as the distance from (0, 0) to
             // (minDist, 0).
-            return GeoTools.CalculateDistance(new LatLong(0, 0), new LatLong(minDist, 0), GeoTools.Units.Meters);
+            return (double)GeoTools.CalculateDistance(new LatLong(0, 0), new LatLong(minDist, 0), GeoTools.Units.Meters);
         }
 
         public virtual bool IsInsideCircle(LatLong center, double radius)

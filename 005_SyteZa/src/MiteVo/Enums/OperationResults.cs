@@ -137,7 +137,95 @@ namespace SyteZa.MiteVo.Enums
         AuctionStarted = 110,
         MakeAuctionOffer = 111,
         GetTaximeterSpecialServices = 112,
-        GetTaximeterSpecialTravel = 113
+        GetTaximeterSpecialTravel = 113,
+        // Names the client's queue, senders and parsers use; each has its own value.
+        ActiveDispatchers = 114,
+        ActiveDrivers = 115,
+        AnswerAppFilesUpdate = 116,
+        AnswerAuthentication = 117,
+        AnswerGetGeoMarksForTaximeter = 118,
+        AnswerGetUseTaximeterParams = 119,
+        AnswerLogin = 120,
+        AnswerReadGroupInfo = 121,
+        AnswerRemoveBourceOrder = 122,
+        AnswerSetOrderTaximeterInfo = 123,
+        AnswerSimpleGetCars = 124,
+        AppFilesUpdate = 125,
+        Authentication = 126,
+        AutoAuthorizationClient = 127,
+        BalanceCreditAnswer = 128,
+        BalanceCreditRequest = 129,
+        BalanceInfo = 130,
+        CarLocation = 131,
+        CarLocationOnOrder = 132,
+        Cars = 133,
+        CommandReceived = 134,
+        DelDriverCar = 135,
+        DelDriverFromDevice = 136,
+        Districts = 137,
+        DriverInfo = 138,
+        DriverParkings = 139,
+        Drivers = 140,
+        FileDelivered = 141,
+        FinalPriceResult = 142,
+        GeneralExtraCommand = 143,
+        GeoSelect = 144,
+        GetAllBourceOrders = 145,
+        GetAppRequest = 146,
+        GetAppUpdateFile = 147,
+        GetBourceOrders = 148,
+        GetGroupInfo = 149,
+        GetMakeAuctionOffer = 150,
+        GetOrderLocation = 151,
+        GetPersonalStats = 152,
+        GetTakeBourceOrder = 153,
+        GetUseTaximeterParams = 154,
+        IDStringDelivered = 155,
+        InputAddressInfo = 156,
+        MessageDelivered = 157,
+        MessageResult = 158,
+        Nothing = 159,
+        OrderAbortConfirmation = 160,
+        PersonalInfo = 161,
+        Ping = 162,
+        PostlinkLatestVersion = 163,
+        PrintTaxPurchase = 164,
+        RecoveryPassword = 165,
+        Registration = 166,
+        ResetPersonalStats = 167,
+        SendAddressesList = 168,
+        SendDelDriverCar = 169,
+        SendFile = 170,
+        SendGeoMarksIdsForTaximeter = 171,
+        SendGetDistrictsForTaximeter = 172,
+        SendGetTaximeterInfo = 173,
+        SendGetTaximeterSpecialServices = 174,
+        SendGetTaximeterSpecialTravel = 175,
+        SendGetTaximeterTariff = 176,
+        SendIssueQiwiBill = 177,
+        SendMessage = 178,
+        SendMessageStatus = 179,
+        SendOldCarLocation = 180,
+        SendOnOrderReminderAnswer = 181,
+        SendOrderReminderAnswer = 182,
+        SendOrderStatusChange = 183,
+        SendRecoveryDriverPassword = 184,
+        SendRemoveDriverFromDevice = 185,
+        SendRemoveOrder = 186,
+        SendTaximeterDistricts = 187,
+        SendTaximeterGeoMarksIds = 188,
+        SetGPSStatus = 189,
+        SetGeoLocationData = 190,
+        SetLocation2 = 191,
+        SetOrderDestination = 192,
+        SetStatus = 193,
+        TaskClientAbort = 194,
+        TaskClientAccept = 195,
+        TaskClientCancel = 196,
+        TaskClientDestinationSet = 197,
+        TaskClientInPlace = 198,
+        TaskResult = 199,
+        UpdateLocation2 = 200
     }
 
     /// <summary>
@@ -147,7 +235,8 @@ namespace SyteZa.MiteVo.Enums
     {
         Unknown = 0,
         Ok = 1,
-        Fail = 2
+        Fail = 2,
+        Failure = 3
     }
 
     #endregion    
@@ -160,7 +249,8 @@ namespace SyteZa.MiteVo.Enums
     {
         Unknown = 0,
         Fail = 1,
-        Done = 2
+        Done = 2,
+        Cancel = 3
     }
 }
 
@@ -176,14 +266,18 @@ namespace SyteZa.DORLELIO.Common
         Unknown = 0,
         Rush = 1,
         Preliminary = 2,
-        CarWash = 3
+        CarWash = 3,
+        Preorder = Preliminary
     }
 
     public enum OrderChoice : int 
     {
         Unknown = 0,
         Accept = 1,
-        Refuse = 2
+        Refuse = 2,
+        Repeat = 3,
+        Confirmed = 4,
+        IWillIgnoreThis = 5
     }
 
     #endregion
@@ -202,7 +296,9 @@ namespace SyteZa.DORLELIO.Common
         Unknown = 0,
         Warning = 1,
         OK = 2,
-        BadFix = 3
+        BadFix = 3,
+        GPS_READY = OK,
+        GPS_PROBLEM = Warning
     }
 
     #endregion
@@ -211,11 +307,12 @@ namespace SyteZa.DORLELIO.Common
 
     /// <summary>
     /// Values are powers of two so several reasons combine, e.g. NameIsEmpty | PhoneIsEmpty is 5.
-    /// There is no zero member, so 0 means no reason and prints as "0".
+    /// None (0) means no reason.
     /// </summary>
     [System.Flags]
     public enum AuthenticationForbiddenReason : int
     {
+        None = 0,
         NameIsEmpty = 1,
         NickIsEmpty = 2,
         PhoneIsEmpty = 4,
@@ -251,7 +348,8 @@ namespace SyteZa.DORLELIO.Common
         /// <summary>
         /// Запрошенная регистрация не разрешена
         /// </summary>
-        AuthenticationDenied = 4
+        AuthenticationDenied = 4,
+        Failed = 5
     }
 
     #endregion
@@ -267,6 +365,7 @@ namespace SyteZa.DORLELIO.Common
         Received = 2,
         Read = 3,
         NoRead = 4,
-        Error = 5
+        Error = 5,
+        Delegate = 6
     }
 }

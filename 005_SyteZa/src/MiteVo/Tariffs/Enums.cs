@@ -96,7 +96,11 @@ namespace SyteZa.MiteVo.Enums
         Work,
         IncomingCall,
         OutgoingCall,
-        Pause
+        Pause,
+        InWork = Work,
+        InProcess = IncomingCall,
+        Outgoing = OutgoingCall,
+        Onpause = Pause
     }
 
     /// <summary>
@@ -108,7 +112,9 @@ namespace SyteZa.MiteVo.Enums
         None = 0,
         Admin = 1,
         Driver = 2,
-        Dispatcher = 4
+        Dispatcher = 4,
+        Manager = 8,
+        NoGrants = None
     }
 
     /// <summary>
@@ -141,6 +147,7 @@ namespace SyteZa.MiteVo.Enums
         Driver,
         Taximeter,
         OfflineTaximeter,
-        OfflineTaximeterV2
+        OfflineTaximeterV2,
+        DriverCorrect = Driver
     }
 }

@@ -131,9 +131,8 @@ namespace Mitevo.Drabetro.Tariffs2
                 var conditionName = string.Empty;
                 var conditionValue = string.Empty;
 
-                // With exactly four parts, index 4 is out of range and throws; the cut-off is
-                // above three parts.
-                if (tariffParam.Length > 3)
+                // Conditions are read only when both of their parts are there.
+                if (tariffParam.Length > 4)
                 {
                     // Position 3 feeds parameterConditions and position 4 feeds conditionsMeasure,
                     // the order that GetStringRecordTariff writes.

@@ -93,15 +93,14 @@ namespace Mitevo.Common.Geometry
 			IList<double> x = new List<double>(xArray);
 			IList<double> y = new List<double>(yArray);
 
-			// len is the index of the last vertex; edges are taken from i to i+1 for i below len.
+			// len is the index of the last vertex; edges are taken from i to i+1 for i up to len.
 			int len = x.Count - 1;
 
-			// The last vertex is appended again rather than the first, so the closing edge back to
-			// vertex 0 is never tested as a line.
-			x.Add(x[x.Count - 1]);
-			y.Add(y[y.Count - 1]);
+			// The first vertex is appended, so edge len is the closing edge back to vertex 0.
+			x.Add(x[0]);
+			y.Add(y[0]);
 
-			for (int i = 0; i <= len - 1; i++)
+			for (int i = 0; i <= len; i++)
 			{
 				for (int j = 0; j <= len - 1; j++)
 				{
@@ -169,10 +168,10 @@ namespace Mitevo.Common.Geometry
 
 			IList<double> x = new List<double>(xArray);
 			IList<double> y = new List<double>(yArray);
-			// Duplicating the last vertex makes the loop below stop after the edge into that
-			// vertex, so the closing term from the last vertex back to the first is not added.
-			x.Add(x[x.Count - 1]);
-			y.Add(y[y.Count - 1]);
+			// The first vertex is appended, so the loop below also adds the closing term from the
+			// last vertex back to the first.
+			x.Add(x[0]);
+			y.Add(y[0]);
 
 			double a;
 			double s = 0;
@@ -181,7 +180,7 @@ namespace Mitevo.Common.Geometry
 
 			// Shoelace terms: a is twice the signed area of the triangle formed with the origin;
 			// for the unit square, s comes out to 1.
-			for (i = 0; i < x.Count - 2; i++)
+			for (i = 0; i < x.Count - 1; i++)
 			{
 				a = x[i] * y[i + 1] - x[i + 1] * y[i];
 				xp += (x[i] + x[i + 1]) * a;

@@ -21,9 +21,6 @@ namespace Mitevo.Common.Threading
         {
             MonitoredThread.QueueUserWorkItem(state =>
             {
-                // The increment is not atomic, so concurrent runs can get the same id; it is used
-                // only for the thread name.
-                Thread.CurrentThread.Name = "AsyncAction Id: " + m_actionId++;
                 Exception exception = null;
                 T value = default(T);
                 try

@@ -25,10 +25,10 @@ namespace Mitevo.Common.TinyBinaryFormatter
 		{
 			foreach (var item in enumerable)
 			{
-				// The type is taken from each item in turn, so the last item's type decides how
-				// the whole array is written.
-				this.ArrayType = BinaryConverter.GetValueType(item);
-				var convItem = this.ArrayType == BinaryValueType.Object ? new BinaryObject(item) : item;
+				// The first item that is not null decides how the whole array is written; null
+				// items stay null.
+				if (this.ArrayType == BinaryValueType.Null) this.ArrayType = BinaryConverter.GetValueType(item);
+				var convItem = item != null && this.ArrayType == BinaryValueType.Object ? new BinaryObject(item) : item;
 
 				this.m_array.Add(convItem);
 			}
@@ -53,11 +53,11 @@ namespace Mitevo.Common.TinyBinaryFormatter
 
 			foreach (var item in this.m_array)
 			{
-				var binary = this.GetBinary(item);
+				var binary = item == null && !this.ArrayType.IsPrimitive() ? null : this.GetBinary(item);
 				// Primitive items have a fixed size and are written without a length; other items
-				// get a 32-bit length prefix.
-				if (!this.ArrayType.IsPrimitive()) writer.Write((int)binary.Length);
-				writer.Write(binary);
+				// get a 32-bit length prefix, -1 for a null item.
+				if (!this.ArrayType.IsPrimitive()) writer.Write(binary == null ? -1 : (int)binary.Length);
+				if (binary != null) writer.Write(binary);
 			}
 
 			writer.Flush();
@@ -71,7 +71,7 @@ namespace Mitevo.Common.TinyBinaryFormatter
 			{
 				return ((BinaryObject)item).GetBinary();
 			}
-			return BinaryConverter.GetFieldBinary(item);
+			return BinaryConverter.GetFieldBinary(item, this.ArrayType);
 		}
 
 		private void Deserialize(byte[] bytes)
@@ -84,8 +84,7 @@ namespace Mitevo.Common.TinyBinaryFormatter
 				// Reading mirrors writing: a fixed size for primitives, otherwise the 32-bit
 				// length prefix.
 				var size = this.ArrayType.IsPrimitive() ? this.ArrayType.PrimitiveSize() : reader.ReadInt32();
-				var binary = reader.ReadBytes(size);
-				this.m_array.Add(this.GetObject(binary));
+				this.m_array.Add(size < 0 ? null : this.GetObject(reader.ReadBytes(size)));
 			}
 		}
 

@@ -1,0 +1,9 @@
+namespace Mitevo.Common.Data
+{
+	public interface IKeyValue
+	{
+		object Key { get; }
+
+		object Value { get; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Mitevo.Common.Diagnostics
+{
+	public enum LogMessageType
+	{
+		Information,
+		Warning,
+		Error
+	}
+}

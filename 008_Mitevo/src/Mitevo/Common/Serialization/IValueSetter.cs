@@ -1,0 +1,7 @@
+namespace Mitevo.Common.Serialization
+{
+	public interface IValueSetter
+	{
+		void SetValue(object instance, object value);
+	}
+}
