@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using SyteZa.DORLELIO.Common;
 
 namespace SyteZa.WindowsMobile.GPS
 {
@@ -56,7 +57,7 @@ namespace SyteZa.WindowsMobile.GPS
                 // the whole sentence is marked invalid.
                 GGA.Meters = terms[10][0];
                 GGA.HeightOfGeoid = Convert.ToDouble(terms[11], m_nfi);
-                GGA.DGPSUpdate = Convert.ToInt16(terms[13], m_nfi);
+                GGA.DGPSUpdate = string.IsNullOrEmpty(terms[13]) ? 0 : Convert.ToInt16(terms[13], m_nfi);
                 GGA.DGPSStationID = terms[14];
 
                 GGA.IsValid = true;

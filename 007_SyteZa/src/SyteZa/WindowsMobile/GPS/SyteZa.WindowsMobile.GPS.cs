@@ -164,12 +164,12 @@ namespace DORLELIO.WindowsMobile.GPS
                 }
                 else
                 {
-                    base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsIntermediateDriver);
+                    base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsSerial);
                 }
             }
             catch (Exception exception)
             {
-                base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsIntermediateDriver);
+                base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsSerial);
                 base.InvokeOnGpsError(exception);
             }
             finally
