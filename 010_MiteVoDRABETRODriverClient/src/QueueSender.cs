@@ -282,9 +282,8 @@ namespace MiteVo.DRABETRO.DriverClient
 						// marks a command the server is not expected to confirm.
 						sendCommand.CommandNumber = (commandItem.NeedConfirmation) ? commandItem.CommandID : -1;
 						byte[] sendData = null;
-						// Types with an empty case or no case leave sendData null. SendData skips
-						// such items without removing them, so the head of the queue keeps being
-						// retried.
+						// Types with an empty case or no case leave sendData null and are not
+						// queued (see below).
 						switch (commandItem.Type)
 						{
 							case DorlelioCommand.SendMessage:
@@ -463,6 +462,9 @@ namespace MiteVo.DRABETRO.DriverClient
 							}
 							return;
 						}
+						// Nothing to send: queued, it would stay at the head and stall the queue
+						if (sendData == null)
+							return;
 						//Ставим его в список
 						commandItem.SendData = sendData;
 						//Разберёмся с очерёдностью

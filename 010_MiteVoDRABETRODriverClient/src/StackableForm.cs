@@ -365,13 +365,13 @@ namespace MiteVo.DRABETRO.DriverClient
         }
 
         /// <summary>
-        /// Removes the top entry and then this form's entry by its ToString name; both steps run
+        /// Removes the top entry and then this form's entry by its type name; both steps run
         /// for every close, including closes started from code.
         /// </summary>
         protected virtual void FromStackCleanUp()
         {
             App.Instance.FormStack.Pop(1);
-            App.Instance.FormStack.Remove(this.ToString());
+            App.Instance.FormStack.Remove(GetType().FullName);
         }
 
         

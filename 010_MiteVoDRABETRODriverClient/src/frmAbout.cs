@@ -40,8 +40,8 @@ namespace MiteVo.DRABETRO.DriverClient
             buttonBack.Image = Images.ArrowBack;
             buttonBack.ImageScale = AppInstance.ScreenScale;
             // The back button is visible only when AppInstance.WmVersion is at or below
-            // WindowsMobileVersion.Non. Otherwise the form shows no back button of its own.
-            buttonBack.Visible = AppInstance.WmVersion <= WindowsMobileVersion.Non;
+            // WmVersion.Non. Otherwise the form shows no back button of its own.
+            buttonBack.Visible = AppInstance.WmVersion <= WmVersion.Non;
             Strings.Translate(this, "AppName");
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
             labelProduct.Text = AssemblyHelper.Product(assembly);

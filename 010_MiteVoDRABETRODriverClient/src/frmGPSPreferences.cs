@@ -50,7 +50,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			buttonBack.Image = Images.ArrowBack;
 			buttonBack.ImageScale = AppInstance.ScreenScale;
 			// The back button is shown only on Windows Mobile 5 or older.
-			buttonBack.Visible = AppInstance.WmVersion <= WindowsMobileVersions.WM_5;
+			buttonBack.Visible = AppInstance.WmVersion <= WmVersion.WM5;
 			
 			// The form subscribes to app-wide GPS and discovery events here. Every handler below
 			// can be raised off the UI thread, so each one marshals itself back before touching

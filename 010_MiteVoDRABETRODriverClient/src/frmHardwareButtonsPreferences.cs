@@ -50,7 +50,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.buttonBack.Image = Images.ArrowBack;
             this.buttonBack.ImageScale = scale;
             // The back button is shown only up to WM 5.0. Later versions do not show it.
-            this.buttonBack.Visible = (AppInstance.WmVersion > WmVersions.wm50) ? false : true;
+            this.buttonBack.Visible = (AppInstance.WmVersion > WmVersion.WM5) ? false : true;
             
 			Strings.Translate(this, "AppName");
 		}

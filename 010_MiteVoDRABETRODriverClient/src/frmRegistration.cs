@@ -9,7 +9,7 @@ namespace MiteVo.DRABETRO.DriverClient
 	{
 		private Panel panelScroll;
 
-		private LinkLabel lblGotoAuthenticationLink;
+		private System.Windows.Forms.LinkLabel lblGotoAuthenticationLink;
 
 		private Label labelMessage;
 

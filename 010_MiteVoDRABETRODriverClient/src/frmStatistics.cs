@@ -97,7 +97,7 @@ namespace MiteVo.DRABETRO.DriverClient
             buttonBack.Image = Images.ArrowBack;
             buttonBack.ImageScale = AppInstance.ScreenScale;
             // The back button is shown only when WmVersion is 1 or lower.
-            buttonBack.Visible = AppInstance.WmVersion <= 1;
+            buttonBack.Visible = (int)AppInstance.WmVersion <= 1;
 
             Strings.Translate(this, "frmStatistics");
 

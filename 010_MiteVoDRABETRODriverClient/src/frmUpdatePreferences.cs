@@ -176,7 +176,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.buttonBack.Image = Images.ArrowBack;
             this.buttonBack.ImageScale = AppInstance.ScreenScale;
             // The back button is shown only on versions newer than WM_2002.
-            this.buttonBack.Visible = (AppInstance.WmVersion > WmVersions.WM_2002);
+            this.buttonBack.Visible = (AppInstance.WmVersion > WmVersion.WM_2002);
             Strings.Translate(this, "AppName");
             // The form subscribes to update notifications for its lifetime; this subscription is
             // not removed in Dispose.

@@ -62,7 +62,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			listBoxDistricts.ScrollBar.Width = (int)(48*scale);
 
             //на WinMob 6 эта кнопка не нужна
-            buttonBack.Visible = AppInstance.WmVersion <= WmVersion.Wm5 ? true : false;
+            buttonBack.Visible = AppInstance.WmVersion <= WmVersion.WM5 ? true : false;
 
 			Strings.Translate (this, "AppName");
 

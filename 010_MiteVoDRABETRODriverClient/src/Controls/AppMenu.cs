@@ -252,7 +252,7 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
         /// </summary>
         protected override void OnLostFocus(EventArgs e)
         {
-            Close();
+            if (!Disposing && !IsDisposed) Close();
         }
     }
 }

@@ -149,7 +149,7 @@ namespace MiteVo.DRABETRO.DriverClient.Menus
                             if (!order.IsFixedCost)
                             {
                                 App.Instance.OrdersForm.ViewTaximetr.StopTaximeter(false);
-                                order.OrderCost = App.Instance.OrdersForm.ViewTaximetr.TotalCost;
+                                order.OrderCost = (double)App.Instance.OrdersForm.ViewTaximetr.TotalCost;
                             }
                             App.Instance.FinishOrder(false);
                         }

@@ -160,6 +160,17 @@ namespace MiteVo.DRABETRO.DriverClient.Service
                                                       new RemoteParameter("maxBourseOrders", maxBourseOrders));
         }
 
+        public MobileAuction[] LoadAuctions(int maxAuctions)
+        {
+            return ExecuteCommand<MobileAuction[]>(RemoteCommands.LoadAuctions,
+                                                   new RemoteParameter("maxAuctions", maxAuctions));
+        }
+
+        public string GetTaximeterTariff()
+        {
+            return ExecuteCommand<string>(RemoteCommands.GetTaximeterTariff);
+        }
+
         public void IssueQiwiBill(double amount)
         {
             ExecuteCommandAsync(RemoteCommands.IssueQiwiBill, new RemoteParameter("amount", amount));

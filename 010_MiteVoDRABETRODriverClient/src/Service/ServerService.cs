@@ -86,7 +86,7 @@ namespace MiteVo.DRABETRO.DriverClient.Service
         public void SendOrderIsYoursMessage(int orderId, SyteZa.DORLELIO.Common.OrderType typeOrder, string orderMessage)
         {
             MonitoredThread.QueueUserWorkItem(
-                (state) => App.Instance.SendOrderIsNotYoursMessage(orderId, typeOrder, orderMessage)
+                (state) => App.Instance.SendOrderIsYoursMessage(orderId, typeOrder, orderMessage)
             );
         }
 
@@ -145,11 +145,11 @@ namespace MiteVo.DRABETRO.DriverClient.Service
         /// <summary>
         /// Добавить аукцион
         /// </summary>
-        /// <param name="auction"></param>
-        public void AddAuction(SyteZa.MiteVo.DataStructures.MobileAuction auction)
+        /// <param name="mobileAuction"></param>
+        public void AddAuction(SyteZa.MiteVo.DataStructures.MobileAuction mobileAuction)
         {
             MonitoredThread.QueueUserWorkItem(
-                (state) => App.Instance.AddAuction(auction)
+                (state) => App.Instance.AddAuction(mobileAuction)
             );
         }
 

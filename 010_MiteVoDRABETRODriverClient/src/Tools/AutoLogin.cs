@@ -33,7 +33,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
         /// <summary>
         /// The data folder sits beside the running executable, taken from the assembly's CodeBase.
         /// </summary>
-        private static readonly string DataPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\Data";
+        private static readonly string DataPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath) + "\\Data";
 
         /// <summary>
         /// File.Create truncates, so this replaces any earlier file. Failures are logged and
