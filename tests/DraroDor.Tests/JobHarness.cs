@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using MiteVo.DRABETRO.DriverClient;
+
+namespace DraroDor.Tests
+{
+    /// <summary>The stand-in dispatch server (stubs/DispatchServer) on a free loopback port, with its console.</summary>
+    public sealed class StandInServer : IDisposable
+    {
+        private readonly Process m_process;
+        private readonly List<string> m_lines = new List<string>();
+        public readonly int Port;
+
+        public StandInServer()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(StandInServer).Assembly.Location), "DispatchServer.exe");
+            m_process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + Port)
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            m_process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (m_lines) m_lines.Add(e.Data); };
+            m_process.BeginOutputReadLine();
+            WaitFor("Dispatch server on");
+        }
+
+        public string[] Lines { get { lock (m_lines) return m_lines.ToArray(); } }
+
+        /// <summary>Types an operator's command into the server's console.</summary>
+        public void Send(string line) { m_process.StandardInput.WriteLine(line); m_process.StandardInput.Flush(); }
+
+        /// <summary>Waits until the server prints a line holding every fragment; returns it.</summary>
+        public string WaitFor(params string[] fragments)
+        {
+            string line = null;
+            Harness.Until(() => (line = Lines.LastOrDefault(l => fragments.All(l.Contains))) != null, "server: " + string.Join(" ", fragments));
+            return line;
+        }
+
+        public void Dispose() { try { m_process.Kill(); } catch (InvalidOperationException) { } m_process.Dispose(); }
+    }
+
+    /// <summary>
+    /// Runs the program as App.Main starts it, on this thread, with a settings file of its own (and an empty Data
+    /// folder), while the script drives it from another thread; then exits it and closes its single-instance mutex.
+    /// </summary>
+    public static class Harness
+    {
+        public const int Timeout = 20000;
+
+        [DllImport("coredll.dll")]
+        private static extern int CloseHandle(IntPtr handle);
+
+        public static string DataPath { get { return Path.Combine(Path.GetDirectoryName(typeof(App).Assembly.Location), "Data"); } }
+
+        /// <summary>Runs the program against the server (null: not connected) with these settings (key, value, ...).</summary>
+        public static void Run(StandInServer server, Action script, params string[] settings)
+        {
+            if (Directory.Exists(DataPath))
+                Directory.Delete(DataPath, true);
+            Directory.CreateDirectory(DataPath);
+            var values = new Dictionary<string, string> { { "ServerAutoConnect", server != null ? "True" : "False" },
+                { "GPSAutoConnect", "False" }, { "ActionConfirmation", "False" }, { "ServerIpAddress", IPAddress.Loopback.ToString() },
+                { "ServerPortNumber", server != null ? server.Port.ToString() : "1" } };
+            for (int i = 0; i + 1 < settings.Length; i += 2)
+                values[settings[i]] = settings[i + 1];
+            File.WriteAllText(Path.Combine(DataPath, "Settings.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
+                string.Concat(values.Select(v => "<add key=\"" + v.Key + "\" value=\"" + v.Value + "\" />")) + "</appSettings></configuration>");
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    Until(() => App.Instance != null && App.Instance.OrdersForm != null && App.Instance.OrdersForm.IsHandleCreated, "start");
+                    script();
+                }
+                catch (Exception ex) { failure = ex; }
+                finally
+                {
+                    for (int i = 0; i < 50 && App.Instance != null && !App.Instance.OrdersForm.IsDisposed; i++)
+                    {
+                        foreach (Form modal in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                            try { modal.BeginInvoke((Action)modal.Close); } catch (InvalidOperationException) { }
+                        try { App.Instance.OrdersForm.BeginInvoke((Action)(() => App.Instance.Exit(true))); } catch (InvalidOperationException) { }
+                        Thread.Sleep(200);
+                    }
+                }
+            }) { IsBackground = true };
+            thread.Start();
+            try
+            {
+                typeof(App).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            }
+            finally
+            {
+                FieldInfo mutex = typeof(App).GetField("AppMutex", BindingFlags.NonPublic | BindingFlags.Static);
+                CloseHandle((IntPtr)mutex.GetValue(null));
+                mutex.SetValue(null, IntPtr.Zero);
+            }
+            thread.Join(Timeout);
+            if (failure != null)
+                throw new Exception(failure.Message, failure);
+        }
+
+        /// <summary>Waits until the condition holds (checked on the program's UI thread).</summary>
+        public static void Until(Func<bool> condition, string what, int timeout = Timeout)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!(App.Instance != null && App.Instance.OrdersForm != null && App.Instance.OrdersForm.IsHandleCreated ? Ui(condition) : condition()))
+            {
+                if (watch.ElapsedMilliseconds > timeout)
+                    throw new TimeoutException("waited in vain for " + what);
+                Thread.Sleep(100);
+            }
+        }
+
+        public static T Ui<T>(Func<T> f) { return (T)App.Instance.OrdersForm.Invoke(f); }
+        public static void Ui(Action a) { App.Instance.OrdersForm.Invoke(a); }
+
+        /// <summary>Waits until the form stack's active form is a T and returns it.</summary>
+        public static T Active<T>() where T : Form
+        {
+            T form = null;
+            Until(() => (form = App.Instance.FormStack.ActiveForm as T) != null && form.Visible, "active " + typeof(T).Name);
+            return form;
+        }
+
+        /// <summary>Waits for an open form of type T (such as a dialog) and returns it.</summary>
+        public static T Open<T>() where T : Form
+        {
+            T form = null;
+            Until(() => (form = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible)) != null, "open " + typeof(T).Name);
+            return form;
+        }
+
+        /// <summary>Waits for a message box, returns its caption and text, and answers it with the given result.</summary>
+        public static string MessageBox(DialogResult answer = DialogResult.OK)
+        {
+            Form box = null;
+            Until(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)) != null, "message box");
+            FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+            string shown = Ui(() => box.Text + ": " + (text != null ? text.GetValue(box) : ""));
+            Ui(() => { box.DialogResult = answer; box.Close(); });
+            return shown;
+        }
+    }
+}
