@@ -1,19 +1,35 @@
 #!/bin/bash
-# Builds the program and its tests, runs them with xunit's console runner under mono (in Xvfb),
-# and ends with the line "N passed, N failed". Exit status is non-zero when a test fails.
-set -o pipefail
+# Builds the program and its tests, runs each test in a process of its own (the program's start, its message loop and
+# its single-instance lock are per process) with xunit's console runner under mono, in one Xvfb, and ends with the
+# line "N passed, N failed". Exit status is non-zero when a test fails. Arguments: test names (Class or Class.Method)
+# to run only those.
 cd "$(dirname "$0")/.."
-dotnet build tests/DraroDor.Tests/DraroDor.Tests.csproj -c Release -nologo -v q || exit 2
+if [ -z "$DISPLAY" ] || [ -z "$IN_XVFB" ]; then
+    dotnet build tests/DraroDor.Tests/DraroDor.Tests.csproj -c Release -nologo -v q || exit 2
+    IN_XVFB=1 exec xvfb-run -a -s "-screen 0 480x640x24" bash "$0" "$@"
+fi
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+dll=tests/DraroDor.Tests/bin/Release/net48/DraroDor.Tests.dll
 export MONO_IOMAP=all
-out=$(mktemp)
-xvfb-run -a -s "-screen 0 800x600x24" mono "$runner" tests/DraroDor.Tests/bin/Release/net48/DraroDor.Tests.dll -parallel none -noshadow "$@" 2>&1 | tee "$out"
-rc=${PIPESTATUS[0]}
-total=$(grep -oE 'Total: [0-9]+' "$out" | tail -1 | grep -oE '[0-9]+')
-failed=$(grep -oE 'Failed: [0-9]+' "$out" | tail -1 | grep -oE '[0-9]+')
-errors=$(grep -oE 'Errors: [0-9]+' "$out" | tail -1 | grep -oE '[0-9]+')
-skipped=$(grep -oE 'Skipped: [0-9]+' "$out" | tail -1 | grep -oE '[0-9]+')
-rm -f "$out"
-total=${total:-0}; failed=$(( ${failed:-0} + ${errors:-0} )); skipped=${skipped:-0}
-echo "$(( total - failed - skipped )) passed, $failed failed, $skipped skipped"
-[ "$rc" -eq 0 ] && [ "$failed" -eq 0 ] && [ "$total" -gt 0 ]
+tests=$(for f in tests/DraroDor.Tests/*Tests.cs; do
+    awk -v c="$(basename "$f" .cs)" '/\[(Fact|Theory)/ { t = 1; next } t && match($0, /public void [A-Za-z0-9_]+/) { print c "." substr($0, RSTART + 12, RLENGTH - 12); t = 0 }' "$f"
+done)
+passed=0; failed=0; skipped=0
+for t in $tests; do
+    if [ $# -gt 0 ]; then want=no; for a in "$@"; do [[ $t == $a || $t == $a.* ]] && want=yes; done; [ $want = yes ] || continue; fi
+    # A run that hangs (Mono's Windows Forms now and then leaves a message loop waiting at exit) is tried once more.
+    for try in 1 2; do
+        out=$(timeout 120 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
+        grep -qE 'Total: [0-9]+' <<< "$out" && break
+        echo "hung: $t (try $try)"
+    done
+    summary=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' <<< "$out" | tail -1)
+    read -r total errors fails skips <<< "$(grep -oE '[0-9]+' <<< "$summary" | tr '\n' ' ')"
+    if [ -z "$summary" ] || [ "${total:-0}" -eq 0 ] || [ $((errors + fails)) -gt 0 ]; then
+        failed=$((failed + 1)); echo "FAIL $t"; echo "$out" | sed -n '/\[FAIL\]/,/Finished:/p' | head -40
+        [ -z "$summary" ] && echo "$out" | tail -20
+    elif [ "${skips:-0}" -gt 0 ]; then skipped=$((skipped + 1)); echo "skip $t"
+    else passed=$((passed + 1)); echo "ok   $t"; fi
+done
+echo "$passed passed, $failed failed, $skipped skipped"
+[ "$failed" -eq 0 ] && [ "$passed" -gt 0 ]

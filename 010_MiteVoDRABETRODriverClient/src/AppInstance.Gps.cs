@@ -21,6 +21,7 @@ namespace MiteVo.DRABETRO.DriverClient
         private SafeTimer m_gpsReconnectTimer;
         private SafeTimer m_gpsSendTimer;
         private bool m_allowGpsAutoConnect = true;
+        private GPSStatus m_sentGpsStatus = GPSStatus.Unknown;
 
         #endregion
 
@@ -81,6 +82,8 @@ namespace MiteVo.DRABETRO.DriverClient
             m_gpsDevice.Initialize(m_settings.GetString("GPSComPort"), m_settings.GetInt("GPSBaudRate"));
             m_gpsDevice.OnPositionChanged += position =>
             {
+                if (m_gpsDevice.GpsStatus != m_sentGpsStatus)
+                    SendGpsStatus();
                 if (GpsDataReceived != null)
                     GpsDataReceived(position);
             };
@@ -156,8 +159,10 @@ namespace MiteVo.DRABETRO.DriverClient
 
         private void SendGpsStatus()
         {
-            if (m_authenticated && IsServerConnected)
-                m_queueSender.Add(DorlelioCommand.GPSStatus, new object[] { (byte)m_gpsDevice.GpsStatus }, false);
+            if (!m_authenticated || !IsServerConnected)
+                return;
+            m_sentGpsStatus = m_gpsDevice.GpsStatus;
+            m_queueSender.Add(DorlelioCommand.GPSStatus, new object[] { (byte)m_sentGpsStatus }, false);
         }
 
         #endregion

@@ -33,6 +33,7 @@ namespace MiteVo.DRABETRO.DriverClient
         private QueueSender m_queueSender;
         private readonly SmallGroupSettings m_smallGroupSettings = new SmallGroupSettings();
         private SafeTimer m_reconnectTimer;
+        private readonly Action<string> m_onPhoneError = text => App.ShowMessageBox(text, Strings.StrTapiError);
         private volatile bool m_connecting;
         private volatile bool m_authenticated;
         private bool m_offerLocationOnStart;
@@ -124,11 +125,12 @@ namespace MiteVo.DRABETRO.DriverClient
                 if (socket != null)
                     socket.Disconnect();
             };
-            CePhone.OnPhoneError += text => App.ShowMessageBox(text, Strings.StrTapiError);
+            CePhone.OnPhoneError += m_onPhoneError;
         }
 
         private void StopServerPart()
         {
+            CePhone.OnPhoneError -= m_onPhoneError;
             if (m_reconnectTimer != null)
                 m_reconnectTimer.Dispose();
             NetworkConnectionStateObserver.Instance.Stop();
@@ -190,8 +192,8 @@ namespace MiteVo.DRABETRO.DriverClient
             }
             finally
             {
-                CloseInfoForm();
                 m_connecting = false;
+                CloseInfoForm();
             }
         }
 
@@ -445,7 +447,7 @@ namespace MiteVo.DRABETRO.DriverClient
             m_queueSender.Add(DorlelioCommand.GetGroupInfo, new object[0], false);
             m_queueSender.Add(DorlelioCommand.GetUseTaximeterParams, new object[0], false);
             if (m_settings.GetBool("AutoCheckUpdates"))
-                m_queueSender.Add(DorlelioCommand.GetAppUpdateFile, new object[] { Strings.AppName, AppVersion }, false);
+                CheckForUpdate();
             CheckOrders();
             FillBourseOrders();
             if (relogin)
@@ -454,6 +456,10 @@ namespace MiteVo.DRABETRO.DriverClient
             Post(() =>
             {
                 m_statistics.ClientStatus = ClientStatus.Authentificated;
+                // The login screen closes, which takes it back to its first step for the next login.
+                StackableForm login = m_formStack.Get(typeof(frmUserSelection).FullName);
+                if (login != null && login.Visible)
+                    login.Close();
                 ShowOrdersForm();
                 ShowNotification(Strings.StrAuthorizationOk);
             });
@@ -588,7 +594,12 @@ namespace MiteVo.DRABETRO.DriverClient
                             m_ordersManager.RemoveOrder(order.OrderId);
                         }
                     foreach (MobileOrderInfo order in orders)
+                    {
                         m_ordersManager.AddOrder(order, true);
+                        // An order the server changed keeps its entry, with the server's text.
+                        if (m_ordersManager.GetOrderEx(order.OrderId).OrderMessage != order.OfferOrderMessage)
+                            m_ordersManager.ChangeOrderMessageText(order.OrderId, order.OfferOrderMessage);
+                    }
                 });
             });
         }
@@ -766,7 +777,14 @@ namespace MiteVo.DRABETRO.DriverClient
             MonitoredThread.QueueUserWorkItem(state =>
             {
                 int max = m_settings.GetInt("MaxCountBourseOrders");
-                MobileBourseOrder[] orders = ServerProxy.Instance.LoadBourseOrders(max);
+                // With the geo filter (frmBoursePreferences) the exchange is asked for the orders around
+                // the position; they come back one by one as AddBourseOrder.
+                MobileBourseOrder[] orders = null;
+                if (m_settings.GetBool("UseGeoDataForOrders"))
+                    m_queueSender.Add(DorlelioCommand.GetBourceOrders, new object[] { LastPos, m_settings.GetDouble("GeoDataRadius"), max,
+                                                                                      m_settings.GetBool("FilterBourseOrdersByWorkingTime") }, false);
+                else
+                    orders = ServerProxy.Instance.LoadBourseOrders(max);
                 MobileAuction[] auctions = ServerProxy.Instance.LoadAuctions(max);
                 Post(() =>
                 {
@@ -893,6 +911,14 @@ namespace MiteVo.DRABETRO.DriverClient
         }
 
         /// <summary>
+        /// Asks the server for the latest version; the answer raises ApplicationUpdateReceived.
+        /// </summary>
+        public void CheckForUpdate()
+        {
+            m_queueSender.Add(DorlelioCommand.GetAppUpdateFile, new object[] { Strings.AppName, AppVersion }, false);
+        }
+
+        /// <summary>
         /// The program's files beside the exe, with their checksums, as the server compares them.
         /// </summary>
         private static Mitevo.Update.IO.AppFileInfo[] GetAppFiles()
@@ -903,23 +929,27 @@ namespace MiteVo.DRABETRO.DriverClient
         }
 
         /// <summary>
-        /// Writes the changes for the updater program and hands over to it; the client quits.
+        /// Downloads the new and changed files into Data\Update, checks them against the server's
+        /// checksums and writes the update description for the updater program (001); then hands
+        /// over to the updater and quits.
         /// </summary>
         private void StartUpdater(Mitevo.Update.IO.AppFileChangeInfo[] changes)
         {
             string folder = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
             string updater = System.IO.Path.Combine(folder, "MiteVoUpdate.exe");
-            if (!System.IO.File.Exists(updater))
-            {
-                ShowMessageBox(Strings.StrUpdaterNotFoundMsg, Strings.StrUpdateFailed);
-                return;
-            }
             try
             {
+                string download = System.IO.Path.Combine(m_dataPath, "Update");
+                changes = changes.Select(change => change.NeedDownload ? Download(change, download) : change).ToArray();
                 string file = m_settings.GetString("UpdateFilePath");
                 if (string.IsNullOrEmpty(file))
                     file = System.IO.Path.Combine(m_dataPath, "Update.xml");
                 MiteVo.Update.Serialization.UpdateDataSerializer.Serialize(file, UpdateVersion != null ? UpdateVersion.ToString() : AppVersion, changes);
+                if (!System.IO.File.Exists(updater))
+                {
+                    ShowMessageBox(Strings.StrUpdaterNotFoundMsg, Strings.StrUpdateFailed);
+                    return;
+                }
                 m_queueSender.Paused = true;
                 System.Diagnostics.Process.Start(updater, "\"" + file + "\"");
                 Exit(true);
@@ -929,6 +959,20 @@ namespace MiteVo.DRABETRO.DriverClient
                 ApplicationLog.LogException(ex);
                 ShowMessageBox(string.Format("{0} {1}", Strings.StrUpdateFailedEx, ex.Message), Strings.StrUpdateFailed);
             }
+        }
+
+        /// <summary>
+        /// One file of the update from its Url into the folder; the change then names the downloaded copy.
+        /// </summary>
+        private static Mitevo.Update.IO.AppFileChangeInfo Download(Mitevo.Update.IO.AppFileChangeInfo change, string folder)
+        {
+            string path = System.IO.Path.Combine(folder, change.RelativePath);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            using (WebClient client = new WebClient())
+                client.DownloadFile(change.Url, path);
+            if (!Mitevo.Update.IO.Md5CheckSum.CompareFile(path, change.CheckSum))
+                throw new System.IO.InvalidDataException(change.RelativePath);
+            return new Mitevo.Update.IO.AppFileChangeInfo(new Mitevo.Update.IO.AppFileInfo(path, change.RelativePath, change.Url, change.CheckSum), change.ChangeType);
         }
 
         #endregion
@@ -941,7 +985,8 @@ namespace MiteVo.DRABETRO.DriverClient
         /// </summary>
         public void OnSocketCommand(ReceiveCommand cmd)
         {
-            Post(() => m_statistics.BytesReceived += cmd.CommandSize);
+            long size = cmd.CommandSize; // read now: the readers below close the command's stream
+            Post(() => m_statistics.BytesReceived += size);
             if (cmd.CommandNumber > 0 && cmd.Command != DorlelioCommand.CommandConfirmation)
                 m_queueSender.Add(DorlelioCommand.CommandReceived, new object[] { cmd.CommandNumber }, false);
             try
@@ -1040,7 +1085,11 @@ namespace MiteVo.DRABETRO.DriverClient
                         {
                             DorlelioAnswer answer;
                             if (cmd.AnswerRegisterDriver(out answer))
+                            {
                                 App.ShowMessageBox(answer == DorlelioAnswer.Ok ? Strings.StrRegistrationOk : Strings.StrRegistrationFail, Strings.StrRegistration);
+                                // The registration screen waits disabled for this answer.
+                                Post(() => { StackableForm form = m_formStack.Get(typeof(frmRegistration).FullName); if (form != null) form.Enabled = true; });
+                            }
                         }
                         break;
                     case DorlelioCommand.SendRecoveryDriverPassword:

@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
@@ -39,12 +39,14 @@ namespace MiteVo.DRABETRO.DriverClient
         private SoundPlayer m_soundPlayer;
         private readonly string m_dataPath;
         private bool m_exiting;
+        private bool m_running;
         private bool m_messageIncome;
         private bool m_bourseOrderIncome;
         private string m_notification;
         private DateTime m_notificationTill;
         private Timer m_blinkTimer;
         private bool m_blinkOn;
+        private Font m_messageFont;
 
         #endregion
 
@@ -157,6 +159,21 @@ namespace MiteVo.DRABETRO.DriverClient
         }
 
         /// <summary>
+        /// The font of the message list, in the size (Consts) chosen as MessageFontSize.
+        /// </summary>
+        public Font MessageFont
+        {
+            get
+            {
+                FontSize size = MessageFontSize;
+                float points = size == FontSize.Large ? Consts.LargeFontSize : size == FontSize.Small ? Consts.SmallFontSize : Consts.MediumFontSize;
+                if (m_messageFont == null || m_messageFont.Size != points)
+                    m_messageFont = new Font("Tahoma", points, FontStyle.Regular);
+                return m_messageFont;
+            }
+        }
+
+        /// <summary>
         /// Set while the microphone records, so incoming sounds do not play into the recording.
         /// </summary>
         public bool VoiceRecording { get; set; }
@@ -206,6 +223,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 m_formStack.ActiveFormChanged += FormStackActiveFormChanged;
                 m_formStack.Closing += FormStackClosing;
                 m_formStack.FormKeyDown += FormStackKeyDown;
+                m_formStack.FormPaint += FormStackPaint;
 
                 SplashStep(splash, Strings.StrLoading, 60);
                 // The main window is the bottom of the stack and the target of App.Invoke, so its
@@ -213,6 +231,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 // views, which look it up as OrdersForm.
                 m_ordersForm = (frmOrders)m_formStack.Push(typeof(frmOrders).FullName, false);
                 IntPtr handle = m_ordersForm.Handle;
+                AsyncAction.InitHandler(this);
                 m_formStack.Push(typeof(frmOrders).FullName, true);
                 m_blinkTimer = new Timer { Interval = Consts.MESSAGEINCOME_TIMER_INTERVAL };
                 m_blinkTimer.Tick += BlinkTimerTick;
@@ -243,7 +262,8 @@ namespace MiteVo.DRABETRO.DriverClient
         /// </summary>
         public void Run()
         {
-            if (!m_exiting)
+            m_running = !m_exiting;
+            if (m_running)
                 Application.Run(new ApplicationContext());
         }
 
@@ -274,14 +294,20 @@ namespace MiteVo.DRABETRO.DriverClient
                 if (m_blinkTimer != null)
                     m_blinkTimer.Dispose();
                 m_formStack.Stop();
+                // Screens taken off the stack and the overlays stay open and hidden (FormStack and
+                // frmDistricts cancel their closing, which would cancel Application.Exit too);
+                // they go with the program.
+                foreach (Form form in new ArrayList(Application.OpenForms))
+                    try { form.Dispose(); }
+                    catch (Exception ex) { ApplicationLog.LogException(ex); }
             }
             catch (Exception ex)
             {
                 ApplicationLog.LogException(ex);
             }
             // Outside the message loop (before Run) there is no loop to end, and Mono would end
-            // the next one at once.
-            if (Application.MessageLoop)
+            // the next one at once. (Mono's Application.MessageLoop turns false after a message box.)
+            if (m_running)
                 Application.Exit();
         }
 
@@ -442,6 +468,18 @@ namespace MiteVo.DRABETRO.DriverClient
             bar.Invalidate();
         }
 
+        /// <summary>
+        /// Screens with CustomPaint do not erase their background (StackableForm); it is painted
+        /// here in the form's (theme's) colour, under their controls.
+        /// </summary>
+        private void FormStackPaint(object sender, PaintEventArgs e)
+        {
+            StackableForm form = sender as StackableForm;
+            if (form != null && form.CustomPaint)
+                using (Brush brush = new SolidBrush(form.BackColor))
+                    e.Graphics.FillRectangle(brush, e.ClipRectangle);
+        }
+
         private void FormStackClosing(object sender, EventArgs e)
         {
             // Removing the last stacked form empties the stack: nothing is left to show.
@@ -578,6 +616,9 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 StopSound();
                 m_soundPlayer = new SoundPlayer(path);
+                // Loaded here, so a missing or bad file fails on this thread and is logged (Play
+                // would load it on a thread of its own).
+                m_soundPlayer.Load();
                 m_soundPlayer.Play();
             }
             catch (Exception ex)
@@ -592,6 +633,7 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 StopSound();
                 m_soundPlayer = new SoundPlayer(new MemoryStream(data));
+                m_soundPlayer.Load();
                 m_soundPlayer.Play();
             }
             catch (Exception ex)

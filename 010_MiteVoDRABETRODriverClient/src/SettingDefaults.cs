@@ -60,7 +60,7 @@ namespace MiteVo.DRABETRO.DriverClient
             {"ServerReconnectInterval", "10"},
 
             {"ConnectionDestination", "None"},
-            {"KeyboardType", KeyboardType.Standard.ToString()},
+            {"KeyboardType", ((int)KeyboardType.Standard).ToString()},
             {"MessageFontSize", FontSize.Medium.ToString()},
             {"DeviceUniqueID", string.Empty},
 

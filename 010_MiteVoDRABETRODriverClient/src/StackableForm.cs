@@ -283,6 +283,15 @@ namespace MiteVo.DRABETRO.DriverClient
             base.OnResize(e);
         }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            // A form gets its size before it is shown, when the screens that lay out only while
+            // visible skip RealignControls; they are laid out as they come up.
+            if (Visible)
+                RealignControls();
+            base.OnVisibleChanged(e);
+        }
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

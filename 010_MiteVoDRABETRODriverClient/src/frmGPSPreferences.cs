@@ -435,6 +435,7 @@ namespace MiteVo.DRABETRO.DriverClient
 				// Loading from and saving to a log file exclude each other, so checking one clears
 				// the other box.
 				chkLogSave.Checked = false;
+				App.Instance.GpsDevice.WriteLog = false;
 				openFileDialog.Filter = Strings.StrGpsLogFileFilter;
 
 				// The dialog opens only when the box has just become checked. Cancelling the
@@ -468,6 +469,7 @@ namespace MiteVo.DRABETRO.DriverClient
 				// This mirrors the load handler. Recording clears the replay box, and a cancelled
 				// dialog leaves recording off.
 				chkLogLoad.Checked = false;
+				App.Instance.GpsDevice.ReadLog = false;
 				saveFileDialog.Filter = Strings.StrGpsLogFileFilter;
 				
 				if (chkLogSave.Checked && DialogResult.OK == saveFileDialog.ShowDialog())

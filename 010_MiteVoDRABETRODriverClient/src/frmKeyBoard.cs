@@ -851,6 +851,11 @@ namespace MiteVo.DRABETRO.DriverClient
 		/// <param name="standard">true - формат полугабаритный</param>
 		public void ResizeFormControls(bool standard)
 		{
+			// The custom keyboard is the form's own key panel, in the language and layout chosen in
+			// the keyboard preferences; the standard one is the device's input panel.
+			inputPanel.Visible = !standard;
+			if (!standard)
+				inputPanel.KeyMap = new LanguageMap(App.Instance.Settings.GetString("KBLanguage"), (KeyboardLayout)App.Instance.Settings.GetInt("KBLayout"));
 			if (standard)
 			{
 				this.textBoxInput.Multiline = true;

@@ -467,7 +467,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 foreach (var control in this.panelMessages.Controls)
                 {
                     Size labelSize = StringMeasureUtils.GetStringSize(this.CreateGraphics(), ((MessageListItem)control).Message.Message,
-                        new Rectangle(0, 0, this.panelMessages.Width - 8 - ((MessageListItem)control).WidthCorrection, ItemHeight), false);
+                        new Rectangle(0, 0, this.panelMessages.Width - 8 - ((MessageListItem)control).WidthCorrection, ItemHeight), false, App.Instance.MessageFont);
 
                     // Each item counts as at least the icon height plus the spacing. Example: with
                     // a 48 px image, a 30 px text counts 63 and a 70 px text counts 85. The loop
@@ -489,7 +489,7 @@ namespace MiteVo.DRABETRO.DriverClient
                     // px) for the scrollbar instead of the 8 px margin.
                     control.Size = new Size(this.panelMessages.Width - (sumHeight > this.panelMessages.Height ? ScrollWidth : 8), ItemHeight);
                     Size labelSize = StringMeasureUtils.GetStringSize(this.CreateGraphics(), ((MessageListItem) control).ItemText,
-                        new Rectangle(0, 0, control.ClientRectangle.Width - ((MessageListItem) control).WidthCorrection, ItemHeight), false);
+                        new Rectangle(0, 0, control.ClientRectangle.Width - ((MessageListItem) control).WidthCorrection, ItemHeight), false, App.Instance.MessageFont);
 
                     // The final height uses the same rule as the measuring pass, so the scrollbar
                     // decision and the actual layout agree.
@@ -534,9 +534,10 @@ namespace MiteVo.DRABETRO.DriverClient
                             // refreshed again.
                             if (App.Instance.CurrentOrderId != -1)
                             {
-                            
-                                RemoveGeneralOrder(App.Instance.CurrentOrderId);
-                                App.Instance.OrdersManager.RemoveOrder(App.Instance.CurrentOrderId);
+                                // Read once: RemoveGeneralOrder resets the current order id.
+                                int orderId = App.Instance.CurrentOrderId;
+                                RemoveGeneralOrder(orderId);
+                                App.Instance.OrdersManager.RemoveOrder(orderId);
                                 OrderTotalCostChanged();
                             }
                             break;
@@ -555,6 +556,7 @@ namespace MiteVo.DRABETRO.DriverClient
                             break;
                         }
                         case ClientStatus.WaitingForCustomer:
+                        case ClientStatus.WaitingClient:
                         {
                             var controls = ((panelOrders.Controls.Cast<Control>()).Where(control => control is OrderListItem && ((OrderListItem) control).OrderId == App.Instance.CurrentOrderId));
                             foreach (var cont in controls)
@@ -569,6 +571,7 @@ namespace MiteVo.DRABETRO.DriverClient
                             break;
                         }
                         case ClientStatus.OrderConfirmed:
+                        case ClientStatus.InWayToPoint:
                         {
                             var controls = ((panelOrders.Controls.Cast<Control>()).Where(control => control is OrderListItem && ((OrderListItem) control).OrderId == App.Instance.CurrentOrderId));
                             foreach (var cont in controls)
@@ -583,6 +586,7 @@ namespace MiteVo.DRABETRO.DriverClient
                             break;
                         }
                         case ClientStatus.CustomerOnBoard:
+                        case ClientStatus.InWayToClient:
                         {
                             OrderTotalCostChanged();
                             ViewTaximetr.CustomerOnBoard();
@@ -643,7 +647,7 @@ namespace MiteVo.DRABETRO.DriverClient
                     ViewTaximetr.ButtonStatus.Text = buttonStatus.Text = Strings.StrReadyByCompletition;
                     ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusWorking;
                 }
-                else if(App.Instance.ClientStatus == ClientStatus.WaitingForCustomer)
+                else if(App.Instance.ClientStatus == ClientStatus.WaitingForCustomer || App.Instance.ClientStatus == ClientStatus.WaitingClient)
                 {
                     ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusWaiting;
                     ViewTaximetr.ButtonStatus.Text = buttonStatus.Text = Strings.StrStatusWaitingCustomer;
@@ -663,20 +667,25 @@ namespace MiteVo.DRABETRO.DriverClient
                             ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusUnknown;
                             break;
                         case ClientStatus.Free:
+                        case ClientStatus.FreeButGetOrder:
                         case ClientStatus.RunningScript:
                         case ClientStatus.OrderServicePreparation:
                             ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusFree;
                             break;
                         case ClientStatus.Busy:
+                        case ClientStatus.Unavailable:
                             ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusBusy;
                             break;
                         case ClientStatus.OrderConfirmed:
                         case ClientStatus.CustomerOnBoard:
                         case ClientStatus.Assigned:
                         case ClientStatus.WaitingForCustomer:
+                        case ClientStatus.InWayToPoint:
+                        case ClientStatus.InWayToClient:
                             ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusWorking;
                             break;
                         case ClientStatus.Pause:
+                        case ClientStatus.DriverBrokeDown:
                             ViewTaximetr.ButtonStatus.Image = buttonStatus.Image = Images.DriverStatusBreak;
                             break;
                         case ClientStatus.Alarm:
@@ -749,9 +758,9 @@ namespace MiteVo.DRABETRO.DriverClient
                                 
                                for (int i = 0; i < recepients.Length; i++)
                                 {
-                                    // Sends the voiceData passed to ResendMessage, not the voice
-                                    // from the keyboard.
-                                    App.Instance.SendMessage(recepients[i], text, voiceData, CorrespondenceType.Chat, names[i]);
+                                    // The voice recorded on the keyboard, else the voiceData passed
+                                    // to ResendMessage.
+                                    App.Instance.SendMessage(recepients[i], text, voice ?? voiceData, CorrespondenceType.Chat, names[i]);
                                 }
                                 this.m_activeTextBox.Text = "";
 
@@ -793,6 +802,10 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
+                // The current order's message, in the box that shows order messages.
+                TextOrderInfoEx order = App.Instance.OrdersManager.GetOrderEx(App.Instance.CurrentOrderId);
+                if (order != null)
+                    this.ShowMessage(new MessageItem(order.OrderId, order));
             }
             catch (Exception ex)
             {
@@ -804,6 +817,10 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
+                // The current order's details, as a tap on its row shows them.
+                TextOrderInfoEx order = App.Instance.OrdersManager.GetOrderEx(App.Instance.CurrentOrderId);
+                if (order != null)
+                    this.OnContainerItemClick(order.OrderMessage);
             }
             catch (Exception ex)
             {
@@ -815,6 +832,9 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
+                // The customer of the current order; with none the driver types the number.
+                MobileOrderInfo order = App.Instance.GetOrderById(App.Instance.CurrentOrderId);
+                this.OnCallToCustomer(order != null ? order.CustomerPhone : string.Empty);
             }
             catch (Exception ex)
             {
@@ -826,6 +846,12 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
+                // The offers checked on the exchange page are taken; they leave the page at once.
+                foreach (var offer in this.CheckedOffers)
+                {
+                    App.Instance.SendOrderConfirmation(offer.OrderId, OrderChoice.Confirmed);
+                    RemoveBourseOrder(offer.OrderId, ContainerOrderType.GeneralOrder);
+                }
             }
             catch (Exception ex)
             {
@@ -837,6 +863,11 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
+                foreach (var offer in this.CheckedOffers)
+                {
+                    App.Instance.SendOrderConfirmation(offer.OrderId, OrderChoice.Refuse);
+                    RemoveBourseOrder(offer.OrderId, ContainerOrderType.GeneralOrder);
+                }
             }
             catch (Exception ex)
             {
@@ -989,6 +1020,11 @@ namespace MiteVo.DRABETRO.DriverClient
             get { return m_bourseItems.Any(container => container.IsChecked); }
         }
 
+        private BourseOrderMessageItem[] CheckedOffers
+        {
+            get { return m_bourseItems.Where(container => container.IsChecked && container.Type == ContainerOrderType.GeneralOrder).ToArray(); }
+        }
+
         private void TakeSelectedOrders()
         {
             if (!HasSelectedOrders)
@@ -1005,7 +1041,7 @@ namespace MiteVo.DRABETRO.DriverClient
                     case ContainerOrderType.BourseOrder:
                         try
                         {
-                            ServerProxy.Instance.TakeBourseOrder(((MobileBourseOrder)container.Tag).OrderId, false);
+                            ServerProxy.Instance.TakeBourseOrder(((MobileBourseOrder)container.Tag).OrderId, App.Instance.Settings.GetBool("FilterBourseOrdersByWorkingTime"));
                         }
                         catch (Exception ex)
                         {
@@ -1427,6 +1463,12 @@ namespace MiteVo.DRABETRO.DriverClient
                         // checked.
                         if (HasSelectedOrders)
                             menuItems.Add(new MenuButtonInfo { Command = MenuCommands.TakeBourseOrder, Text = Strings.StrTakeOrders, Image = Images.TakeOrders });
+                        // A checked order offer can also be refused.
+                        if (CheckedOffers.Length > 0)
+                        {
+                            menuItems.Add(new MenuButtonInfo { Command = MenuCommands.AcceptOrder, Text = Strings.ButtonAcceptOrder });
+                            menuItems.Add(new MenuButtonInfo { Command = MenuCommands.RefuseOrder, Text = Strings.ButtonRefuseOrder });
+                        }
                         menuItems.Add(new MenuButtonInfo { Command = MenuCommands.GoToMessages, Text = Strings.StrMessages, Image = Images.Messages });
                         menuItems.Add(new MenuButtonInfo { Command = MenuCommands.GoToOrders, Text = Strings.StrOrders, Image = Images.Orders });
                         break;
@@ -1445,7 +1487,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 menuItems.Add(new MenuButtonInfo { Command = MenuCommands.GoToQiwiBill, Text = Strings.strQiwiBill });
 
                 // Messaging the customer is offered only while waiting for the customer.
-                if (App.Instance.ClientStatus == ClientStatus.WaitingForCustomer)
+                if (App.Instance.ClientStatus == ClientStatus.WaitingForCustomer || App.Instance.ClientStatus == ClientStatus.WaitingClient)
                     menuItems.Add(new MenuButtonInfo { Image = Images.ChatRoom, Command = MenuCommands.SendMessageToCustomer, Text = "Сообщить клиенту..." });
 
                 menuItems.Add(new MenuButtonInfo { Image = Images.Cancel, Command = MenuCommands.RemoveDriverFromDevice, Text = "Удалить видителя с устройства" });

@@ -346,8 +346,10 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			btnSavePersonalSettings.Enabled = false;
 
-			if (tabControlForm.SelectedIndex <= 0)
+			if (tabControlForm.SelectedIndex < 0)
 				tabControlForm.SelectedIndex = 0;
+			else // the first page is selected from the start here, and selecting it again raises no event
+				tabControlForm_SelectedIndexChanged(tabControlForm, EventArgs.Empty);
 		}
 
 		void OnCarsReceived(string[] carsIDs, string[] carNumber)

@@ -111,9 +111,9 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             if (action == 0)
             {
-                // Action 0 pops this form off the form stack and then removes its entry by name.
+                // Action 0 pops this form off the form stack and then removes its entry by its type name.
                 App.Instance.FormStack.Pop(1u);
-                App.Instance.FormStack.Remove(this.ToString());
+                App.Instance.FormStack.Remove(GetType().FullName);
             }
         }
 

@@ -144,6 +144,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			lblGotoAuthenticationLink.TabIndex = 8;
 			lblGotoAuthenticationLink.Tag = "lblGotoAuthenticationLink";
 			lblGotoAuthenticationLink.Text = "lblGotoAuthenticationLink";
+			lblGotoAuthenticationLink.Click += new System.EventHandler(lblGotoAuthenticationLink_Click);
 			labelMessage.Location = new System.Drawing.Point(12, 16);
 			labelMessage.Name = "labelMessage";
 			labelMessage.Size = new System.Drawing.Size(216, 104);
@@ -168,6 +169,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			buttonRegister.TabIndex = 7;
 			buttonRegister.Tag = "buttonRegister";
 			buttonRegister.Text = "Регистрация";
+			buttonRegister.Click += new System.EventHandler(buttonRegister_Click);
 			Sip.EnabledChanged += new System.EventHandler(Sip_EnabledChanged);
 			base.AutoScaleDimensions = new System.Drawing.SizeF(96f, 96f);
 			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;

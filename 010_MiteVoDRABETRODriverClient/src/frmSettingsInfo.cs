@@ -54,16 +54,16 @@ namespace MiteVo.DRABETRO.DriverClient {
 
         if (m_preferencesPage != value) {
           m_preferencesPage = value;
-          // Every page change shows the listed buttons again, so the printer button's visibility
-          // and enabled state are reset afterwards on each switch.
+          // Every page change shows the buttons of the page (IsOnPage); the printer button stays
+          // hidden and is disabled afterwards on each switch.
           buttonPrinterPreferences.Visible = false;
           foreach (Control ctrl in new Control[] { buttonGeneralPreferences, 
             buttonNetworkPreferences, buttonGPSPreferences, buttonKeyboardPreferences, 
             buttonPrinterPreferences, buttonAudioPreferences, buttonPersonalInfo, buttonStatistics,
             buttonUpdatePreferences, buttonHelp, buttonZipRegistration,
-            buttonAbout,
+            buttonAbout, buttonHardwareButtonsPreferences,
             buttonBoursePreferences}) {
-            ctrl.Visible = true;
+            ctrl.Visible = IsOnPage(ctrl);
           }
           buttonPrinterPreferences.Enabled = false;
           // Label shows a 1-based page number, e.g. page index 0 of 2 is shown as 1 and 2.
@@ -73,6 +73,22 @@ namespace MiteVo.DRABETRO.DriverClient {
     }
 
     int MaxPages { get; set; }
+
+    /// <summary>
+    /// On WM5 and older RealignControls lays the second page's buttons on the slots of the first
+    /// page's, so only the current page's buttons show: page 0 general, network, GPS, keyboard and
+    /// audio, page 1 hardware buttons, personal info, statistics, update, about and exchange. Help
+    /// and Zip registration (no action) have no slot of their own there. Later versions show all.
+    /// </summary>
+    private bool IsOnPage(Control ctrl) {
+      if (ctrl == buttonPrinterPreferences || ctrl == buttonHardwareButtonsPreferences && AppInstance.WmVersion > WmVersion.WM5)
+        return false;
+      if (AppInstance.WmVersion > WmVersion.WM5)
+        return true;
+      bool second = ctrl == buttonHardwareButtonsPreferences || ctrl == buttonPersonalInfo || ctrl == buttonStatistics ||
+        ctrl == buttonUpdatePreferences || ctrl == buttonAbout || ctrl == buttonBoursePreferences;
+      return ctrl != buttonHelp && ctrl != buttonZipRegistration && second == (m_preferencesPage == 1);
+    }
 
     /// <summary>
     /// True when more than twelve buttons of the landscape size fit on screen. In that case paging
@@ -175,7 +191,7 @@ namespace MiteVo.DRABETRO.DriverClient {
 
       // The hardware-buttons screen and the Back button are offered only on WM5 and older.
       buttonHardwareButtonsPreferences.Visible = AppInstance.WmVersion > WmVersion.WM5 ? false : true;
-      buttonHardwareButtonsPreferences.Tag = AppInstance.WmVersion > WmVersion.WM5 ? null : buttonAbout.Tag;
+      buttonHardwareButtonsPreferences.Tag = AppInstance.WmVersion > WmVersion.WM5 ? null : buttonHardwareButtonsPreferences.Tag;
 
       buttonBack.Visible = AppInstance.WmVersion > WmVersion.WM5 ? false : true;
       buttonBack.Tag = AppInstance.WmVersion > WmVersion.WM5 ? null : "0";
@@ -291,7 +307,7 @@ namespace MiteVo.DRABETRO.DriverClient {
         buttonHelp.Bounds = buttonPrinterPreferences.Bounds;
         buttonZipRegistration.Bounds = buttonPrinterPreferences.Bounds;
         buttonAbout.Bounds = buttonPrinterPreferences.Bounds;
-        buttonBoursePreferences.Bounds = buttonAbout.Bounds;
+        buttonBoursePreferences.Bounds = buttonAudioPreferences.Bounds;
       }
 
       // Back sits inside the status bar strip at the bottom, below its border line.
@@ -359,6 +375,8 @@ namespace MiteVo.DRABETRO.DriverClient {
     protected override void OnMenuItemSelected(MenuCommands command, object clientStatus) {
       if (command == MenuCommands.GoBack)
         Close();
+      else if (command == MenuCommands.ChangeUser)
+        App.Instance.ChangeUser(true);
 
       base.OnMenuItemSelected(command, clientStatus);
     }

@@ -240,9 +240,10 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
-                // This only shows a waiting text; the result arrives through
+                // Shows a waiting text and asks the server; the result arrives through
                 // OnApplicationUpdateReceived.
                 labelUpdateInfoValue.Text = Strings.StrDataReceiving;
+                App.Instance.CheckForUpdate();
             }
             catch (Exception ex)
             {
@@ -268,6 +269,12 @@ namespace MiteVo.DRABETRO.DriverClient
 
         private void OnApplicationUpdateReceived(Version newVersion, bool updateAvailable)
         {
+            // Raised on the connection's thread.
+            if (InvokeRequired)
+            {
+                BeginInvoke(new ApplicationUpdateReceivedEventHandler(OnApplicationUpdateReceived), newVersion, updateAvailable);
+                return;
+            }
             buttonDownloadUpdate.Enabled = updateAvailable;
             // When no update is available, the label shows a message instead of the version, so
             // newVersion is read only when an update exists.

@@ -414,7 +414,8 @@ namespace MiteVo.DRABETRO.DriverClient
             // selected.
             bool bSelected = (index >= 0 && index < m_districts.Length);
 
-            buttonStartRecord.Enabled = bSelected;
+            // As in frmKeyBoard, recording needs at least one audio input device.
+            buttonStartRecord.Enabled = bSelected && Recorder.NumDevices >= 1;
 
             // Losing the district selection mid-recording stops the recording without sending it.
             if (!bSelected && m_recordState == RECORDING_START)

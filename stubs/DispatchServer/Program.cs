@@ -102,7 +102,8 @@ namespace DispatchServer
         public static ShortNameInfo Short(XElement driver) { return new ShortNameInfo { Id = Int(driver, "Id"), Name = Str(driver, "Name") }; }
         public static IEnumerable<XElement> Cars(XElement driver) { return List(driver, "Cars").Select(id => Get("Car", "CarID", id)).Where(c => c != null); }
         public static IEnumerable<XElement> Orders(XElement driver) { return All("Order").Where(o => driver != null && Int(o, "Driver") == Int(driver, "Id")); }
-        public static int CurrentOrder(XElement driver) { return Orders(driver).Select(o => Int(o, "OrderId")).DefaultIfEmpty(-1).First(); }
+        // The order the driver is on: the one taken last, or named by the operator's status command.
+        public static int CurrentOrder(XElement driver) { return Orders(driver).Where(o => Bool(o, "Current")).Select(o => Int(o, "OrderId")).DefaultIfEmpty(-1).First(); }
         public static ClientStatus Status(XElement driver) { return driver == null ? ClientStatus.Unknown : Str(driver, "Status") == string.Empty ? ClientStatus.Offline : (ClientStatus)Parse(Str(driver, "Status"), typeof(ClientStatus)); }
         public static OrderType Type(XElement order) { return Str(order, "Type") == string.Empty ? OrderType.Unknown : (OrderType)Parse(Str(order, "Type"), typeof(OrderType)); }
         public static Phone[] Phones(XElement driver)
@@ -329,6 +330,12 @@ namespace DispatchServer
             return true;
         }
 
+        void SetCurrent(int orderId, ClientStatus status)
+        {
+            foreach (var o in Db.Orders(m_driver)) o.SetAttributeValue("Current", Db.Int(o, "OrderId") == orderId ? (object)true : null);
+            m_driver.SetAttributeValue("Status", status);
+        }
+
         bool GiveBack(XElement order)
         {
             if (order == null || m_driver == null || Db.Int(order, "Driver") != DriverId) return false;
@@ -382,6 +389,8 @@ namespace DispatchServer
         {
             var order = Order(orderId);
             bool taken = Take(order);
+            // The driver is on the way to the customer of the order taken.
+            if (taken) { SetCurrent(orderId, ClientStatus.InWayToPoint); m_after.Add(PushState); }
             return new OrderConfirmationResultInfo(orderId, Db.Type(order),
                 order == null ? "Заказ не найден" : taken ? Db.Str(order, "OfferOrderMessage") : "Заказ взят другим водителем",
                 taken ? OrderConfirmationResult.Ok : OrderConfirmationResult.Fail);
@@ -402,6 +411,11 @@ namespace DispatchServer
         {
             var order = Mine(orderId);
             order?.SetAttributeValue("Status", status);
+            // The driver's status that goes with the order's (as the client's status menu pairs them); a failed order closes.
+            var driverStatus = new Dictionary<OrderStatus, ClientStatus> { { OrderStatus.WaitingTender, ClientStatus.WaitingClient },
+                { OrderStatus.ClientOnBoard, ClientStatus.InWayToClient }, { OrderStatus.Completing, ClientStatus.FreeButGetOrder }, { OrderStatus.MobileFailure, ClientStatus.Free } };
+            if (order != null && driverStatus.ContainsKey(status)) m_driver.SetAttributeValue("Status", driverStatus[status]);
+            if (status == OrderStatus.MobileFailure) order?.Remove();
             return order != null;
         }
 
@@ -409,6 +423,8 @@ namespace DispatchServer
         {
             var order = Mine(orderId);
             order?.Remove();
+            // The order is done: the driver is free again.
+            if (order != null) { m_driver.SetAttributeValue("Status", ClientStatus.Free); m_after.Add(PushState); }
             return order != null;
         }
 
@@ -442,6 +458,8 @@ namespace DispatchServer
         {
             var order = Order(orderId);
             bool taken = Bourse().Contains(order) && Take(order);
+            // A taken order leaves the exchange of every device.
+            if (taken) foreach (var session in Program.Sessions.ToArray()) m_after.Add(() => session.Push(RemoteCommands.RemoveBourseOrder, new RemoteParameter("orderId", orderId)));
             m_after.Add(() => Push(taken ? RemoteCommands.SendOrderIsYoursMessage : RemoteCommands.SendOrderIsNotYoursMessage,
                                    new RemoteParameter("orderId", orderId), new RemoteParameter("typeOrder", Db.Type(order).ToString()),
                                    new RemoteParameter("orderMessage", taken ? Db.Str(order, "OfferOrderMessage") : "Заказ взят другим водителем")));
@@ -455,6 +473,7 @@ namespace DispatchServer
             auction.SetAttributeValue("DriverOffer", offeredValue);
             auction.SetAttributeValue("WasOfferFromDriver", true);
             auction.SetAttributeValue("TakingPart", true);
+            m_after.Add(() => Push(RemoteCommands.AddAuction, new RemoteParameter("mobileAuction", Db.Make<MobileAuction>(auction)))); // the auction as it stands now
             double best = (double)auction.Attribute("OfferedValue");
             if (Db.Str(auction, "AuctionType") == "BiddingUp" ? offeredValue <= best : offeredValue >= best) return AuctionOfferResult.Accepted;
             auction.SetAttributeValue("OfferedValue", offeredValue);
@@ -518,6 +537,16 @@ namespace DispatchServer
         #endregion
 
         #region Old commands
+
+        /// <summary>
+        /// Reads a body of strings that ReceiveCommand has no reader for, from its own reader; null when it can't.
+        /// </summary>
+        static string[] ReadStrings(ReceiveCommand c, int count)
+        {
+            var reader = (BinaryReader)typeof(ReceiveCommand).GetField("m_binReader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+            try { return Enumerable.Range(0, count).Select(i => reader.ReadString()).ToArray(); }
+            catch (IOException) { return null; }
+        }
 
         bool Read(ReceiveCommand c, bool read, params object[] values)
         {
@@ -730,13 +759,14 @@ namespace DispatchServer
                 }
                 case DorlelioCommand.InputAddressInfo:
                 {
-                    // The body is six strings (country, city, street, house, postal code, object) and ReceiveCommand has no
-                    // reader of its own for it; LoginRegistration reads the first five.
-                    if (Read(c, c.LoginRegistration(out var country, out var city, out var street, out var house, out var postalCode), country, city, street, house, postalCode))
+                    // ReceiveCommand has no reader for this body: six strings (country, city, street, house, postal code,
+                    // object) as SendCommand.SerialiseAddressInfo writes them, read here from its reader. "*" is any value.
+                    var a = ReadStrings(c, 6);
+                    if (Read(c, a != null, a ?? new object[0]))
                     {
-                        Func<string, string, bool> like = (value, part) => string.IsNullOrEmpty(part) || (value ?? string.Empty).IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
-                        PushOld(sc => sc.AddresesListToBytes(Db.All("Address").Select(Db.Make<AddressInfo>)
-                            .Where(a => like(a.CityName, city) && like(a.StreetName, street) && like(a.HouseNumber, house)).ToArray()));
+                        Func<string, string, bool> like = (value, part) => string.IsNullOrEmpty(part) || part == "*" || (value ?? string.Empty).IndexOf(part, StringComparison.OrdinalIgnoreCase) >= 0;
+                        PushOld(sc => sc.AddresesListToBytes(Db.All("Address").Select(Db.Make<AddressInfo>).Where(x => like(x.CityName, a[1]) && like(x.StreetName, a[2])
+                            && like(x.HouseNumber, a[3]) && like(x.PostalCode, a[4]) && like(x.ObjectName, a[5])).ToArray()));
                     }
                     break;
                 }
@@ -805,8 +835,11 @@ namespace DispatchServer
                 }
                 case DorlelioCommand.GetBourceOrders:
                 {
+                    // The orders whose GeoPoint is within the radius (km) of the position the client sent (all of them when it
+                    // sent no valid position).
                     if (Read(c, c.GetBourseOrdersParams(out var position, out var radius, out var max, out var filter), position, radius, max, filter))
-                        foreach (var order in Db.Take(Bourse(), max).ToArray()) Push(RemoteCommands.AddBourseOrder, new RemoteParameter("bourseOrder", Db.Make<MobileBourseOrder>(order)));
+                        foreach (var order in Db.Take(Bourse().Where(o => !position.IsValid || !Db.Point(o, "GeoPoint").IsValid
+                            || (double)GeoTools.CalculateDistance(position, Db.Point(o, "GeoPoint"), GeoTools.Units.Kilometers) <= radius), max).ToArray()) Push(RemoteCommands.AddBourseOrder, new RemoteParameter("bourseOrder", Db.Make<MobileBourseOrder>(order)));
                     break;
                 }
                 case DorlelioCommand.GetAllBourceOrders:
@@ -914,12 +947,13 @@ namespace DispatchServer
                 case "status":
                     var status = (ClientStatus)Db.Parse(arg, typeof(ClientStatus));
                     m_driver?.SetAttributeValue("Status", status);
+                    if (rest != string.Empty && m_driver != null) SetCurrent(int.Parse(rest), status);
                     Push(RemoteCommands.SetDriverState, new RemoteParameter("currentOrderId", rest != string.Empty ? int.Parse(rest) : Db.CurrentOrder(m_driver)),
                          new RemoteParameter("newStatus", status.ToString()));
                     break;
                 case "msg":
-                    int sender = Db.Int(Db.All("Dispatcher").FirstOrDefault(), "DispatcherId");
-                    PushOld(sc => sc.ReceiveMessage(DateTime.Now.Ticks, text, new byte[0], string.Empty, sender, DateTime.Now), true);
+                    var dispatcher = Db.All("Dispatcher").FirstOrDefault(); // the sender; the description names it
+                    PushOld(sc => sc.ReceiveMessage(DateTime.Now.Ticks, text, new byte[0], Db.Str(dispatcher, "DispatcherName"), Db.Int(dispatcher, "DispatcherId"), DateTime.Now), true);
                     break;
                 case "info":
                     PushOld(sc => sc.SendGeneralCommand(text), true);

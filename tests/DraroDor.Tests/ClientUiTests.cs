@@ -86,21 +86,25 @@ namespace DraroDor.Tests
         [Fact]
         public void ADoubleTapOnAMessageRowOpensItsText()
         {
-            using (var row = new MessageListItem(new MessageItem(string.Empty, "Hello", string.Empty, "7", DateTime.Now, MessageType.Text,
-                                                                 true, CorrespondenceType.Chat, -1, 0, -1), null))
+            // The row takes the message font of the running program.
+            Harness.Run(null, () => Harness.Ui(() =>
             {
-                var opened = new List<string>();
-                row.OnItemDoubleClick += opened.Add;
-                MethodInfo press = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
-                var at = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
-                press.Invoke(row, new object[] { at });
-                Assert.Empty(opened);
-                press.Invoke(row, new object[] { at });
-                Assert.Equal(new[] { "7: Hello" }, opened);
-                // A third press starts a new tap.
-                press.Invoke(row, new object[] { at });
-                Assert.Single(opened);
-            }
+                using (var row = new MessageListItem(new MessageItem(string.Empty, "Hello", string.Empty, "7", DateTime.Now, MessageType.Text,
+                                                                     true, CorrespondenceType.Chat, -1, 0, -1), null))
+                {
+                    var opened = new List<string>();
+                    row.OnItemDoubleClick += opened.Add;
+                    MethodInfo press = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                    var at = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+                    press.Invoke(row, new object[] { at });
+                    Assert.Empty(opened);
+                    press.Invoke(row, new object[] { at });
+                    Assert.Equal(new[] { "7: Hello" }, opened);
+                    // A third press starts a new tap.
+                    press.Invoke(row, new object[] { at });
+                    Assert.Single(opened);
+                }
+            }));
         }
     }
 }

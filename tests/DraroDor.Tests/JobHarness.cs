@@ -20,9 +20,10 @@ namespace DraroDor.Tests
         private readonly List<string> m_lines = new List<string>();
         public readonly int Port;
 
-        public StandInServer()
+        /// <summary>Starts the server on a free port, or on the given one (such as the port of a server stopped before).</summary>
+        public StandInServer(int port = 0)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe = new TcpListener(IPAddress.Loopback, port);
             probe.Start();
             Port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
@@ -63,10 +64,20 @@ namespace DraroDor.Tests
 
         public static string DataPath { get { return Path.Combine(Path.GetDirectoryName(typeof(App).Assembly.Location), "Data"); } }
 
+        private static bool s_keepData;
+
+        /// <summary>Runs the program again as Run does, keeping the files the last run left in its Data folder (such as the saved login).</summary>
+        public static void RunAgain(StandInServer server, Action script, params string[] settings)
+        {
+            s_keepData = true;
+            try { Run(server, script, settings); }
+            finally { s_keepData = false; }
+        }
+
         /// <summary>Runs the program against the server (null: not connected) with these settings (key, value, ...).</summary>
         public static void Run(StandInServer server, Action script, params string[] settings)
         {
-            if (Directory.Exists(DataPath))
+            if (Directory.Exists(DataPath) && !s_keepData)
                 Directory.Delete(DataPath, true);
             Directory.CreateDirectory(DataPath);
             var values = new Dictionary<string, string> { { "ServerAutoConnect", server != null ? "True" : "False" },
@@ -77,11 +88,14 @@ namespace DraroDor.Tests
             File.WriteAllText(Path.Combine(DataPath, "Settings.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" +
                 string.Concat(values.Select(v => "<add key=\"" + v.Key + "\" value=\"" + v.Value + "\" />")) + "</appSettings></configuration>");
             Exception failure = null;
+            Control quitter = null;
+            bool ended = false;
             var thread = new Thread(() =>
             {
                 try
                 {
                     Until(() => App.Instance != null && App.Instance.OrdersForm != null && App.Instance.OrdersForm.IsHandleCreated, "start");
+                    quitter = Ui(() => { var c = new Control(); IntPtr h = c.Handle; return c; });
                     script();
                 }
                 catch (Exception ex) { failure = ex; }
@@ -89,11 +103,19 @@ namespace DraroDor.Tests
                 {
                     for (int i = 0; i < 50 && App.Instance != null && !App.Instance.OrdersForm.IsDisposed; i++)
                     {
-                        foreach (Form modal in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                        var modals = Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList();
+                        foreach (Form modal in modals)
                             try { modal.BeginInvoke((Action)modal.Close); } catch (InvalidOperationException) { }
-                        try { App.Instance.OrdersForm.BeginInvoke((Action)(() => App.Instance.Exit(true))); } catch (InvalidOperationException) { }
+                        // Not inside a modal loop: the exit would end only that loop.
+                        if (modals.Count == 0)
+                            try { App.Instance.OrdersForm.BeginInvoke((Action)(() => { App.Instance.Exit(true); QuitLoop(); })); } catch (InvalidOperationException) { }
                         Thread.Sleep(200);
                     }
+                    // A program that ended itself (its own Exit) may still loop: its quit message went elsewhere (QuitLoop).
+                    for (int i = 0; i < 15 && !ended; i++)
+                        Thread.Sleep(200);
+                    if (!ended && quitter != null)
+                        try { quitter.BeginInvoke((Action)QuitLoop); } catch (InvalidOperationException) { }
                 }
             }) { IsBackground = true };
             thread.Start();
@@ -103,13 +125,33 @@ namespace DraroDor.Tests
             }
             finally
             {
+                ended = true;
+                // A taximeter left running would tick on into the next run (a program alone ends with its process).
+                try { App.Instance.OrdersForm.ViewTaximetr.StopTaximeter(false); } catch (Exception) { }
                 FieldInfo mutex = typeof(App).GetField("AppMutex", BindingFlags.NonPublic | BindingFlags.Static);
                 CloseHandle((IntPtr)mutex.GetValue(null));
                 mutex.SetValue(null, IntPtr.Zero);
             }
-            thread.Join(Timeout);
+            // A script still running here never saw the program (e.g. another instance held the single-instance lock).
+            if (!thread.Join(Timeout))
+                throw new TimeoutException("the script did not end with the program");
             if (failure != null)
                 throw new Exception(failure.Message, failure);
+        }
+
+        /// <summary>
+        /// Ends the message loop of this thread. Mono's Application.Exit posts its quit message to the window of the
+        /// first thread that made a form in this process, which is not this run's thread when xunit runs it elsewhere.
+        /// </summary>
+        private static void QuitLoop()
+        {
+            using (var window = new Control())
+            {
+                Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+                Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+                xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static)
+                    .Invoke(null, new object[] { window.Handle, Enum.ToObject(msg, 0x12), IntPtr.Zero, IntPtr.Zero });
+            }
         }
 
         /// <summary>Waits until the condition holds (checked on the program's UI thread).</summary>
@@ -133,6 +175,20 @@ namespace DraroDor.Tests
             T form = null;
             Until(() => (form = App.Instance.FormStack.ActiveForm as T) != null && form.Visible, "active " + typeof(T).Name);
             return form;
+        }
+
+        /// <summary>Logs in on the login screen as a driver does: taps the first driver of the list, then his first car.</summary>
+        public static void LogIn()
+        {
+            var form = Active<frmUserSelection>();
+            var list = (SyteZa.Windows.Forms.CustomListBox)typeof(frmUserSelection).GetField("listBoxSelect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            MethodInfo tap = typeof(frmUserSelection).GetMethod("listBoxSelect_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (int step in new[] { 1, 2 })
+            {
+                Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
+                Ui(() => { list.SelectedIndex = 0; tap.Invoke(form, new object[] { list, null }); });
+            }
+            Until(() => App.Instance.IsUserAuthenticated && App.Instance.FormStack.ActiveForm is frmOrders, "logged in");
         }
 
         /// <summary>Waits for an open form of type T (such as a dialog) and returns it.</summary>

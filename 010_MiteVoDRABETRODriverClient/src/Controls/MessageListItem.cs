@@ -87,7 +87,7 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
                                   };
 
             WidthCorrection = PicMessage.Right + 5;
-            this.LabelMessageContent = new Label { Visible = true, Text = ItemText };
+            this.LabelMessageContent = new Label { Visible = true, Text = ItemText, Font = App.Instance.MessageFont };
 
             Controls.Add(PicMessage);
             Controls.Add(LabelMessageContent);

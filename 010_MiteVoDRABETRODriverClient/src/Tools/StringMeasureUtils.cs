@@ -9,12 +9,12 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
     public static class StringMeasureUtils
     {
         /// <summary>
-        /// Size of the text drawn in the default control font (that of the rows' labels) within
-        /// bounds.Width: word-wrapped, or on one line when singleLine is set.
+        /// Size of the text drawn in the font given (by default the default control font, that of
+        /// the rows' labels) within bounds.Width: word-wrapped, or on one line when singleLine is set.
         /// </summary>
-        public static Size GetStringSize(Graphics g, string text, Rectangle bounds, bool singleLine)
+        public static Size GetStringSize(Graphics g, string text, Rectangle bounds, bool singleLine, Font font = null)
         {
-            Font font = System.Windows.Forms.Control.DefaultFont;
+            font = font ?? System.Windows.Forms.Control.DefaultFont;
             {
                 if (string.IsNullOrEmpty(text))
                     return new Size(0, font.Height);

@@ -171,11 +171,12 @@ namespace SyteZa.DORLELIO.TCPCore
 
                 try
                 {
-                    // Nothing is read until bytes are waiting. Sleep(0) gives up the time slice,
-                    // so the loop spins without blocking in Receive.
+                    // Nothing is read until bytes are waiting. Poll waits up to 100 ms for them;
+                    // readable with nothing to read means the server closed the connection.
                     if (m_socketClient.Available == 0)
                     {
-                        Thread.Sleep(0);
+                        if (m_socketClient.Poll(100000, SelectMode.SelectRead) && m_socketClient.Available == 0)
+                            break;
                         continue;
                     }
 

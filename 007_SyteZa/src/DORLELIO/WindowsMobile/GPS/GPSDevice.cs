@@ -437,6 +437,7 @@ namespace DORLELIO.WindowsMobile.GPS
             finally
             {
                 Gps = null;
+                IsPositionValid = false;
                 AutoDiscover = false;
                 AutoDiscoverApplied = false;
                 IsConnecting = false;

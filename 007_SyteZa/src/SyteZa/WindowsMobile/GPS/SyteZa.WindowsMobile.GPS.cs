@@ -164,11 +164,14 @@ namespace DORLELIO.WindowsMobile.GPS
                 }
                 else
                 {
+                    // Closed first, as a failed read does, so the log file SetFile opened is free for the next device.
+                    this.Close();
                     base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsSerial);
                 }
             }
             catch (Exception exception)
             {
+                this.Close();
                 base.InvokeOnUsingGpsFailed(GpsConnectionType.GpsSerial);
                 base.InvokeOnGpsError(exception);
             }

@@ -1,0 +1,274 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using MiteVo.DRABETRO.DriverClient;
+using MiteVo.DRABETRO.DriverClient.Controls;
+using MiteVo.DRABETRO.DriverClient.Tools;
+using SyteZa.Windows.Forms;
+using Xunit;
+
+namespace DraroDor.Tests
+{
+    /// <summary>Jobs J2-J7: connect, network settings, log in, log in by hand, register and recover, change user.</summary>
+    public class Jobs11Tests
+    {
+        private static T Get<T>(object form, string field)
+        {
+            return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>Runs the action on the program's thread without waiting for it, as it may show a message box.</summary>
+        private static void Post(Action action)
+        {
+            App.Instance.OrdersForm.BeginInvoke(action);
+        }
+
+        /// <summary>Taps a control of the form (its Click event).</summary>
+        private static void Tap(object form, string control)
+        {
+            Control c = Get<Control>(form, control);
+            Post(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty }));
+        }
+
+        private static void Type(object form, string textBox, string text)
+        {
+            TextBox box = Get<TextBox>(form, textBox);
+            Harness.Ui(() => box.Text = text);
+        }
+
+        /// <summary>Chooses a command of the form's menu; the menu must offer it.</summary>
+        private static void Choose(StackableForm form, MenuCommands command)
+        {
+            var items = Harness.Ui(() => ((System.Collections.Generic.IEnumerable<MenuButtonInfo>)typeof(StackableForm)
+                .GetMethod("GetMenuItems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null)).ToList());
+            Assert.Contains(items, i => i.Command == command);
+            Post(() => form.GetType().GetMethod("OnMenuItemSelected", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { command, null }));
+        }
+
+        /// <summary>Taps a row of the login screen's list once it shows data (row -1: the last one, "another ...").</summary>
+        private static void TapRow(frmUserSelection form, int step, int row)
+        {
+            var list = Get<CustomListBox>(form, "listBoxSelect");
+            Harness.Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
+            Harness.Ui(() =>
+            {
+                list.SelectedIndex = row < 0 ? list.Items.Count - 1 : row;
+                form.GetType().GetMethod("listBoxSelect_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { list, null });
+            });
+        }
+
+        private static string[] Rows(frmUserSelection form)
+        {
+            return Harness.Ui(() => Get<CustomListBox>(form, "listBoxSelect").Items.Cast<ListItem>().Select(i => i.Text).ToArray());
+        }
+
+        private static void LogIn(bool remember)
+        {
+            var login = Harness.Active<frmUserSelection>();
+            Harness.Ui(() => Get<CheckBox>(login, "checkBoxAutoLogin").Checked = remember);
+            TapRow(login, 1, 0);
+            TapRow(login, 2, 0);
+            // No GPS fix here and the group may work without it: the send-location screen comes up.
+            Harness.Active<frmSendLocationOnStart>();
+            Assert.True(App.Instance.IsUserAuthenticated);
+        }
+
+        private static string AutoLoginFile { get { return Path.Combine(Harness.DataPath, "AutoLogin.al"); } }
+
+        [Fact]
+        public void J2_MenuConnectShowsTheServerAndConnects()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Assert.False(App.Instance.IsServerConnected);
+                    Choose(App.Instance.OrdersForm, MenuCommands.GoToSettings);
+                    Choose(Harness.Active<frmSettingsInfo>(), MenuCommands.ConnectToServer);
+                    var info = Harness.Active<frmInfo>();
+                    Assert.Contains("127.0.0.1:" + server.Port, Harness.Ui(() => Get<Label>(info, "labelInfoText").Text));
+                    server.WaitFor("connected");
+                    var login = Harness.Active<frmUserSelection>();
+                    Harness.Until(() => Rows(login).Contains("Иванов Иван"), "the drivers of the device");
+                }, "ServerAutoConnect", "False");
+        }
+
+        [Fact]
+        public void J2_AfterADropTheClientReconnectsAndLogsInAgain()
+        {
+            int port;
+            using (var server = new StandInServer())
+            {
+                port = server.Port;
+                Harness.Run(server, () =>
+                {
+                    LogIn(false);
+                    server.Dispose();
+                    Harness.Until(() => !App.Instance.IsServerConnected, "the drop noticed");
+                    using (var again = new StandInServer(port))
+                    {
+                        again.WaitFor("connected");
+                        again.WaitFor("old Authentication(", ", 1, А123ВС77)");
+                        Harness.Until(() => App.Instance.IsServerConnected && App.Instance.IsUserAuthenticated, "logged in again");
+                    }
+                }, "ServerReconnectInterval", "1");
+            }
+        }
+
+        [Fact]
+        public void J3_NetworkSettingsChooseTheServerOfTheNextConnection()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Choose(App.Instance.OrdersForm, MenuCommands.GoToSettings);
+                    var hub = Harness.Active<frmSettingsInfo>();
+                    Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(hub, new object[] { Get<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                    var network = Harness.Active<frmNetworkPreferences>();
+                    Assert.Equal("", Harness.Ui(() => Get<TextBox>(network, "txtServerAddress").Text));
+                    Choose(network, MenuCommands.ConnectToServer);
+                    Assert.Contains(Strings.MsgIpAddressNotFound, Harness.MessageBox());
+                    Assert.False(server.Lines.Any(l => l.Contains("connected")));
+
+                    Assert.Same(network, Harness.Active<frmNetworkPreferences>());
+                    Type(network, "txtServerAddress", "127.0.0.1");
+                    Type(network, "txtServerPort", server.Port.ToString());
+                    Assert.Equal(server.Port, App.Instance.Settings.GetInt("ServerPortNumber"));
+                    Choose(network, MenuCommands.ConnectToServer);
+                    server.WaitFor("connected");
+                    Harness.Active<frmUserSelection>();
+                }, "ServerAutoConnect", "False", "ServerIpAddress", "");
+        }
+
+        [Fact]
+        public void J4_TheDriverPicksHimselfAndHisCarAndNextStartLogsInByItself()
+        {
+            using (var server = new StandInServer())
+            {
+                Harness.Run(server, () =>
+                {
+                    LogIn(true);
+                    server.WaitFor("old Authentication(", ", 1, А123ВС77)");
+                    Assert.Equal("Иванов Иван", App.Instance.UserLogin);
+                });
+                Assert.True(File.Exists(AutoLoginFile));
+                Harness.RunAgain(server, () =>
+                {
+                    Harness.Active<frmSendLocationOnStart>();
+                    Assert.True(App.Instance.IsUserAuthenticated);
+                    Assert.Equal(1, App.Instance.DriverId);
+                    Assert.Equal("А123ВС77", App.Instance.CarNumber);
+                });
+            }
+        }
+
+        [Fact]
+        public void J4_ARefusedLoginShowsItsReasonAndTheDriverList()
+        {
+            // A saved login of a driver the server does not have on this device.
+            Directory.CreateDirectory(Harness.DataPath);
+            AutoLoginHelper.Save(new AutoLoginInfo(3, "А123ВС77"));
+            using (var server = new StandInServer())
+                Harness.RunAgain(server, () =>
+                {
+                    Assert.Contains(Strings.MsgDbUserNotFound, Harness.MessageBox());
+                    var login = Harness.Active<frmUserSelection>();
+                    Harness.Until(() => Rows(login).Contains("Иванов Иван"), "the drivers of the device");
+                    Assert.False(App.Instance.IsUserAuthenticated);
+                });
+        }
+
+        [Fact]
+        public void J5_ADriverAndACarNotInTheListsAreEnteredByHand()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    var login = Harness.Active<frmUserSelection>();
+                    TapRow(login, 1, -1);
+                    var auth = Harness.Active<frmAuthentication>();
+                    Tap(auth, "buttonLogIn");
+                    Assert.Contains(Strings.MsgSpecifyLoginAndPassword, Harness.MessageBox());
+                    Type(auth, "txtLogin", "sidorov");
+                    Type(auth, "txtPassword", "0000");
+                    Tap(auth, "buttonLogIn");
+                    Assert.Contains(Strings.StrAuthenticationFailed, Harness.MessageBox());
+
+                    TapRow(login, 1, -1);
+                    auth = Harness.Active<frmAuthentication>();
+                    Type(auth, "txtLogin", "sidorov");
+                    Type(auth, "txtPassword", "3333");
+                    Tap(auth, "buttonLogIn");
+                    // Sidorov has no car: the number is asked at once.
+                    var car = Harness.Active<frmCarNumber>();
+                    Tap(car, "buttonOk");
+                    Assert.Contains(Strings.MsgSpecifyCarNumber, Harness.MessageBox());
+                    Assert.False(server.Lines.Any(l => l.Contains("AddCarToDriver")));
+                    Type(car, "txtCarNumber", "Е001КХ77");
+                    Tap(car, "buttonOk");
+                    server.WaitFor("old Authentication(", ", 3, Е001КХ77)");
+                    Harness.Active<frmSendLocationOnStart>();
+                    Assert.Equal("Сидоров Семён", App.Instance.UserLogin);
+                });
+        }
+
+        [Fact]
+        public void J6_RegisterByPhoneThenRecoverAPassword()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Harness.Active<frmUserSelection>();
+                    Choose(Harness.Active<frmUserSelection>(), MenuCommands.GoToSettings);
+                    var hub = Harness.Active<frmSettingsInfo>();
+                    Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                        .Invoke(hub, new object[] { Get<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                    Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
+                    var registration = Harness.Active<frmRegistration>();
+                    Tap(registration, "buttonRegister");
+                    Harness.MessageBox();
+                    Assert.False(server.Lines.Any(l => l.Contains("RegisterDriver")));
+                    Type(registration, "textBoxPhone", "+79995550000");
+                    Tap(registration, "buttonRegister");
+                    server.WaitFor("old RegisterDriver(+79995550000)");
+                    Assert.Contains(Strings.StrRegistrationOk, Harness.MessageBox());
+                    Harness.Until(() => registration.Enabled, "the registration screen back");
+
+                    Tap(registration, "lblGotoAuthenticationLink");
+                    TapRow(Harness.Active<frmUserSelection>(), 1, -1);
+                    Tap(Harness.Active<frmAuthentication>(), "lblRecoverPasswordLink");
+                    var recovery = Harness.Active<FrmRecoveryPassword>();
+                    Type(recovery, "txtDriverName", "ivanov");
+                    Tap(recovery, "btnRecover");
+                    server.WaitFor("old SendRecoveryDriverPassword(ivanov)");
+                    Assert.Contains(Strings.StrOk, Harness.MessageBox());
+                });
+        }
+
+        [Fact]
+        public void J7_ChangeUserThenRemoveTheDriverFromTheDevice()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    LogIn(true);
+                    Choose(App.Instance.OrdersForm, MenuCommands.ChangeUser);
+                    Assert.Contains(Strings.MsgChangeUserQuery, Harness.MessageBox(DialogResult.Yes));
+                    var login = Harness.Active<frmUserSelection>();
+                    Assert.False(App.Instance.IsUserAuthenticated);
+                    Harness.Until(() => Rows(login).Contains("Иванов Иван"), "the drivers of the device");
+
+                    LogIn(true);
+                    Assert.True(File.Exists(AutoLoginFile));
+                    Choose(App.Instance.OrdersForm, MenuCommands.RemoveDriverFromDevice);
+                    server.WaitFor("old SendRemoveDriverFromDevice(");
+                    login = Harness.Active<frmUserSelection>();
+                    Harness.Until(() => Rows(login).Contains("Петров Пётр") && !Rows(login).Contains("Иванов Иван"), "the driver gone from the list");
+                    Assert.False(File.Exists(AutoLoginFile));
+                });
+        }
+    }
+}
