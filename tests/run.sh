@@ -19,7 +19,7 @@ for t in $tests; do
     if [ $# -gt 0 ]; then want=no; for a in "$@"; do [[ $t == $a || $t == $a.* ]] && want=yes; done; [ $want = yes ] || continue; fi
     # A run that hangs (Mono's Windows Forms now and then leaves a message loop waiting at exit) is tried once more.
     for try in 1 2; do
-        out=$(timeout 120 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
+        out=$(timeout 90 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
         grep -qE 'Total: [0-9]+' <<< "$out" && break
         echo "hung: $t (try $try)"
     done

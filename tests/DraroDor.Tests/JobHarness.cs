@@ -65,6 +65,7 @@ namespace DraroDor.Tests
         public static string DataPath { get { return Path.Combine(Path.GetDirectoryName(typeof(App).Assembly.Location), "Data"); } }
 
         private static bool s_keepData;
+        private static readonly HashSet<Form> s_answered = new HashSet<Form>();
 
         /// <summary>Runs the program again as Run does, keeping the files the last run left in its Data folder (such as the saved login).</summary>
         public static void RunAgain(StandInServer server, Action script, params string[] settings)
@@ -203,7 +204,9 @@ namespace DraroDor.Tests
         public static string MessageBox(DialogResult answer = DialogResult.OK)
         {
             Form box = null;
-            Until(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)) != null, "message box");
+            // A box already answered may still be open for a moment: it is not taken again.
+            Until(() => (box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible && !s_answered.Contains(f))) != null, "message box");
+            s_answered.Add(box);
             FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             string shown = Ui(() => box.Text + ": " + (text != null ? text.GetValue(box) : ""));
             Ui(() => { box.DialogResult = answer; box.Close(); });
