@@ -461,8 +461,12 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 bar = new StatusBar(this) { Dock = DockStyle.Bottom };
                 form.Controls.Add(bar);
-                // Behind the form's own controls, so Back buttons drawn in the strip stay on top.
-                bar.SendToBack();
+                // Behind the form's own controls, so Back buttons drawn in the strip stay on top. The orders
+                // screen keeps the strip's room free under a background panel of its own, so there it is in front.
+                if (form == m_ordersForm)
+                    bar.BringToFront();
+                else
+                    bar.SendToBack();
             }
             bar.Height = StatusBarHeight;
             bar.Invalidate();
@@ -536,6 +540,14 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 m_app = app;
                 SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
+            }
+
+            /// <summary>
+            /// The strip stays shown: the orders screen hides all its controls when it changes its page.
+            /// </summary>
+            protected override void SetVisibleCore(bool value)
+            {
+                base.SetVisibleCore(true);
             }
 
             private string[] Items

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -55,7 +56,7 @@ namespace DraroDor.Tests
                 Application.Idle -= idle;
                 frmOrders orders = App.Instance.OrdersForm;
                 shownInLoop = orders.Visible && App.Instance.FormStack.ActiveForm == orders;
-                Control bar = orders.Controls[orders.Controls.Count - 1];
+                Control bar = orders.Controls.Cast<Control>().Single(c => c.GetType().Name == "StatusBar");
                 statusBar = bar.Dock == DockStyle.Bottom && bar.Height == App.Instance.StatusBarHeight;
                 // A second copy of the program finds the first one's mutex and ends at once.
                 var second = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "DraroDor.exe") + "\"") { UseShellExecute = false });

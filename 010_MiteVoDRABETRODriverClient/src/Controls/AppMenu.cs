@@ -42,6 +42,7 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
             WindowState = FormWindowState.Normal;
             FormBorderStyle = FormBorderStyle.None;
             ControlBox = false;
+            StartPosition = FormStartPosition.Manual;
             // The form starts as a one-pixel strip along the bottom of the screen and is only
             // sized to its rows by ShowMenu.
             Bounds = new Rectangle(0,Screen.PrimaryScreen.Bounds.Height - 1, Screen.PrimaryScreen.Bounds.Width, 1);
