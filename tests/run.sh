@@ -1,13 +1,11 @@
 #!/bin/bash
 # Builds the program and its tests, runs each test in a process of its own (the program's start, its message loop and
-# its single-instance lock are per process) with xunit's console runner under mono, in one Xvfb, and ends with the
+# its single-instance lock are per process) with xunit's console runner under mono, each in an Xvfb of its own (a
+# display that earlier programs used now and then left a later one's message loop waiting), and ends with the
 # line "N passed, N failed". Exit status is non-zero when a test fails. Arguments: test names (Class or Class.Method)
 # to run only those.
 cd "$(dirname "$0")/.."
-if [ -z "$DISPLAY" ] || [ -z "$IN_XVFB" ]; then
-    dotnet build tests/DraroDor.Tests/DraroDor.Tests.csproj -c Release -nologo -v q || exit 2
-    IN_XVFB=1 exec xvfb-run -a -s "-screen 0 480x640x24" bash "$0" "$@"
-fi
+dotnet build tests/DraroDor.Tests/DraroDor.Tests.csproj -c Release -nologo -v q || exit 2
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
 dll=tests/DraroDor.Tests/bin/Release/net48/DraroDor.Tests.dll
 export MONO_IOMAP=all
@@ -17,9 +15,9 @@ done)
 passed=0; failed=0; skipped=0
 for t in $tests; do
     if [ $# -gt 0 ]; then want=no; for a in "$@"; do [[ $t == $a || $t == $a.* ]] && want=yes; done; [ $want = yes ] || continue; fi
-    # A run that hangs (Mono's Windows Forms now and then leaves a message loop waiting at exit) is tried once more.
-    for try in 1 2; do
-        out=$(timeout 90 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
+    # A run that hangs (Mono's Windows Forms now and then leaves a message loop waiting at exit) is tried up to four times.
+    for try in 1 2 3 4; do
+        out=$(timeout 90 xvfb-run -a -s "-screen 0 480x640x24" mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
         grep -qE 'Total: [0-9]+' <<< "$out" && break
         echo "hung: $t (try $try)"
     done
