@@ -15,9 +15,9 @@ done)
 passed=0; failed=0; skipped=0
 for t in $tests; do
     if [ $# -gt 0 ]; then want=no; for a in "$@"; do [[ $t == $a || $t == $a.* ]] && want=yes; done; [ $want = yes ] || continue; fi
-    # A run that hangs (Mono's Windows Forms now and then leaves a message loop waiting at exit) is tried up to four times.
+    # A run that hangs is tried up to four times; mono writes its threads' stacks when it is stopped (SIGQUIT).
     for try in 1 2 3 4; do
-        out=$(timeout 90 xvfb-run -a -s "-screen 0 480x640x24" mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
+        out=$(timeout 100 xvfb-run -a -s "-screen 0 480x640x24" timeout -k 5 -s QUIT 85 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
         grep -qE 'Total: [0-9]+' <<< "$out" && break
         echo "hung: $t (try $try)"
     done
@@ -25,7 +25,7 @@ for t in $tests; do
     read -r total errors fails skips <<< "$(grep -oE '[0-9]+' <<< "$summary" | tr '\n' ' ')"
     if [ -z "$summary" ] || [ "${total:-0}" -eq 0 ] || [ $((errors + fails)) -gt 0 ]; then
         failed=$((failed + 1)); echo "FAIL $t"; echo "$out" | sed -n '/\[FAIL\]/,/Finished:/p' | head -40
-        [ -z "$summary" ] && echo "$out" | tail -20
+        [ -z "$summary" ] && echo "$out" | grep -E '^"|MiteVo|SyteZa|DraroDor' | head -40
     elif [ "${skips:-0}" -gt 0 ]; then skipped=$((skipped + 1)); echo "skip $t"
     else passed=$((passed + 1)); echo "ok   $t"; fi
 done

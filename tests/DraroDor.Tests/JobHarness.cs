@@ -102,21 +102,19 @@ namespace DraroDor.Tests
                 catch (Exception ex) { failure = ex; }
                 finally
                 {
-                    for (int i = 0; i < 50 && App.Instance != null && !App.Instance.OrdersForm.IsDisposed; i++)
+                    // Until the program's loop has ended (also after its own Exit): open dialogs are closed first, for an
+                    // exit inside a modal loop (such as a message box not shown yet) would end only that loop; then the
+                    // program is exited and its loop ended, again while a loop still runs.
+                    Control ui = quitter ?? (App.Instance != null ? App.Instance.OrdersForm : null);
+                    for (int i = 0; i < 50 && !ended && ui != null; i++)
                     {
                         var modals = Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList();
                         foreach (Form modal in modals)
                             try { modal.BeginInvoke((Action)modal.Close); } catch (InvalidOperationException) { }
-                        // Not inside a modal loop: the exit would end only that loop.
                         if (modals.Count == 0)
-                            try { App.Instance.OrdersForm.BeginInvoke((Action)(() => { App.Instance.Exit(true); QuitLoop(); })); } catch (InvalidOperationException) { }
+                            try { ui.BeginInvoke((Action)(() => { App.Instance.Exit(true); QuitLoop(ui); })); } catch (InvalidOperationException) { }
                         Thread.Sleep(200);
                     }
-                    // A program that ended itself (its own Exit) may still loop: its quit message went elsewhere (QuitLoop).
-                    for (int i = 0; i < 15 && !ended; i++)
-                        Thread.Sleep(200);
-                    if (!ended && quitter != null)
-                        try { quitter.BeginInvoke((Action)QuitLoop); } catch (InvalidOperationException) { }
                 }
             }) { IsBackground = true };
             thread.Start();
@@ -127,6 +125,9 @@ namespace DraroDor.Tests
             finally
             {
                 ended = true;
+                // Quit messages still on their way to it are dropped with its window.
+                if (quitter != null)
+                    quitter.Dispose();
                 // A taximeter left running would tick on into the next run (a program alone ends with its process).
                 try { App.Instance.OrdersForm.ViewTaximetr.StopTaximeter(false); } catch (Exception) { }
                 FieldInfo mutex = typeof(App).GetField("AppMutex", BindingFlags.NonPublic | BindingFlags.Static);
@@ -141,18 +142,16 @@ namespace DraroDor.Tests
         }
 
         /// <summary>
-        /// Ends the message loop of this thread. Mono's Application.Exit posts its quit message to the window of the
-        /// first thread that made a form in this process, which is not this run's thread when xunit runs it elsewhere.
+        /// Ends the innermost message loop of the window's thread. Mono's Application.Exit posts its quit message to the
+        /// window of the first thread that made a form in this process, which is not this run's thread when xunit runs
+        /// it elsewhere. The window must outlive the message: Mono drops a message whose window is gone.
         /// </summary>
-        private static void QuitLoop()
+        private static void QuitLoop(Control window)
         {
-            using (var window = new Control())
-            {
-                Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-                Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
-                xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static)
-                    .Invoke(null, new object[] { window.Handle, Enum.ToObject(msg, 0x12), IntPtr.Zero, IntPtr.Zero });
-            }
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)
+                .Invoke(null, new object[] { window.Handle, Enum.ToObject(msg, 0x12), IntPtr.Zero, IntPtr.Zero });
         }
 
         /// <summary>Waits until the condition holds (checked on the program's UI thread).</summary>
@@ -211,6 +210,44 @@ namespace DraroDor.Tests
             string shown = Ui(() => box.Text + ": " + (text != null ? text.GetValue(box) : ""));
             Ui(() => { box.DialogResult = answer; box.Close(); });
             return shown;
+        }
+    }
+
+    /// <summary>The program's own members as the tests reach them: fields and properties, and handlers run on its thread.</summary>
+    public static class Internals
+    {
+        public const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
+        /// <summary>A field or property of the object's type or of its base types.</summary>
+        public static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, Any);
+                if (f != null) return (T)f.GetValue(o);
+                PropertyInfo p = t.GetProperty(name, Any);
+                if (p != null) return (T)p.GetValue(o, null);
+            }
+            throw new MissingMemberException(name);
+        }
+
+        /// <summary>Calls a method of the object's type or of its base types on the program's thread; an event handler called with no arguments gets (the object, EventArgs.Empty).</summary>
+        public static object Call(object o, string method, params object[] args)
+        {
+            return Harness.Ui(() => Invoke(o, method, args));
+        }
+
+        /// <summary>Runs a method later on the program's thread: for those that end in a modal message box or form.</summary>
+        public static void Post(object o, string method, params object[] args)
+        {
+            App.Instance.OrdersForm.BeginInvoke((Action)(() => Invoke(o, method, args)));
+        }
+
+        private static object Invoke(object o, string method, object[] args)
+        {
+            MethodInfo m;
+            for (Type t = o.GetType(); (m = t.GetMethod(method, Any)) == null; t = t.BaseType) { }
+            return m.Invoke(o, args.Length == 0 && m.GetParameters().Length == 2 ? new[] { o, EventArgs.Empty } : args);
         }
     }
 }

@@ -8,17 +8,13 @@ using MiteVo.DRABETRO.DriverClient.Controls;
 using MiteVo.DRABETRO.DriverClient.Tools;
 using SyteZa.Windows.Forms;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
     /// <summary>Jobs J2-J7: connect, network settings, log in, log in by hand, register and recover, change user.</summary>
     public class Jobs11Tests
     {
-        private static T Get<T>(object form, string field)
-        {
-            return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         /// <summary>Runs the action on the program's thread without waiting for it, as it may show a message box.</summary>
         private static void Post(Action action)
         {
@@ -28,13 +24,13 @@ namespace DraroDor.Tests
         /// <summary>Taps a control of the form (its Click event).</summary>
         private static void Tap(object form, string control)
         {
-            Control c = Get<Control>(form, control);
+            Control c = Field<Control>(form, control);
             Post(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty }));
         }
 
         private static void Type(object form, string textBox, string text)
         {
-            TextBox box = Get<TextBox>(form, textBox);
+            TextBox box = Field<TextBox>(form, textBox);
             Harness.Ui(() => box.Text = text);
         }
 
@@ -51,7 +47,7 @@ namespace DraroDor.Tests
         /// <summary>Taps a row of the login screen's list once it shows data (row -1: the last one, "another ...").</summary>
         private static void TapRow(frmUserSelection form, int step, int row)
         {
-            var list = Get<CustomListBox>(form, "listBoxSelect");
+            var list = Field<CustomListBox>(form, "listBoxSelect");
             Harness.Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
             Harness.Ui(() =>
             {
@@ -62,13 +58,13 @@ namespace DraroDor.Tests
 
         private static string[] Rows(frmUserSelection form)
         {
-            return Harness.Ui(() => Get<CustomListBox>(form, "listBoxSelect").Items.Cast<ListItem>().Select(i => i.Text).ToArray());
+            return Harness.Ui(() => Field<CustomListBox>(form, "listBoxSelect").Items.Cast<ListItem>().Select(i => i.Text).ToArray());
         }
 
         private static void LogIn(bool remember)
         {
             var login = Harness.Active<frmUserSelection>();
-            Harness.Ui(() => Get<CheckBox>(login, "checkBoxAutoLogin").Checked = remember);
+            Harness.Ui(() => Field<CheckBox>(login, "checkBoxAutoLogin").Checked = remember);
             TapRow(login, 1, 0);
             TapRow(login, 2, 0);
             // No GPS fix here and the group may work without it: the send-location screen comes up.
@@ -88,7 +84,7 @@ namespace DraroDor.Tests
                     Choose(App.Instance.OrdersForm, MenuCommands.GoToSettings);
                     Choose(Harness.Active<frmSettingsInfo>(), MenuCommands.ConnectToServer);
                     var info = Harness.Active<frmInfo>();
-                    Assert.Contains("127.0.0.1:" + server.Port, Harness.Ui(() => Get<Label>(info, "labelInfoText").Text));
+                    Assert.Contains("127.0.0.1:" + server.Port, Harness.Ui(() => Field<Label>(info, "labelInfoText").Text));
                     server.WaitFor("connected");
                     var login = Harness.Active<frmUserSelection>();
                     Harness.Until(() => Rows(login).Contains("Иванов Иван"), "the drivers of the device");
@@ -126,9 +122,9 @@ namespace DraroDor.Tests
                     Choose(App.Instance.OrdersForm, MenuCommands.GoToSettings);
                     var hub = Harness.Active<frmSettingsInfo>();
                     Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(hub, new object[] { Get<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                        .Invoke(hub, new object[] { Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
                     var network = Harness.Active<frmNetworkPreferences>();
-                    Assert.Equal("", Harness.Ui(() => Get<TextBox>(network, "txtServerAddress").Text));
+                    Assert.Equal("", Harness.Ui(() => Field<TextBox>(network, "txtServerAddress").Text));
                     Choose(network, MenuCommands.ConnectToServer);
                     Assert.Contains(Strings.MsgIpAddressNotFound, Harness.MessageBox());
                     Assert.False(server.Lines.Any(l => l.Contains("connected")));
@@ -225,7 +221,7 @@ namespace DraroDor.Tests
                     Choose(Harness.Active<frmUserSelection>(), MenuCommands.GoToSettings);
                     var hub = Harness.Active<frmSettingsInfo>();
                     Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(hub, new object[] { Get<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                        .Invoke(hub, new object[] { Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
                     Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
                     var registration = Harness.Active<frmRegistration>();
                     Tap(registration, "buttonRegister");

@@ -7,6 +7,7 @@ using MiteVo.DRABETRO.DriverClient;
 using MiteVo.DRABETRO.DriverClient.Controls;
 using SyteZa.DORLELIO.Common;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
@@ -16,31 +17,6 @@ namespace DraroDor.Tests
     /// </summary>
     public class Jobs12aTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-        static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, Any);
-                if (f != null) return (T)f.GetValue(o);
-                PropertyInfo p = t.GetProperty(name, Any);
-                if (p != null) return (T)p.GetValue(o, null);
-            }
-            throw new MissingMemberException(name);
-        }
-
-        static object Call(object o, string method, params object[] args)
-        {
-            return Harness.Ui(() => o.GetType().GetMethod(method, Any).Invoke(o, args));
-        }
-
-        /// <summary>Runs a handler later on the UI thread: for those that end in a modal message box or form.</summary>
-        static void Post(object o, string method, params object[] args)
-        {
-            App.Instance.OrdersForm.BeginInvoke((Action)(() => o.GetType().GetMethod(method, Any).Invoke(o, args)));
-        }
-
         static frmOrders Orders { get { return App.Instance.OrdersForm; } }
 
         /// <summary>Chooses a command of the main window's menu; the menu must offer it.</summary>

@@ -8,6 +8,7 @@ using MiteVo.DRABETRO.DriverClient;
 using MiteVo.DRABETRO.DriverClient.Controls;
 using SyteZa.Windows.Forms;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
@@ -17,31 +18,6 @@ namespace DraroDor.Tests
     /// </summary>
     public class Jobs12bTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-        static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, Any);
-                if (f != null) return (T)f.GetValue(o);
-                PropertyInfo p = t.GetProperty(name, Any);
-                if (p != null) return (T)p.GetValue(o, null);
-            }
-            throw new MissingMemberException(name);
-        }
-
-        static object Call(object o, string method, params object[] args)
-        {
-            return Harness.Ui(() => o.GetType().GetMethod(method, Any).Invoke(o, args));
-        }
-
-        /// <summary>Runs a handler later on the UI thread: for those that end in a modal message box.</summary>
-        static void Post(object o, string method, params object[] args)
-        {
-            App.Instance.OrdersForm.BeginInvoke((Action)(() => o.GetType().GetMethod(method, Any).Invoke(o, args)));
-        }
-
         static frmOrders Orders { get { return Harness.Active<frmOrders>(); } }
 
         /// <summary>Logs in; with no GPS fix here the driver then sends the last location and comes to the orders.</summary>
@@ -117,7 +93,7 @@ namespace DraroDor.Tests
                 });
         }
 
-        [Fact(Skip = "Its program run hangs at exit now and then when run among the others (see the closing note); it passes alone")]
+        [Fact]
         public void J13PreferencesFiltersGoIntoTheRequests()
         {
             // A position set by hand in St Petersburg: the exchange's order is in Moscow, 630 km away.

@@ -9,33 +9,20 @@ using MiteVo.DRABETRO.DriverClient.Controls;
 using MiteVo.DRABETRO.DriverClient.Taximeter;
 using SyteZa.DORLELIO.Common;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
     /// <summary>Jobs J19-J21: location by hand and taxi stands, GPS, taximeter.</summary>
     public class Jobs13Tests
     {
-        private static T Get<T>(object form, string field)
-        {
-            Type type = form.GetType();
-            while (type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance) == null) type = type.BaseType;
-            return (T)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
-        /// <summary>Calls a form's own handler (a click, a menu command) on the program's thread.</summary>
-        private static void Call(object form, string method, params object[] args)
-        {
-            MethodInfo m = form.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-            Harness.Ui(() => m.Invoke(form, args.Length > 0 ? args : new object[] { form, EventArgs.Empty }));
-        }
-
         /// <summary>Taps row `row` of a list as a finger does (button down and up, which clicks).</summary>
         private static void TapRow(MultiLineListBox list, int row)
         {
             Harness.Until(() => list.Items.Count > row && ((MultilineListBoxItem)list.Items[row]).Tag != null, "row " + row + " of " + list.Name);
             Harness.Ui(() =>
             {
-                int y = Get<int[]>(list, "m_tops")[row] + 2;
+                int y = Field<int[]>(list, "m_tops")[row] + 2;
                 foreach (int msg in new[] { 0x0201, 0x0202 })
                     typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] {
                         Message.Create(list.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((y << 16) | 5)) });
@@ -45,10 +32,10 @@ namespace DraroDor.Tests
         /// <summary>Waits for a form's own file dialog (a field of it), then types the path and presses Open/Save.</summary>
         private static void PickFile(FileDialog dialog, string path)
         {
-            Harness.Until(() => { var f = Get<Form>(dialog, "form"); return f != null && f.Visible; }, "file dialog");
+            Harness.Until(() => { var f = Field<Form>(dialog, "form"); return f != null && f.Visible; }, "file dialog");
             Harness.Ui(() =>
             {
-                Get<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                Field<ComboBox>(dialog, "fileNameComboBox").Text = path;
                 typeof(FileDialog).GetMethod("OnClickOpenSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
             });
         }
@@ -88,14 +75,14 @@ namespace DraroDor.Tests
                     var position = Harness.Active<frmSendPosition>();
                     Harness.Ui(() =>
                     {
-                        Get<ComboBox>(position, "comboCity").SelectedIndex = 0;
-                        Get<TextBox>(position, "textStreet").Text = "Арбат";
-                        Get<TextBox>(position, "textHouseNumber").Text = "10";
+                        Field<ComboBox>(position, "comboCity").SelectedIndex = 0;
+                        Field<TextBox>(position, "textStreet").Text = "Арбат";
+                        Field<TextBox>(position, "textHouseNumber").Text = "10";
                     });
                     Call(position, "buttonSend_Click");
                     server.WaitFor("old InputAddressInfo(", "Москва, Арбат, 10");
                     var accept = Harness.Active<frmAcceptAddress>();
-                    TapRow(Get<MultiLineListBox>(accept, "AddressListBox"), 0);
+                    TapRow(Field<MultiLineListBox>(accept, "AddressListBox"), 0);
                     server.WaitFor("old SetGeoLocationData(55.752, 37.593,");
                     Harness.Active<frmOrders>();
 
@@ -104,7 +91,7 @@ namespace DraroDor.Tests
                     position = Harness.Active<frmSendPosition>();
                     Call(position, "picParking_Click");
                     server.WaitFor("old DriverParkings(");
-                    TapRow(Get<MultiLineListBox>(position, "listboxParkings"), 1);
+                    TapRow(Field<MultiLineListBox>(position, "listboxParkings"), 1);
                     server.WaitFor("old SetGeoLocationData(55.7767, 37.5821,");
                 }, "locCity", "Москва");
         }
@@ -117,7 +104,7 @@ namespace DraroDor.Tests
                 {
                     Harness.LogIn();
                     var start = Harness.Active<frmSendLocationOnStart>();
-                    Assert.True(Get<Control>(start, "btnSetLastLocation").Visible);
+                    Assert.True(Field<Control>(start, "btnSetLastLocation").Visible);
                     Call(start, "btnSetLastLocation_Click");
                     server.WaitFor("old SetGeoLocationData(55.7558, 37.6145,");
                     Harness.Active<frmOrders>();
@@ -126,7 +113,7 @@ namespace DraroDor.Tests
                     Call(App.Instance.OrdersForm, "OnMenuItemSelected", MenuCommands.GoToSetLocation, null);
                     var position = Harness.Active<frmSendPosition>();
                     Call(position, "picPostcode_Click");
-                    Harness.Ui(() => Get<TextBox>(position, "textPostcode").Text = "109012");
+                    Harness.Ui(() => Field<TextBox>(position, "textPostcode").Text = "109012");
                     Call(position, "buttonSend_Click");
                     server.WaitFor("old InputAddressInfo(", ", 109012, ");
                     Assert.Contains("109012", Harness.MessageBox(DialogResult.Yes));
@@ -145,15 +132,15 @@ namespace DraroDor.Tests
                     Harness.LogIn();
                     Call(Harness.Active<frmSendLocationOnStart>(), "buttonGPSPreferences_Click");
                     var prefs = Harness.Active<frmGPSPreferences>();
-                    Harness.Ui(() => Get<CheckBox>(prefs, "chkLogSave").Checked = true);
+                    Harness.Ui(() => Field<CheckBox>(prefs, "chkLogSave").Checked = true);
                     Harness.Ui(() => prefs.BeginInvoke((Action)(() => Call(prefs, "chkLogSave_Click"))));
-                    PickFile(Get<SaveFileDialog>(prefs, "saveFileDialog"), log);
+                    PickFile(Field<SaveFileDialog>(prefs, "saveFileDialog"), log);
                     Harness.Until(() => App.Instance.GpsDevice.WriteLog && App.Instance.GpsDevice.LogFile == log, "log to record");
 
                     // No port is set: Start discovers the receiver on COM4 and keeps the port.
                     Call(prefs, "buttonGPSConnect_Click");
                     Harness.Until(() => App.Instance.Settings.GetString("GPSComPort") == "COM4", "port found", 40000);
-                    Harness.Until(() => Get<System.Collections.Generic.IDictionary<string, string>>(prefs, "m_nameValues")[Strings.StrLatitude].StartsWith("55.75"), "live data");
+                    Harness.Until(() => Field<System.Collections.Generic.IDictionary<string, string>>(prefs, "m_nameValues")[Strings.StrLatitude].StartsWith("55.75"), "live data");
                     server.WaitFor("old SetGPSStatus(GPS_READY)");
                     server.WaitFor("old SetGeoLocationData(55.75");
                     int sent = server.Lines.Count(l => l.Contains("old SetGeoLocationData("));
@@ -167,9 +154,9 @@ namespace DraroDor.Tests
                     Assert.Contains("$GPRMC,", File.ReadAllText(log));
 
                     // Replay the recorded log.
-                    Harness.Ui(() => Get<CheckBox>(prefs, "chkLogLoad").Checked = true);
+                    Harness.Ui(() => Field<CheckBox>(prefs, "chkLogLoad").Checked = true);
                     Harness.Ui(() => prefs.BeginInvoke((Action)(() => Call(prefs, "chkLogLoad_Click"))));
-                    PickFile(Get<OpenFileDialog>(prefs, "openFileDialog"), log);
+                    PickFile(Field<OpenFileDialog>(prefs, "openFileDialog"), log);
                     Harness.Until(() => App.Instance.GpsDevice.ReadLog && !App.Instance.GpsDevice.WriteLog, "log to replay");
                     Call(prefs, "buttonGPSConnect_Click");
                     Harness.Until(() => App.Instance.IsGpsConnected, "replaying");
@@ -201,7 +188,7 @@ namespace DraroDor.Tests
                     server.WaitFor("old SendGetTaximeterTariff(");
                     server.WaitFor("old SendGetTaximeterSpecialServices(");
                     var presenter = App.Instance.OrdersForm.ViewTaximetr;
-                    Harness.Until(() => presenter.SpecialServices != null && Get<object>(presenter, "m_taximeter") != null, "tariff and services");
+                    Harness.Until(() => presenter.SpecialServices != null && Field<object>(presenter, "m_taximeter") != null, "tariff and services");
 
                     PickStatus(ClientStatus.WaitingClient, false);
                     PickStatus(ClientStatus.InWayToClient, true);
@@ -209,28 +196,28 @@ namespace DraroDor.Tests
                     // The view follows the window: horizontal when it is wider than tall.
                     Form view = Screen.PrimaryScreen.Bounds.Width > Screen.PrimaryScreen.Bounds.Height
                         ? (Form)Harness.Active<frmHorizontalViewTaximetr>() : Harness.Active<frmVerticalViewTaximetr>();
-                    var total = Get<Label>(view, "lblTotalCost");
+                    var total = Field<Label>(view, "lblTotalCost");
                     Harness.Until(() => decimal.Parse(total.Text) >= 100, "minimal fare shown");
-                    Harness.Until(() => decimal.Parse(Get<Label>(view, "lblDistanceTraveledKm").Text) > 0, "distance from GPS");
+                    Harness.Until(() => decimal.Parse(Field<Label>(view, "lblDistanceTraveledKm").Text) > 0, "distance from GPS");
 
                     // A special service (Багаж, 50) adds to the fare when its window closes.
                     Call(view, "OnMenuItemSelected", MenuCommands.ShowSpecialServices, null);
                     var services = Harness.Open<frmSpecialServices>();
                     decimal before = Harness.Ui(() => presenter.TotalCost);
-                    var baggage = Get<Panel>(services, "panel1").Controls[0];
+                    var baggage = Field<Panel>(services, "panel1").Controls[0];
                     Harness.Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(baggage, new object[] { EventArgs.Empty }));
                     Harness.Ui(services.Close);
                     Harness.Until(() => presenter.TotalCost >= before + 50, "service added");
 
                     Call(view, "OnMenuItemSelected", MenuCommands.ShowTravelInfo, null);
-                    Assert.NotEqual(string.Empty, Get<TextBox>(Harness.Open<TaximeterWorkHistory>(), "textBox1").Text);
+                    Assert.NotEqual(string.Empty, Field<TextBox>(Harness.Open<TaximeterWorkHistory>(), "textBox1").Text);
 
                     // Free finishes the order: the meter shows OK, OK opens the fare, which goes to the server.
                     PickStatus(ClientStatus.Free, true);
-                    Harness.Until(() => Get<Control>(view, "buttonOK").Visible, "OK button");
+                    Harness.Until(() => Field<Control>(view, "buttonOK").Visible, "OK button");
                     Call(view, "ButtonOkClick");
                     var cost = Harness.Active<frmOrderCost>();
-                    string fare = Harness.Ui(() => Get<TextBox>(cost, "txtCost").Text);
+                    string fare = Harness.Ui(() => Field<TextBox>(cost, "txtCost").Text);
                     Call(cost, "btnSendOrderCost_Click");
                     server.WaitFor("CompleteOrder(orderId=101, cost=" + fare + ",");
                 },
@@ -258,7 +245,7 @@ namespace DraroDor.Tests
                     Button transfer = null;
                     Harness.Until(() => (transfer = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<Button>()).FirstOrDefault(b => b.Text == "Трансфер" && b.Visible)) != null, "town or transfer");
                     Harness.Ui(transfer.PerformClick);
-                    var points = Get<ListBox>(Harness.Open<frmSelectTransferPoint>(), "listBoxPoints");
+                    var points = Field<ListBox>(Harness.Open<frmSelectTransferPoint>(), "listBoxPoints");
                     Harness.Ui(() => points.SelectedIndex = 0);
                     server.WaitFor("old SendGetTaximeterSpecialTravel(1, [55.7585,37.613; 55.9726,37.4146])");
                     Harness.Until(() => App.Instance.OrdersForm.ViewTaximetr.TotalCost >= 1500, "special travel fare");

@@ -10,6 +10,7 @@ using MiteVo.DRABETRO.DriverClient.Controls;
 using Mitevo.Common.Diagnostics;
 using SyteZa.Windows.Forms;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
@@ -19,29 +20,6 @@ namespace DraroDor.Tests
     /// </summary>
     public class Jobs14aTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-        static T Field<T>(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, Any);
-                if (f != null) return (T)f.GetValue(o);
-            }
-            throw new MissingMemberException(name);
-        }
-
-        static object Call(object o, string method, params object[] args)
-        {
-            return Harness.Ui(() => o.GetType().GetMethod(method, Any).Invoke(o, args));
-        }
-
-        /// <summary>Runs a handler later on the UI thread: for those that end in a modal message box.</summary>
-        static void Post(object o, string method, params object[] args)
-        {
-            App.Instance.OrdersForm.BeginInvoke((Action)(() => o.GetType().GetMethod(method, Any).Invoke(o, args)));
-        }
-
         static void Set(Action a) { Harness.Ui(a); }
 
         /// <summary>Answers the message box, and waits until its modal loop is over.</summary>

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using MiteVo.DRABETRO.DriverClient;
 using MiteVo.DRABETRO.DriverClient.Controls;
 using Xunit;
+using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
@@ -15,22 +16,12 @@ namespace DraroDor.Tests
     /// </summary>
     public class Jobs14bTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-
-        static T Field<T>(object form, string name) { return (T)form.GetType().GetField(name, Any).GetValue(form); }
-
-        /// <summary>Runs a handler of the form on its thread without waiting (it may show a message box).</summary>
-        static void Call(object form, string method, params object[] args)
-        {
-            App.Instance.OrdersForm.BeginInvoke((Action)(() => form.GetType().GetMethod(method, Any).Invoke(form, args)));
-        }
-
         /// <summary>Menu Settings of the main window, then the settings hub's button.</summary>
         static T OpenSettings<T>(string button) where T : Form
         {
-            Call(Harness.Active<frmOrders>(), "OnMenuItemSelected", MenuCommands.GoToSettings, null);
+            Post(Harness.Active<frmOrders>(), "OnMenuItemSelected", MenuCommands.GoToSettings, null);
             var hub = Harness.Active<frmSettingsInfo>();
-            Call(hub, "OnButtonClick", Field<Control>(hub, button), EventArgs.Empty);
+            Post(hub, "OnButtonClick", Field<Control>(hub, button), EventArgs.Empty);
             return Harness.Active<T>();
         }
 
@@ -51,7 +42,7 @@ namespace DraroDor.Tests
                     Assert.False(Harness.Ui(() => save.Enabled));
                     Type(Field<TextBox>(form, "txtNickName"), "Ваня");
                     Assert.True(Harness.Ui(() => save.Enabled));
-                    Call(form, "btnSavePersonalSettings_Click", save, EventArgs.Empty);
+                    Post(form, "btnSavePersonalSettings_Click", save, EventArgs.Empty);
                     server.WaitFor("old SetPersonalInfo", "Ваня");
                     Harness.Until(() => !save.Enabled, "saved");
                     server.Send("show Driver");
@@ -67,14 +58,14 @@ namespace DraroDor.Tests
                 {
                     Harness.LogIn();
                     var settings = OpenSettings<frmPersonalSettings>("buttonPersonalInfo");
-                    Call(settings, "btnChangePassword_Click", null, EventArgs.Empty);
+                    Post(settings, "btnChangePassword_Click", null, EventArgs.Empty);
                     var form = Harness.Active<frmChangePassword>();
                     Action<string, string, string> change = (old, pass, confirm) =>
                     {
                         Type(Field<TextBox>(form, "txtOldPassword"), old);
                         Type(Field<TextBox>(form, "txtNewPassword"), pass);
                         Type(Field<TextBox>(form, "txtNewPasswordConfirm"), confirm);
-                        Call(form, "btnChangePassword_Click", null, EventArgs.Empty);
+                        Post(form, "btnChangePassword_Click", null, EventArgs.Empty);
                     };
                     change("", "5555", "5555");
                     Assert.Contains(Strings.StrInputCurrentPassword, Harness.MessageBox());
@@ -101,12 +92,12 @@ namespace DraroDor.Tests
                     var form = OpenSettings<frmUpdatePreferences>("buttonUpdatePreferences");
                     Assert.Equal("2.0.2.09", Harness.Ui(() => Field<Label>(form, "labelCurrentVersionValue").Text));
                     Assert.Equal("", Harness.Ui(() => Field<Label>(form, "labelUpdateInfoValue").Text));
-                    Call(form, "buttonCheckForUpdate_Click", null, EventArgs.Empty);
+                    Post(form, "buttonCheckForUpdate_Click", null, EventArgs.Empty);
                     server.WaitFor("old PostlinkLatestVersion");
                     var download = Field<Control>(form, "buttonDownloadUpdate");
                     Harness.Until(() => download.Enabled, "update found");
                     Assert.Equal("2.0.3.0", Harness.Ui(() => Field<Label>(form, "labelUpdateInfoValue").Text));
-                    Call(form, "buttonDownloadUpdate_Click", null, EventArgs.Empty);
+                    Post(form, "buttonDownloadUpdate_Click", null, EventArgs.Empty);
                     server.WaitFor("old AppFilesUpdate");
                     // No updater program here: the program's own message ends the job.
                     Assert.Contains(Strings.StrUpdaterNotFoundMsg, Harness.MessageBox());
@@ -126,7 +117,7 @@ namespace DraroDor.Tests
                 {
                     Harness.LogIn();
                     var form = OpenSettings<frmUpdatePreferences>("buttonUpdatePreferences");
-                    Call(form, "buttonCheckForUpdate_Click", null, EventArgs.Empty);
+                    Post(form, "buttonCheckForUpdate_Click", null, EventArgs.Empty);
                     var info = Field<Label>(form, "labelUpdateInfoValue");
                     Harness.Until(() => info.Text == Strings.StrUpdateNotAvailable, "no update");
                     Assert.False(Harness.Ui(() => Field<Control>(form, "buttonDownloadUpdate").Enabled));
@@ -172,10 +163,10 @@ namespace DraroDor.Tests
             Harness.Run(null, () =>
             {
                 var update = OpenSettings<frmUpdatePreferences>("buttonUpdatePreferences");
-                Call(Field<CheckBox>(update, "checkAutoCheckUpdates"), "OnClick", EventArgs.Empty);
-                Call(update, "OnMenuItemSelected", MenuCommands.GoToOrders, null);
+                Post(Field<CheckBox>(update, "checkAutoCheckUpdates"), "OnClick", EventArgs.Empty);
+                Post(update, "OnMenuItemSelected", MenuCommands.GoToOrders, null);
                 var orders = Harness.Active<frmOrders>();
-                Call(orders, "OnMenuItemSelected", MenuCommands.MinimizeApp, null);
+                Post(orders, "OnMenuItemSelected", MenuCommands.MinimizeApp, null);
                 Harness.Until(() => !orders.Visible, "hidden");
                 Harness.Ui(() => App.Instance.FormStack.Push(typeof(frmOrders).FullName, true));
                 orders.BeginInvoke((Action)(() => orders.CommitAction(1)));
