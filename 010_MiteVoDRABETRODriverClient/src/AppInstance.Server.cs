@@ -835,10 +835,12 @@ namespace MiteVo.DRABETRO.DriverClient
             voice = voice ?? new byte[0];
             decimal messageId = DateTime.Now.Ticks;
             m_queueSender.Add(DorlelioCommand.SendMessage, new object[] { recipientId, messageId, text ?? string.Empty, voice }, true);
-            string description = messageId.ToString();
+            // The list shows the recipient (Description), which also names the voice file; the id the
+            // server's delivery state comes back with is kept in Address.
+            string description = recipientName ?? string.Empty;
             if (voice.Length > 0)
                 SaveVoice(description, voice);
-            m_messages.Add(new MessageItem(recipientName ?? string.Empty, text, text, description, DateTime.Now,
+            m_messages.Add(new MessageItem(messageId.ToString(), text, text, description, DateTime.Now,
                                            voice.Length > 0 ? MessageType.Voice : MessageType.Text, false, correspondence, -1, 0, DriverId));
             if (!IsServerConnected)
                 ShowNotification(Strings.MsgSendMessageLater);

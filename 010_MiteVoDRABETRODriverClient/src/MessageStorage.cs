@@ -65,14 +65,14 @@ namespace MiteVo.DRABETRO.DriverClient
         }
 
         /// <summary>
-        /// The server's delivery state of an outgoing message (found by its id, kept in Description),
+        /// The server's delivery state of an outgoing message (found by its id, kept in Address),
         /// held in the message's Tag.
         /// </summary>
         public void SetStatus(string messageId, MessageStatus status)
         {
             MessageItem item;
             lock (m_messages)
-                item = m_messages.FirstOrDefault(m => !m.Incoming && m.Description == messageId);
+                item = m_messages.FirstOrDefault(m => !m.Incoming && m.Address == messageId);
             if (item == null)
                 return;
             item.Tag = (int)status;

@@ -186,7 +186,9 @@ namespace DraroDor.Tests
                     server.WaitFor("old SendMessage(1, ", "Еду");
                     Harness.Until(() => Rows<MessageListItem>("panelMessages").Length == 2, "message out listed");
                     var sent = Rows<MessageListItem>("panelMessages").Single(r => !r.Message.Incoming);
-                    Assert.Equal("Диспетчер Ольга", sent.Message.Address);
+                    Assert.Equal(Strings.StrFor + "Диспетчер Ольга: Еду", sent.ItemText);
+                    // The server's delivery state comes back for the message's id.
+                    Harness.Until(() => sent.Message.Tag == (int)SyteZa.DORLELIO.Common.MessageStatus.Received, "delivery state");
 
                     // Resend goes straight to the chosen recipient, without the keyboard.
                     // (The item asks for the lists, and so does the resend.)
