@@ -112,7 +112,7 @@ namespace DraroDor.Tests
                         foreach (Form modal in modals)
                             try { modal.BeginInvoke((Action)modal.Close); } catch (InvalidOperationException) { }
                         if (modals.Count == 0)
-                            try { ui.BeginInvoke((Action)(() => { App.Instance.Exit(true); QuitLoop(ui); })); } catch (InvalidOperationException) { }
+                            try { ui.BeginInvoke((Action)(() => { StopTaximeter(); App.Instance.Exit(true); QuitLoop(ui); })); } catch (InvalidOperationException) { }
                         Thread.Sleep(200);
                     }
                 }
@@ -128,8 +128,6 @@ namespace DraroDor.Tests
                 // Quit messages still on their way to it are dropped with its window.
                 if (quitter != null)
                     quitter.Dispose();
-                // A taximeter left running would tick on into the next run (a program alone ends with its process).
-                try { App.Instance.OrdersForm.ViewTaximetr.StopTaximeter(false); } catch (Exception) { }
                 FieldInfo mutex = typeof(App).GetField("AppMutex", BindingFlags.NonPublic | BindingFlags.Static);
                 CloseHandle((IntPtr)mutex.GetValue(null));
                 mutex.SetValue(null, IntPtr.Zero);
@@ -139,6 +137,16 @@ namespace DraroDor.Tests
                 throw new TimeoutException("the script did not end with the program");
             if (failure != null)
                 throw new Exception(failure.Message, failure);
+        }
+
+        /// <summary>
+        /// A taximeter left running would tick on into the next run (a program alone ends with its process). It is stopped
+        /// while the program's loop still runs: its refresh waits for the orders form's thread.
+        /// </summary>
+        private static void StopTaximeter()
+        {
+            if (!App.Instance.OrdersForm.IsDisposed)
+                try { App.Instance.OrdersForm.ViewTaximetr.StopTaximeter(false); } catch (Exception) { }
         }
 
         /// <summary>
