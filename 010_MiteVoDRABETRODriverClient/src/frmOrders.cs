@@ -846,12 +846,7 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
-                // The offers checked on the exchange page are taken; they leave the page at once.
-                foreach (var offer in this.CheckedOffers)
-                {
-                    App.Instance.SendOrderConfirmation(offer.OrderId, OrderChoice.Confirmed);
-                    RemoveBourseOrder(offer.OrderId, ContainerOrderType.GeneralOrder);
-                }
+                AnswerCheckedOffers(OrderChoice.Confirmed);
             }
             catch (Exception ex)
             {
@@ -863,15 +858,23 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             try
             {
-                foreach (var offer in this.CheckedOffers)
-                {
-                    App.Instance.SendOrderConfirmation(offer.OrderId, OrderChoice.Refuse);
-                    RemoveBourseOrder(offer.OrderId, ContainerOrderType.GeneralOrder);
-                }
+                AnswerCheckedOffers(OrderChoice.Refuse);
             }
             catch (Exception ex)
             {
                 ApplicationLog.LogException(ex);
+            }
+        }
+
+        /// <summary>
+        /// The offers checked on the exchange page are taken or refused; they leave the page at once.
+        /// </summary>
+        private void AnswerCheckedOffers(OrderChoice choice)
+        {
+            foreach (var offer in this.CheckedOffers)
+            {
+                App.Instance.SendOrderConfirmation(offer.OrderId, choice);
+                RemoveBourseOrder(offer.OrderId, ContainerOrderType.GeneralOrder);
             }
         }
 
