@@ -189,14 +189,18 @@ namespace DraroDor.Tests
         public static void LogIn()
         {
             var form = Active<frmUserSelection>();
-            var list = (SyteZa.Windows.Forms.CustomListBox)typeof(frmUserSelection).GetField("listBoxSelect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-            MethodInfo tap = typeof(frmUserSelection).GetMethod("listBoxSelect_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (int step in new[] { 1, 2 })
-            {
-                Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
-                Ui(() => { list.SelectedIndex = 0; tap.Invoke(form, new object[] { list, null }); });
-            }
+            TapLoginRow(form, 1, 0);
+            TapLoginRow(form, 2, 0);
             Until(() => App.Instance.IsUserAuthenticated && App.Instance.FormStack.ActiveForm is frmOrders, "logged in");
+        }
+
+        /// <summary>Taps a row of the login screen's list once it shows data (row -1: the last one, "another ...").</summary>
+        public static void TapLoginRow(frmUserSelection form, int step, int row)
+        {
+            var list = Internals.Field<SyteZa.Windows.Forms.CustomListBox>(form, "listBoxSelect");
+            Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
+            Ui(() => list.SelectedIndex = row < 0 ? list.Items.Count - 1 : row);
+            Internals.Call(form, "listBoxSelect_MouseDown", list, null);
         }
 
         /// <summary>Waits for an open form of type T (such as a dialog) and returns it.</summary>

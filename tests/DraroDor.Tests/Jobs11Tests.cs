@@ -15,17 +15,10 @@ namespace DraroDor.Tests
     /// <summary>Jobs J2-J7: connect, network settings, log in, log in by hand, register and recover, change user.</summary>
     public class Jobs11Tests
     {
-        /// <summary>Runs the action on the program's thread without waiting for it, as it may show a message box.</summary>
-        private static void Post(Action action)
-        {
-            App.Instance.OrdersForm.BeginInvoke(action);
-        }
-
         /// <summary>Taps a control of the form (its Click event).</summary>
         private static void Tap(object form, string control)
         {
-            Control c = Field<Control>(form, control);
-            Post(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty }));
+            Post(Field<Control>(form, control), "OnClick", EventArgs.Empty);
         }
 
         private static void Type(object form, string textBox, string text)
@@ -37,23 +30,9 @@ namespace DraroDor.Tests
         /// <summary>Chooses a command of the form's menu; the menu must offer it.</summary>
         private static void Choose(StackableForm form, MenuCommands command)
         {
-            var items = Harness.Ui(() => ((System.Collections.Generic.IEnumerable<MenuButtonInfo>)typeof(StackableForm)
-                .GetMethod("GetMenuItems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null)).ToList());
+            var items = Harness.Ui(() => ((System.Collections.Generic.IEnumerable<MenuButtonInfo>)Call(form, "GetMenuItems")).ToList());
             Assert.Contains(items, i => i.Command == command);
-            Post(() => form.GetType().GetMethod("OnMenuItemSelected", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(form, new object[] { command, null }));
-        }
-
-        /// <summary>Taps a row of the login screen's list once it shows data (row -1: the last one, "another ...").</summary>
-        private static void TapRow(frmUserSelection form, int step, int row)
-        {
-            var list = Field<CustomListBox>(form, "listBoxSelect");
-            Harness.Until(() => form.Step == step && list.Items.Count > 1, "login step " + step);
-            Harness.Ui(() =>
-            {
-                list.SelectedIndex = row < 0 ? list.Items.Count - 1 : row;
-                form.GetType().GetMethod("listBoxSelect_MouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { list, null });
-            });
+            Post(form, "OnMenuItemSelected", command, null);
         }
 
         private static string[] Rows(frmUserSelection form)
@@ -65,8 +44,8 @@ namespace DraroDor.Tests
         {
             var login = Harness.Active<frmUserSelection>();
             Harness.Ui(() => Field<CheckBox>(login, "checkBoxAutoLogin").Checked = remember);
-            TapRow(login, 1, 0);
-            TapRow(login, 2, 0);
+            Harness.TapLoginRow(login, 1, 0);
+            Harness.TapLoginRow(login, 2, 0);
             // No GPS fix here and the group may work without it: the send-location screen comes up.
             Harness.Active<frmSendLocationOnStart>();
             Assert.True(App.Instance.IsUserAuthenticated);
@@ -121,8 +100,7 @@ namespace DraroDor.Tests
                 {
                     Choose(App.Instance.OrdersForm, MenuCommands.GoToSettings);
                     var hub = Harness.Active<frmSettingsInfo>();
-                    Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(hub, new object[] { Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                    Call(hub, "OnButtonClick", Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty);
                     var network = Harness.Active<frmNetworkPreferences>();
                     Assert.Equal("", Harness.Ui(() => Field<TextBox>(network, "txtServerAddress").Text));
                     Choose(network, MenuCommands.ConnectToServer);
@@ -184,7 +162,7 @@ namespace DraroDor.Tests
                 Harness.Run(server, () =>
                 {
                     var login = Harness.Active<frmUserSelection>();
-                    TapRow(login, 1, -1);
+                    Harness.TapLoginRow(login, 1, -1);
                     var auth = Harness.Active<frmAuthentication>();
                     Tap(auth, "buttonLogIn");
                     Assert.Contains(Strings.MsgSpecifyLoginAndPassword, Harness.MessageBox());
@@ -193,7 +171,7 @@ namespace DraroDor.Tests
                     Tap(auth, "buttonLogIn");
                     Assert.Contains(Strings.StrAuthenticationFailed, Harness.MessageBox());
 
-                    TapRow(login, 1, -1);
+                    Harness.TapLoginRow(login, 1, -1);
                     auth = Harness.Active<frmAuthentication>();
                     Type(auth, "txtLogin", "sidorov");
                     Type(auth, "txtPassword", "3333");
@@ -220,8 +198,7 @@ namespace DraroDor.Tests
                     Harness.Active<frmUserSelection>();
                     Choose(Harness.Active<frmUserSelection>(), MenuCommands.GoToSettings);
                     var hub = Harness.Active<frmSettingsInfo>();
-                    Harness.Ui(() => typeof(frmSettingsInfo).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(hub, new object[] { Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty }));
+                    Call(hub, "OnButtonClick", Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty);
                     Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
                     var registration = Harness.Active<frmRegistration>();
                     Tap(registration, "buttonRegister");
@@ -234,7 +211,7 @@ namespace DraroDor.Tests
                     Harness.Until(() => registration.Enabled, "the registration screen back");
 
                     Tap(registration, "lblGotoAuthenticationLink");
-                    TapRow(Harness.Active<frmUserSelection>(), 1, -1);
+                    Harness.TapLoginRow(Harness.Active<frmUserSelection>(), 1, -1);
                     Tap(Harness.Active<frmAuthentication>(), "lblRecoverPasswordLink");
                     var recovery = Harness.Active<FrmRecoveryPassword>();
                     Type(recovery, "txtDriverName", "ivanov");

@@ -35,7 +35,7 @@ namespace DraroDor.Tests
             var button = Harness.Ui(() => Field<List<MenuButtonInfo>>(menu, "buttons").FirstOrDefault(b => b.Text == text));
             Assert.True(button != null, "status menu without " + text);
             Harness.Ui(() => { button.Pressed = button.Selected = true; });
-            menu.BeginInvoke((Action)(() => menu.GetType().GetMethod("OnMouseUp", Any).Invoke(menu, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0) })));
+            Post(menu, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
         }
 
         static string StatusText { get { return Harness.Ui(() => Field<Control>(Orders, "buttonStatus").Text); } }

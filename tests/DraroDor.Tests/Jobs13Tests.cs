@@ -205,7 +205,7 @@ namespace DraroDor.Tests
                     var services = Harness.Open<frmSpecialServices>();
                     decimal before = Harness.Ui(() => presenter.TotalCost);
                     var baggage = Field<Panel>(services, "panel1").Controls[0];
-                    Harness.Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(baggage, new object[] { EventArgs.Empty }));
+                    Call(baggage, "OnClick", EventArgs.Empty);
                     Harness.Ui(services.Close);
                     Harness.Until(() => presenter.TotalCost >= before + 50, "service added");
 
