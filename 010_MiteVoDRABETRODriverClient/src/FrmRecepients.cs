@@ -68,6 +68,7 @@ namespace MiteVo.DRABETRO.DriverClient
 
             App.Instance.ActiveDispatchersReceived += ActiveDispatchersReceived;
             App.Instance.ActiveDriversReceived += ActiveDriversReceived;
+            App.Instance.OnLanguageChanged += () => Strings.Translate(this, "AppName");
         }
 
 

@@ -748,9 +748,9 @@ namespace MiteVo.DRABETRO.DriverClient
                             frmKb.InputAccepted += (sen, text, voice) =>
                             {
                                 this.Activate();
+                                frmKb.ClearEvents();
 
-                                // Input with blank text and no voice is ignored, and the keyboard
-                                // handlers stay attached.
+                                // Input with blank text and no voice (also a cancel) sends nothing.
                                 if (string.IsNullOrEmpty(text.Trim()) && voice == null)
                                 {
                                     return;
@@ -764,7 +764,6 @@ namespace MiteVo.DRABETRO.DriverClient
                                 }
                                 this.m_activeTextBox.Text = "";
 
-                                frmKb.ClearEvents();
                                 this.SIP.Enabled = false;
                             };
                         }

@@ -186,7 +186,7 @@ namespace DraroDor.Tests
                     server.WaitFor("old SendMessage(1, ", "Еду");
                     Harness.Until(() => Rows<MessageListItem>("panelMessages").Length == 2, "message out listed");
                     var sent = Rows<MessageListItem>("panelMessages").Single(r => !r.Message.Incoming);
-                    Assert.Equal(Strings.StrFor + "Диспетчер Ольга: Еду", sent.ItemText);
+                    Assert.Equal("Для Диспетчер Ольга: Еду", sent.ItemText);
                     // The server's delivery state comes back for the message's id.
                     Harness.Until(() => sent.Message.Tag == (int)SyteZa.DORLELIO.Common.MessageStatus.Received, "delivery state");
 
@@ -202,6 +202,23 @@ namespace DraroDor.Tests
                     Call(Rows<MessageListItem>("panelMessages")[0], "OnMenuItemSelected", MenuCommands.ClearList, null);
                     Assert.Empty(Rows<MessageListItem>("panelMessages"));
                     Assert.Empty(App.Instance.Messages.Messages);
+                });
+        }
+
+        [Fact]
+        public void J14CancelledMessageIsNotSentWithTheNext()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    LogIn(server);
+                    Menu(MenuCommands.GoToMessages);
+                    Call(WriteMessage("Диспетчер Ольга"), "buttonCancel_Click", null, EventArgs.Empty);
+                    var keyboard = WriteMessage("Петров Пётр");
+                    Harness.Ui(() => Field<TextBox>(keyboard, "textBoxInput").Text = "Еду");
+                    Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
+                    server.WaitFor("old SendMessage(2, ", "Еду");
+                    Assert.DoesNotContain(server.Lines, l => l.Contains("old SendMessage(1, "));
                 });
         }
 

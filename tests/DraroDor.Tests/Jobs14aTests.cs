@@ -222,6 +222,18 @@ namespace DraroDor.Tests
             }, settings);
         }
 
+        [Fact]
+        public void J24RecipientsListFollowsTheLanguage()
+        {
+            Harness.Run(null, () =>
+            {
+                Set(() => Field<ComboBox>(Open<frmGeneralPreferences>("buttonGeneralPreferences"), "cmbUILanguage").SelectedIndex = 0);
+                Call(App.Instance.OrdersForm, "buttonCreateMessage_Click", null, EventArgs.Empty);
+                var recipients = Harness.Open<FrmRecepients>();
+                Assert.Equal("Recipient:", Harness.Ui(() => Field<Control>(recipients, "labelRecepientCaption").Text));
+            });
+        }
+
         private class ListLog : ILog
         {
             public readonly List<string> Lines = new List<string>();
