@@ -321,6 +321,7 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 DriverId = autoLogin.DriverId;
                 CarNumber = autoLogin.CarNumber;
+                UserLogin = autoLogin.UserLogin;
                 SendAuthentication();
             }
             else

@@ -245,6 +245,9 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             listBoxSelect.Items.Clear();
             listBoxSelect.Invalidate();
+            // A closed login screen leaves the form stack (the next login is a new one) and its answers.
+            App.Instance.DriverIdReceived -= DriverIdReceived;
+            App.Instance.CarIdReceived -= CarIdReceived;
             // Resets to the driver step. A driver chosen earlier is redrawn from cache, otherwise
             // the list is requested again.
             Step = 1;
@@ -386,14 +389,13 @@ namespace MiteVo.DRABETRO.DriverClient
             else
             {
                 // Cleared before Step = 2 so that OnNextStep does not overwrite the DriverId and
-                // UserLogin just set with an entry from the drivers list.
+                // UserLogin just set with an entry from the drivers list, and fetches the cars.
                 m_selectedDriver = -1;
+                m_selectedCar = -1;
                 App.Instance.DriverId = driverId;
                 App.Instance.UserLogin = driverName;
                 labelUserNames.Text = Strings.StrCarNumbers;
                 Step = 2;
-                ClearList();
-                App.Instance.GetCars();
             }
         }
 
@@ -472,7 +474,7 @@ namespace MiteVo.DRABETRO.DriverClient
                                 // An unchecked box removes any saved auto-login rather than
                                 // keeping the old one.
                                 if (checkBoxAutoLogin.Checked)
-                                    AutoLoginHelper.Save(new AutoLoginInfo(App.Instance.DriverId, App.Instance.CarNumber));
+                                    AutoLoginHelper.Save(new AutoLoginInfo(App.Instance.DriverId, App.Instance.CarNumber, App.Instance.UserLogin));
                                 else
                                     AutoLoginHelper.Clear();
                             }

@@ -51,6 +51,16 @@ namespace DraroDor.Tests
             Assert.True(App.Instance.IsUserAuthenticated);
         }
 
+        /// <summary>Logs in as a driver not in the list: "another driver", then his login and password.</summary>
+        private static void LogInByPassword(frmUserSelection login, string name, string password)
+        {
+            Harness.TapLoginRow(login, 1, -1);
+            var auth = Harness.Active<frmAuthentication>();
+            Type(auth, "txtLogin", name);
+            Type(auth, "txtPassword", password);
+            Tap(auth, "buttonLogIn");
+        }
+
         private static string AutoLoginFile { get { return Path.Combine(Harness.DataPath, "AutoLogin.al"); } }
 
         [Fact]
@@ -144,7 +154,7 @@ namespace DraroDor.Tests
         {
             // A saved login of a driver the server does not have on this device.
             Directory.CreateDirectory(Harness.DataPath);
-            AutoLoginHelper.Save(new AutoLoginInfo(3, "А123ВС77"));
+            AutoLoginHelper.Save(new AutoLoginInfo(3, "А123ВС77", "Сидоров Семён"));
             using (var server = new StandInServer())
                 Harness.RunAgain(server, () =>
                 {
@@ -171,11 +181,7 @@ namespace DraroDor.Tests
                     Tap(auth, "buttonLogIn");
                     Assert.Contains(Strings.StrAuthenticationFailed, Harness.MessageBox());
 
-                    Harness.TapLoginRow(login, 1, -1);
-                    auth = Harness.Active<frmAuthentication>();
-                    Type(auth, "txtLogin", "sidorov");
-                    Type(auth, "txtPassword", "3333");
-                    Tap(auth, "buttonLogIn");
+                    LogInByPassword(login, "sidorov", "3333");
                     // Sidorov has no car: the number is asked at once.
                     var car = Harness.Active<frmCarNumber>();
                     Tap(car, "buttonOk");
@@ -186,6 +192,20 @@ namespace DraroDor.Tests
                     server.WaitFor("old Authentication(", ", 3, Е001КХ77)");
                     Harness.Active<frmSendLocationOnStart>();
                     Assert.Equal("Сидоров Семён", App.Instance.UserLogin);
+                });
+        }
+
+        [Fact]
+        public void J5_AListedDriverLoggedInByPasswordPicksOneOfHisCars()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    var login = Harness.Active<frmUserSelection>();
+                    LogInByPassword(login, "ivanov", "1111");
+                    Harness.TapLoginRow(login, 2, 0);
+                    server.WaitFor("old Authentication(", ", 1, А123ВС77)");
+                    Harness.Active<frmSendLocationOnStart>();
                 });
         }
 
@@ -241,6 +261,26 @@ namespace DraroDor.Tests
                     login = Harness.Active<frmUserSelection>();
                     Harness.Until(() => Rows(login).Contains("Петров Пётр") && !Rows(login).Contains("Иванов Иван"), "the driver gone from the list");
                     Assert.False(File.Exists(AutoLoginFile));
+                });
+        }
+
+        [Fact]
+        public void J7_AfterAChangeOfUserACarEnteredByHandAuthenticatesOnce()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    LogIn(false);
+                    Choose(App.Instance.OrdersForm, MenuCommands.ChangeUser);
+                    Harness.MessageBox(DialogResult.Yes);
+                    var login = Harness.Active<frmUserSelection>();
+                    Harness.TapLoginRow(login, 1, 0);
+                    Harness.TapLoginRow(login, 2, -1);
+                    var car = Harness.Active<frmCarNumber>();
+                    Type(car, "txtCarNumber", "Е001КХ77");
+                    Tap(car, "buttonOk");
+                    Harness.Active<frmSendLocationOnStart>();
+                    Assert.Single(server.Lines, l => l.Contains("old Authentication(") && l.Contains("Е001КХ77"));
                 });
         }
     }

@@ -339,5 +339,26 @@ namespace DraroDor.Tests
                     Harness.Until(() => info.IsDisposed || !info.Visible, "info closed");
                 });
         }
+
+        [Fact]
+        public void J18ARememberedLoginShowsTheDriversName()
+        {
+            using (var server = new StandInServer())
+            {
+                Harness.Run(server, () =>
+                {
+                    var remember = Field<CheckBox>(Harness.Active<frmUserSelection>(), "checkBoxAutoLogin");
+                    Harness.Ui(() => remember.Checked = true);
+                    Harness.LogIn();
+                });
+                Harness.RunAgain(server, () =>
+                {
+                    Call(Harness.Active<frmSendLocationOnStart>(), "btnSetLastLocation_Click", null, EventArgs.Empty);
+                    Call(Orders, "picInfoLeft_Click", null, EventArgs.Empty);
+                    var name = Field<Label>(Harness.Open<frmCurrentUserInfo>(), "labelDriverName");
+                    Assert.Equal("Иванов Иван", Harness.Ui(() => name.Text));
+                });
+            }
+        }
     }
 }

@@ -7,8 +7,8 @@ using Mitevo.Common.TinyBinaryFormatter;
 namespace MiteVo.DRABETRO.DriverClient.Tools
 {
     /// <summary>
-    /// Driver and car remembered for automatic sign-in. Both properties are set only through the
-    /// constructor.
+    /// Driver (id and name) and car remembered for automatic sign-in. The properties are set only
+    /// through the constructor.
     /// </summary>
     public class AutoLoginInfo
     {
@@ -16,14 +16,17 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
 
         public string CarNumber { get; private set; }
 
+        public string UserLogin { get; private set; }
+
         public AutoLoginInfo()
         {
         }
 
-        public AutoLoginInfo(int driverId, string carNumber)
+        public AutoLoginInfo(int driverId, string carNumber, string userLogin)
         {
             DriverId = driverId;
             CarNumber = carNumber;
+            UserLogin = userLogin;
         }
     }
 
