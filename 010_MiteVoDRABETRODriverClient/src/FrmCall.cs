@@ -99,6 +99,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Menu = this.mainMenu;
             this.Name = "FrmCall";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "FrmCall";
             this.Click += new System.EventHandler(this.FrmCall_Click);
             this.ResumeLayout(false);

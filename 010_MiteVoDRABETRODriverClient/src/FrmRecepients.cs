@@ -324,6 +324,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.Controls.Add(this.labelRecepientCaption);
             this.FormBorderStyle = FormBorderStyle.None;
             this.Name = "FrmRecepients";
+            this.StartPosition = FormStartPosition.Manual;
             this.Text = "FrmRecepients";
             this.ResumeLayout(false);
         }

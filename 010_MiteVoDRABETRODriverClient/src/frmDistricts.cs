@@ -71,6 +71,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MinimizeBox = false;
             this.Name = "frmDistricts";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "frmDistricts";
             this.ResumeLayout(false);
 

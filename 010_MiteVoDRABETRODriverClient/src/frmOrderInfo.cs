@@ -127,6 +127,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.MinimizeBox = false;
             this.Name = "frmOrderInfo";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "frmOrderInfo";
             this.Click += new System.EventHandler(this.frmOrderInfo_Click);
             this.ResumeLayout(false);

@@ -175,6 +175,9 @@ namespace MiteVo.DRABETRO.DriverClient
 		    App.Instance.ClientStatusChanged += this.OnClientStatusChanged;
 		    App.Instance.Messages.OnMessagesChanged += OnMessageStorageChanged;
             this.Activated += this.frmOrdersAndMessages_Activated;
+            // Mono activates a window only through a window manager that names the active one, so
+            // showing the form runs the handler too.
+            this.VisibleChanged += this.frmOrdersAndMessages_Activated;
 			//}
 
 			this.userInfo = null;
@@ -324,6 +327,8 @@ namespace MiteVo.DRABETRO.DriverClient
 
         private void frmOrdersAndMessages_Activated(object sender, System.EventArgs e)
         {
+            if (!this.Visible)
+                return;
             this.TopMost = false;
             // The on-screen keyboard is turned off whenever the form is activated.
             this.SIP.Enabled = false;

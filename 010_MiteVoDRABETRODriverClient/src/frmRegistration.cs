@@ -28,6 +28,9 @@ namespace MiteVo.DRABETRO.DriverClient
 		public frmRegistration()
 		{
 			InitializeComponent();
+			// The scroll panel holds none of the controls: shown, it only covered the screen and,
+			// anchored under the soft-key strip, grew past it and scrolled the form.
+			panelScroll.Visible = false;
 			Strings.Translate(this, "AppName");
 		}
 

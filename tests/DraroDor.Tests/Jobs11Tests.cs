@@ -71,6 +71,16 @@ namespace DraroDor.Tests
         }
 
         [Fact]
+        public void J2_BeforeAnyLoginTheMainWindowShowsItsOrdersPage()
+        {
+            Harness.Run(null, () =>
+            {
+                var orders = Harness.Active<frmOrders>();
+                Assert.False(Harness.Ui(() => Field<Control>(orders, "buttonCreateMessage").Visible));
+            });
+        }
+
+        [Fact]
         public void J2_AfterADropTheClientReconnectsAndLogsInAgain()
         {
             int port;
@@ -218,6 +228,21 @@ namespace DraroDor.Tests
                     Tap(recovery, "btnRecover");
                     server.WaitFor("old SendRecoveryDriverPassword(ivanov)");
                     Assert.Contains(Strings.StrOk, Harness.MessageBox());
+                });
+        }
+
+        [Fact]
+        public void J6_TheRegistrationScreenFitsTheScreenWithoutScrolling()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Choose(Harness.Active<frmUserSelection>(), MenuCommands.GoToSettings);
+                    var hub = Harness.Active<frmSettingsInfo>();
+                    Call(hub, "OnButtonClick", Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty);
+                    Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
+                    var registration = Harness.Active<frmRegistration>();
+                    Assert.False(Harness.Ui(() => registration.HorizontalScroll.Visible || registration.VerticalScroll.Visible));
                 });
         }
 

@@ -339,5 +339,34 @@ namespace DraroDor.Tests
                     Harness.Until(() => info.IsDisposed || !info.Visible, "info closed");
                 });
         }
+
+        /// <summary>Waits for a pop-up of the main window; it stands where the main window put it: centred, its top at this y.</summary>
+        static void Placed<T>(int top) where T : Form
+        {
+            var form = Harness.Open<T>();
+            Assert.Equal(new System.Drawing.Point((App.Instance.OrdersForm.Width - form.Width) / 2, top), Harness.Ui(() => form.Location));
+        }
+
+        [Fact]
+        public void J8J11J14J16PopUpsOpenWhereTheMainWindowPlacesThem()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    LogIn(server);
+                    var orders = App.Instance.OrdersForm;
+                    int top = Harness.Ui(() => Field<Control>(orders, "picInfoLeft").Bottom + 5);
+                    OrderListItem row = null;
+                    Harness.Until(() => (row = Rows<OrderListItem>("panelOrders").FirstOrDefault(r => r.OrderId == 101)) != null, "order 101");
+                    Call(row, "InvokeOnItemDoubleClick");
+                    Placed<frmOrderInfo>(top);
+                    App.Instance.ReadyToWork();
+                    Placed<frmDistricts>(top);
+                    Call(orders, "buttonCreateMessage_Click", null, EventArgs.Empty);
+                    Placed<FrmRecepients>(top);
+                    Call(row, "OnMenuItemSelected", MenuCommands.CallToCustomer, null);
+                    Placed<FrmCall>((orders.Height - Harness.Open<FrmCall>().Height) / 2);
+                });
+        }
     }
 }

@@ -164,6 +164,24 @@ namespace DraroDor.Tests
                 }, "GPSSendInterval", "2");
             File.Delete(log);
         }
+
+        [Fact]
+        public void J20_StartShowsStopOnTheButtonOnceTheReceiverRuns()
+        {
+            using (var receiver = new Receiver())
+                Harness.Run(null, () =>
+                {
+                    Call(App.Instance.OrdersForm, "OnMenuItemSelected", MenuCommands.GoToSettings, null);
+                    var hub = Harness.Active<frmSettingsInfo>();
+                    Call(hub, "OnButtonClick", Field<Control>(hub, "buttonGPSPreferences"), EventArgs.Empty);
+                    var prefs = Harness.Active<frmGPSPreferences>();
+                    var button = Field<Control>(prefs, "buttonGPSConnect");
+                    string drawn = null;
+                    Harness.Ui(() => button.Invalidated += (s, e) => drawn = button.Text);
+                    Call(prefs, "buttonGPSConnect_Click");
+                    Harness.Until(() => drawn == Strings.StrStop, "Stop drawn");
+                }, "GPSComPort", "COM4", "GPSBaudRate", "4800");
+        }
     
         /// <summary>Picks a status in the status menu as the driver does, answering its question with Yes.</summary>
         private static void PickStatus(ClientStatus status, bool asks)

@@ -202,7 +202,7 @@ namespace DraroDor.Tests
                     Assert.Same(hub, Harness.Active<frmSettingsInfo>());
                     Assert.Equal("YellowGrey", App.Instance.ColorTheme.Name);
                     Assert.Equal(App.Instance.ColorTheme.GetControlColor("FormBackColor"), Harness.Ui(() => hub.BackColor));
-                    // The list is made again (when the main window comes up on the device, or when a message comes).
+                    // The list is made again (when the main window comes up, or when a message comes).
                     Call(hub, "OnMenuItemSelected", MenuCommands.GoToMessages, null);
                     server.Send("msg Жду у входа");
                     Harness.Until(() => MessageFontSizes() == "14 14", "messages in the large font");
