@@ -173,6 +173,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 socket.OnSocketEvent += command => OnSocketEvent(socket, command);
                 socket.OnSocketException += ex => ApplicationLog.LogUserError("{0}", ex.Message);
                 socket.OnSend += (send, current, total) => Post(() => m_statistics.BytesSent += send);
+                socket.OnReceive += (receive, current, total) => Post(() => m_statistics.BytesReceived += receive);
                 m_clientSocket = socket;
                 ServerProxy.Instance.InitializeProxy(socket);
                 socket.ConnectToServer();
@@ -450,12 +451,12 @@ namespace MiteVo.DRABETRO.DriverClient
                 CheckForUpdate();
             CheckOrders();
             FillBourseOrders();
+            Post(() => m_statistics.ClientStatus = ClientStatus.Authentificated);
             if (relogin)
                 return;
             m_offerLocationOnStart = true;
             Post(() =>
             {
-                m_statistics.ClientStatus = ClientStatus.Authentificated;
                 // The login screen closes, which takes it back to its first step for the next login.
                 StackableForm login = m_formStack.Get(typeof(frmUserSelection).FullName);
                 if (login != null && login.Visible)
@@ -531,7 +532,6 @@ namespace MiteVo.DRABETRO.DriverClient
             m_clientStatus = status;
             Post(() =>
             {
-                m_statistics.ClientStatus = status;
                 if (ClientStatusChanged != null)
                     ClientStatusChanged(status);
             });
@@ -987,8 +987,6 @@ namespace MiteVo.DRABETRO.DriverClient
         /// </summary>
         public void OnSocketCommand(ReceiveCommand cmd)
         {
-            long size = cmd.CommandSize; // read now: the readers below close the command's stream
-            Post(() => m_statistics.BytesReceived += size);
             if (cmd.CommandNumber > 0 && cmd.Command != DorlelioCommand.CommandConfirmation)
                 m_queueSender.Add(DorlelioCommand.CommandReceived, new object[] { cmd.CommandNumber }, false);
             try

@@ -424,6 +424,8 @@ namespace MiteVo.DRABETRO.DriverClient
 			txtGridEditor.Top = dgrPhones.GetCellBounds(cell.RowNumber, cell.ColumnNumber).Top;
 			txtGridEditor.Tag = cell;
 			txtGridEditor.Visible = true;
+			txtGridEditor.BringToFront();
+			txtGridEditor.Focus();
 
 			cmbPhoneTypes.Visible = false;
 		}
@@ -455,6 +457,9 @@ namespace MiteVo.DRABETRO.DriverClient
 
 			tableSttyle.GridColumnStyles.Add(phoneNnumber);
 			tableSttyle.GridColumnStyles.Add(phoneType);
+			// A grid that edits a cell in a text box of its own (Mono's) hands the number to the
+			// form's editor when that box takes the focus.
+			phoneNnumber.TextBox.GotFocus += dgrPhones_GotFocus;
 
 			dgrPhones.TableStyles.Add(tableSttyle);
 		}
@@ -750,18 +755,16 @@ namespace MiteVo.DRABETRO.DriverClient
 		}
 
 		/// <summary>
-		/// Personal info is requested only once. The form stays disabled until
-		/// OnPersonalInfoReceived or OnCarsReceived re-enables it.
+		/// Personal info is requested each time the page is shown, so that it is the current
+		/// driver's. The form stays disabled until OnPersonalInfoReceived or OnCarsReceived
+		/// re-enables it.
 		/// </summary>
 		private void tabControlForm_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			if (tabControlForm.SelectedIndex == 0)
 			{
-				if (m_employee == null)
-				{
-					DisableWhileLoad(true);
-					App.Instance.GetPersonalInfo();
-				}
+				DisableWhileLoad(true);
+				App.Instance.GetPersonalInfo();
 			}
 		}
 

@@ -185,11 +185,11 @@ namespace DraroDor.Tests
             return form;
         }
 
-        /// <summary>Logs in on the login screen as a driver does: taps the first driver of the list, then his first car.</summary>
-        public static void LogIn()
+        /// <summary>Logs in on the login screen as a driver does: taps a driver of the list (the first one), then his first car.</summary>
+        public static void LogIn(int driver = 0)
         {
             var form = Active<frmUserSelection>();
-            TapLoginRow(form, 1, 0);
+            TapLoginRow(form, 1, driver);
             TapLoginRow(form, 2, 0);
             Until(() => App.Instance.IsUserAuthenticated && App.Instance.FormStack.ActiveForm is frmOrders, "logged in");
         }

@@ -87,6 +87,7 @@ namespace DraroDor.Tests
                         again.WaitFor("connected");
                         again.WaitFor("old Authentication(", ", 1, А123ВС77)");
                         Harness.Until(() => App.Instance.IsServerConnected && App.Instance.IsUserAuthenticated, "logged in again");
+                        Assert.Equal(SyteZa.DORLELIO.Common.ClientStatus.Authentificated, Harness.Ui(() => App.Instance.Statistics.ClientStatus));
                     }
                 }, "ServerReconnectInterval", "1");
             }

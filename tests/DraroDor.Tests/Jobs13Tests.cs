@@ -89,6 +89,10 @@ namespace DraroDor.Tests
                     // A taxi stand from the server's list, through the menu's Set location.
                     Call(App.Instance.OrdersForm, "OnMenuItemSelected", MenuCommands.GoToSetLocation, null);
                     position = Harness.Active<frmSendPosition>();
+                    // The address sent was saved: a street typed offers it again.
+                    var street = Field<TextBox>(position, "textStreet");
+                    var offers = Field<ListBox>(position, "listboxAutoComplete");
+                    Harness.Until(() => { street.Text = ""; street.Text = "арб"; return offers.Items.Count == 1 && ((SyteZa.MiteVo.Addresses.AddressInfo)offers.Items[0]).StreetName == "Арбат"; }, "the address offered again");
                     Call(position, "picParking_Click");
                     server.WaitFor("old DriverParkings(");
                     TapRow(Field<MultiLineListBox>(position, "listboxParkings"), 1);

@@ -51,6 +51,51 @@ namespace DraroDor.Tests
         }
 
         [Fact]
+        public void J29AfterAChangeOfDriverTheScreenLoadsTheNewDriversInfo()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Harness.LogIn();
+                    var form = OpenSettings<frmPersonalSettings>("buttonPersonalInfo");
+                    var login = Field<TextBox>(form, "txtLogin");
+                    Harness.Until(() => login.Text == "ivanov" && form.Enabled, "ivanov's info");
+                    Post(form, "OnMenuItemSelected", MenuCommands.GoToOrders, null);
+                    Post(Harness.Active<frmOrders>(), "OnMenuItemSelected", MenuCommands.ChangeUser, null);
+                    Harness.MessageBox(DialogResult.Yes);
+                    Harness.LogIn(1);
+                    Assert.Same(form, OpenSettings<frmPersonalSettings>("buttonPersonalInfo"));
+                    Harness.Until(() => login.Text == "petrov" && form.Enabled, "petrov's info");
+                });
+        }
+
+        [Fact]
+        public void J29APhoneNumberTypedIntoTheGridIsSaved()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Harness.LogIn();
+                    Call(Harness.Active<frmSendLocationOnStart>(), "btnSetLastLocation_Click", null, EventArgs.Empty);
+                    var form = OpenSettings<frmPersonalSettings>("buttonPersonalInfo");
+                    var grid = Field<DataGrid>(form, "dgrPhones");
+                    Harness.Until(() => grid.DataSource != null && form.Enabled, "phones");
+                    // A tap on the number, then keys, each to the control that has the focus.
+                    var cell = Harness.Ui(() => grid.GetCellBounds(0, 0));
+                    foreach (int msg in new[] { 0x0201, 0x0202 })
+                        Call(grid, "WndProc", Message.Create(grid.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((cell.Top + 2 << 16) | cell.Left + 2)));
+                    foreach (char key in "+79990001122")
+                        Call(form.ActiveControl, "WndProc", Message.Create(form.ActiveControl.Handle, 0x0102, (IntPtr)key, IntPtr.Zero));
+                    var save = Field<Control>(form, "btnSavePersonalSettings");
+                    Assert.True(Harness.Ui(() => save.Enabled));
+                    Post(form, "btnSavePersonalSettings_Click", save, EventArgs.Empty);
+                    server.WaitFor("old SetPersonalInfo");
+                    server.Send("show Driver");
+                    server.WaitFor("Phones=\"+79990001122:MobileWork\"");
+                });
+        }
+
+        [Fact]
         public void J29ChangePasswordRefusesWrongOldPassword()
         {
             using (var server = new StandInServer())
@@ -136,6 +181,31 @@ namespace DraroDor.Tests
                     Harness.Until(() => text.Text.StartsWith(Strings.TxtStatisticFormat.Substring(0, 8)), "statistics");
                     Assert.True(App.Instance.Statistics.BytesReceived > 0 && App.Instance.Statistics.BytesSent > 0);
                     Assert.Contains(App.Instance.Statistics.ClientStatusTime(SyteZa.DORLELIO.Common.ClientStatus.Connecting).ToString(), Harness.Ui(() => text.Text));
+                });
+        }
+
+        [Fact]
+        public void J31TheFramesReceivedBeforeAnyOldCommandCount()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    var login = Harness.Active<frmUserSelection>();
+                    Harness.Until(() => Field<SyteZa.Windows.Forms.CustomListBox>(login, "listBoxSelect").Items.Count > 1, "the drivers");
+                    Assert.True(Harness.Ui(() => App.Instance.Statistics.BytesReceived) > 0);
+                });
+        }
+
+        [Fact]
+        public void J31TheDriversStatusLeavesTheConnectionStateBooked()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    Harness.LogIn();
+                    server.Send("status Busy");
+                    Harness.Until(() => App.Instance.ClientStatus == SyteZa.DORLELIO.Common.ClientStatus.Busy, "busy");
+                    Assert.Equal(SyteZa.DORLELIO.Common.ClientStatus.Authentificated, Harness.Ui(() => App.Instance.Statistics.ClientStatus));
                 });
         }
 

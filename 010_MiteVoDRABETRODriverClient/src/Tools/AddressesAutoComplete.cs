@@ -229,6 +229,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
                 }
 
                 var keys = (string[])state;
+                Directory.CreateDirectory(App.Instance.DataPath + @"\Temp");
                 // Opened for appending, so existing lines stay. Only snapshot keys missing from
                 // the file are written, which keeps each address once on disk.
                 sw = new StreamWriter(this.Path, true);

@@ -182,7 +182,7 @@ namespace SyteZa.DORLELIO.TCPCore
 
                     int commandLength = GetCommandLength(m_socketClient);
                     byte[] totalCommand = GetCommandData(m_socketClient, commandLength);
-
+                    OnReceive?.Invoke(commandLength, commandLength, commandLength);
 
                     OnRemoteCommand?.Invoke(totalCommand);
                 }
