@@ -158,7 +158,7 @@ namespace DraroDor.Tests
         }
 
         /// <summary>Writes a new message as the driver does: new message, a recipient, the keyboard.</summary>
-        static frmKeyBoard WriteMessage(string recipient)
+        internal static frmKeyBoard WriteMessage(string recipient)
         {
             SendTo(recipient, () => Call(Orders, "buttonCreateMessage_Click", null, EventArgs.Empty));
             return Harness.Active<frmKeyBoard>();

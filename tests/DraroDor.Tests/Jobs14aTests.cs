@@ -295,13 +295,7 @@ namespace DraroDor.Tests
 
                     // A new message: the keyboard's own keys, English in the ISO order.
                     Call(Hub(), "OnMenuItemSelected", MenuCommands.GoToMessages, null);
-                    Call(Harness.Active<frmOrders>(), "buttonCreateMessage_Click", null, EventArgs.Empty);
-                    var recipients = Harness.Open<FrmRecepients>();
-                    RecepientItem item = null;
-                    Harness.Until(() => (item = Field<Panel>(recipients, "pnlRecepients").Controls.OfType<RecepientItem>().FirstOrDefault()) != null, "recipient");
-                    Call(item, "OnCheckedPicBoxClick", null, EventArgs.Empty);
-                    Call(recipients, "btnSend_Click", null, EventArgs.Empty);
-                    var keyboard = Harness.Active<frmKeyBoard>();
+                    var keyboard = Jobs12bTests.WriteMessage("Диспетчер Ольга");
                     var keys = Field<KeyBoard>(keyboard, "inputPanel");
                     Assert.True(Harness.Ui(() => keys.Visible));
                     Assert.Equal(new[] { "q", "w", "e" }, Harness.Ui(() => keys.Symbols.Take(3).ToArray()));
