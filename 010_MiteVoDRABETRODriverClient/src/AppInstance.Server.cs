@@ -368,11 +368,6 @@ namespace MiteVo.DRABETRO.DriverClient
             });
         }
 
-        public void GetCars()
-        {
-            m_queueSender.Add(DorlelioCommand.GetCars, new object[] { DriverId }, false);
-        }
-
         /// <summary>
         /// Authenticates DriverId with CarNumber; the answer comes back as AnswerAuthentication.
         /// </summary>

@@ -602,15 +602,6 @@ namespace DispatchServer
                     }
                     break;
                 }
-                case DorlelioCommand.Cars:
-                {
-                    if (Read(c, c.GetCars(out var driverId), driverId))
-                    {
-                        var cars = Db.Cars(Db.Get("Driver", "Id", driverId)).ToArray();
-                        PushOld(sc => sc.SimpleAnswerCars(cars.Select(x => Db.Str(x, "CarID")).ToArray(), cars.Select(x => Db.Str(x, "CarNumber")).ToArray()));
-                    }
-                    break;
-                }
                 case DorlelioCommand.SendDelDriverCar:
                 {
                     // The body is one Int32 (the car id), which GetRemoveOrderParams reads.
