@@ -156,6 +156,8 @@ namespace DraroDor.Tests
                     Assert.True(App.Instance.IsUserAuthenticated);
                     Assert.Equal(1, App.Instance.DriverId);
                     Assert.Equal("А123ВС77", App.Instance.CarNumber);
+                    // The driver's name (shown in the current user's info) comes back with the login.
+                    Assert.Equal("Иванов Иван", App.Instance.UserLogin);
                 });
             }
         }
@@ -232,6 +234,8 @@ namespace DraroDor.Tests
                     Call(hub, "OnButtonClick", Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty);
                     Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
                     var registration = Harness.Active<frmRegistration>();
+                    // It fits the screen: nothing scrolls.
+                    Assert.False(Harness.Ui(() => registration.HorizontalScroll.Visible || registration.VerticalScroll.Visible));
                     Tap(registration, "buttonRegister");
                     Harness.MessageBox();
                     Assert.False(server.Lines.Any(l => l.Contains("RegisterDriver")));
@@ -249,21 +253,6 @@ namespace DraroDor.Tests
                     Tap(recovery, "btnRecover");
                     server.WaitFor("old SendRecoveryDriverPassword(ivanov)");
                     Assert.Contains(Strings.StrOk, Harness.MessageBox());
-                });
-        }
-
-        [Fact]
-        public void J6_TheRegistrationScreenFitsTheScreenWithoutScrolling()
-        {
-            using (var server = new StandInServer())
-                Harness.Run(server, () =>
-                {
-                    Choose(Harness.Active<frmUserSelection>(), MenuCommands.GoToSettings);
-                    var hub = Harness.Active<frmSettingsInfo>();
-                    Call(hub, "OnButtonClick", Field<Control>(hub, "buttonNetworkPreferences"), EventArgs.Empty);
-                    Choose(Harness.Active<frmNetworkPreferences>(), MenuCommands.GoToRegistration);
-                    var registration = Harness.Active<frmRegistration>();
-                    Assert.False(Harness.Ui(() => registration.HorizontalScroll.Visible || registration.VerticalScroll.Visible));
                 });
         }
 

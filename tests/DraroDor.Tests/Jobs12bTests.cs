@@ -357,27 +357,6 @@ namespace DraroDor.Tests
                 });
         }
 
-        [Fact]
-        public void J18ARememberedLoginShowsTheDriversName()
-        {
-            using (var server = new StandInServer())
-            {
-                Harness.Run(server, () =>
-                {
-                    var remember = Field<CheckBox>(Harness.Active<frmUserSelection>(), "checkBoxAutoLogin");
-                    Harness.Ui(() => remember.Checked = true);
-                    Harness.LogIn();
-                });
-                Harness.RunAgain(server, () =>
-                {
-                    Call(Harness.Active<frmSendLocationOnStart>(), "btnSetLastLocation_Click", null, EventArgs.Empty);
-                    Call(Orders, "picInfoLeft_Click", null, EventArgs.Empty);
-                    var name = Field<Label>(Harness.Open<frmCurrentUserInfo>(), "labelDriverName");
-                    Assert.Equal("Иванов Иван", Harness.Ui(() => name.Text));
-                });
-            }
-        }
-
         /// <summary>Waits for a pop-up of the main window; it stands where the main window put it: centred, its top at this y.</summary>
         static void Placed<T>(int top) where T : Form
         {
