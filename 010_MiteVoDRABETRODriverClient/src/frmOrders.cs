@@ -722,6 +722,8 @@ namespace MiteVo.DRABETRO.DriverClient
                 this.RecepientsForm.Location = this.PointToScreen(new Point(0, this.picInfoLeft.Bottom + 5));
                 this.RecepientsForm.Width = this.Width;
                 this.RecepientsForm.Height = this.panelOrders.Height + App.Instance.StatusBarHeight;
+                // A pop-up left without a selection keeps its handler: only this opening's one runs.
+                this.RecepientsForm.ClearEvent();
                 this.RecepientsForm.OnRecepientsSelected += (recepients, names) =>
                 {
                     // Clears the recipients form's handlers first, because a new one is attached
