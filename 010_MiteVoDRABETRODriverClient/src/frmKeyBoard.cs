@@ -293,7 +293,6 @@ namespace MiteVo.DRABETRO.DriverClient
 			this.inputPanel.Visible = false;
 			
 			this.FormBorderStyle = FormBorderStyle.FixedDialog;
-			this.textBoxInput.Click += new System.EventHandler(this.frmKeyBoard_Click);
 
 			this.CustomPaint = false;
 
@@ -559,6 +558,8 @@ namespace MiteVo.DRABETRO.DriverClient
 
 		public override void UpdateData()
 		{
+			// Called at each opening: what the driver types goes into the text box.
+			this.ActiveControl = textBoxInput;
 			labelRecordTimer.Text = "00:00";
 			// Recording can be started only when at least one audio device is present; the other
 			// voice buttons stay disabled until a recording exists.

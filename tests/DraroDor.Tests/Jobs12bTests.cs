@@ -190,10 +190,15 @@ namespace DraroDor.Tests
                     // The server's delivery state comes back for the message's id.
                     Harness.Until(() => sent.Message.Tag == (int)SyteZa.DORLELIO.Common.MessageStatus.Received, "delivery state");
 
-                    // Resend goes straight to the chosen recipient, without the keyboard.
-                    // (The item asks for the lists, and so does the resend.)
-                    SendTo("Петров Пётр", () => Call(sent, "OnMenuItemSelected", MenuCommands.ResendMessage, null), 4);
+                    // Resend goes straight to the chosen recipient, without the keyboard, also after a new message
+                    // left in the recipients list. (The item asks for the lists, and so does the resend.)
+                    SendTo("Петров Пётр", () =>
+                    {
+                        Call(Orders, "buttonCreateMessage_Click", null, EventArgs.Empty);
+                        Call(sent, "OnMenuItemSelected", MenuCommands.ResendMessage, null);
+                    }, 6);
                     server.WaitFor("old SendMessage(2, ", "Еду");
+                    Assert.False(Harness.Ui(() => App.Instance.FormStack.ActiveForm is frmKeyBoard));
                     Harness.Until(() => Rows<MessageListItem>("panelMessages").Length == 3, "resent listed");
 
                     Call(sent, "OnMenuItemSelected", MenuCommands.RemoveMessage, null);
@@ -219,6 +224,40 @@ namespace DraroDor.Tests
                     Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
                     server.WaitFor("old SendMessage(2, ", "Еду");
                     Assert.DoesNotContain(server.Lines, l => l.Contains("old SendMessage(1, "));
+                });
+        }
+
+        [Fact]
+        public void J14TheKeyboardTakesTypingAfterATapInItsBoxAndAtEachOpening()
+        {
+            using (var server = new StandInServer())
+                Harness.Run(server, () =>
+                {
+                    LogIn(server);
+                    Menu(MenuCommands.GoToMessages);
+                    var keyboard = WriteMessage("Диспетчер Ольга");
+                    var box = Field<TextBox>(keyboard, "textBoxInput");
+                    Action<Control> tap = c =>
+                    {
+                        foreach (int msg in new[] { 0x0201, 0x0202 })
+                            Call(c, "WndProc", Message.Create(c.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)(5 << 16 | 5)));
+                    };
+                    // Keys go to the control that has the focus; Accept sends.
+                    Action<string> type = text =>
+                    {
+                        foreach (char key in text)
+                            Call(keyboard.ActiveControl, "WndProc", Message.Create(keyboard.ActiveControl.Handle, 0x0102, (IntPtr)key, IntPtr.Zero));
+                    };
+                    tap(box);
+                    type("abc");
+                    // A tap beside the box moves the focus to Accept, till the next opening.
+                    tap(keyboard);
+                    Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
+                    server.WaitFor("old SendMessage(1, ", "abc");
+                    keyboard = WriteMessage("Петров Пётр");
+                    type("xyz");
+                    Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
+                    server.WaitFor("old SendMessage(2, ", "xyz");
                 });
         }
 
