@@ -138,6 +138,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			// dgrPhones
 			// 
 			this.dgrPhones.BackgroundColor = System.Drawing.Color.FromArgb(128, 128, 128);
+			this.dgrPhones.CaptionVisible = false;
 			this.dgrPhones.ColumnHeadersVisible = false;
 			this.dgrPhones.Location = new System.Drawing.Point(9, 150);
 			this.dgrPhones.Name = "dgrPhones";

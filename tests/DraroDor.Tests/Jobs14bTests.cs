@@ -82,6 +82,8 @@ namespace DraroDor.Tests
                     Harness.Until(() => grid.DataSource != null && form.Enabled, "phones");
                     // A tap on the number, then keys, each to the control that has the focus.
                     var cell = Harness.Ui(() => grid.GetCellBounds(0, 0));
+                    // The one phone's row shows whole, under no scroll bar of the grid.
+                    Assert.Null(Harness.Ui(() => grid.GetChildAtPoint(new System.Drawing.Point(cell.Left + 2, cell.Bottom - 2), GetChildAtPointSkip.Invisible)));
                     foreach (int msg in new[] { 0x0201, 0x0202 })
                         Call(grid, "WndProc", Message.Create(grid.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((cell.Top + 2 << 16) | cell.Left + 2)));
                     foreach (char key in "+79990001122")
