@@ -101,9 +101,9 @@ namespace MiteVo.DRABETRO.DriverClient
 
 				var currentLocationBounds = new Rectangle(this.labelLocationCaption.Right + border, this.labelBalanceValue.Bottom + border / 2, 2 * labelCaptionWidth / 3, this.labelBalanceValue.Height * 3);
 
-				// Height follows the measured text, so a long stored address wraps over several
-				// lines instead of being clipped.
-				currentLocationBounds.Height = StringMeasureUtils.GetStringSize(CreateGraphics(), this.labelCurrentLocation.Text, currentLocationBounds, false).Height;
+				// Height follows the text as the label draws it, in its own font and wrapped to its width:
+				// Mono draws no line that the label's height cuts, and a long stored address takes several.
+				currentLocationBounds.Height = (int)Math.Ceiling(CreateGraphics().MeasureString(this.labelCurrentLocation.Text, this.labelCurrentLocation.Font, currentLocationBounds.Width).Height);
 
 				labelCurrentLocation.Bounds = currentLocationBounds;
 

@@ -351,7 +351,10 @@ namespace DraroDor.Tests
                     Assert.Equal("Иванов Иван", Harness.Ui(() => Field<Label>(info, "labelDriverName").Text));
                     Assert.Equal("А123ВС77", Harness.Ui(() => Field<Label>(info, "labelCarNumber").Text));
                     // No GPS and no location set by hand.
-                    Assert.Equal(Strings.StrUndefined, Harness.Ui(() => Field<Label>(info, "labelCurrentLocation").Text));
+                    var location = Field<Label>(info, "labelCurrentLocation");
+                    Assert.Equal(Strings.StrUndefined, Harness.Ui(() => location.Text));
+                    // Mono draws no line that the label's height cuts: the label is at least a line of its own font tall.
+                    Assert.True(Harness.Ui(() => location.Height >= TextRenderer.MeasureText(location.Text, location.Font).Height), "location label shorter than its line");
                     Call(Orders, "picInfoLeft_Click", null, EventArgs.Empty);
                     Harness.Until(() => info.IsDisposed || !info.Visible, "info closed");
                 });
