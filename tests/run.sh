@@ -18,11 +18,12 @@ done)
 passed=0; failed=0; skipped=0
 for t in $tests; do
     if [ $# -gt 0 ]; then want=no; for a in "$@"; do [[ $t == $a || $t == $a.* ]] && want=yes; done; [ $want = yes ] || continue; fi
-    # A run that hangs is tried up to four times; mono writes its threads' stacks when it is stopped (SIGQUIT).
+    # A run that hangs, or whose program never came up (seen once in a full run), is tried up to four times; mono
+    # writes its threads' stacks when it is stopped (SIGQUIT).
     for try in 1 2 3 4; do
         out=$(timeout 100 xvfb-run -a -s "-screen 0 480x640x24" timeout -k 5 -s QUIT 85 mono "$runner" "$dll" -method "DraroDor.Tests.$t" -parallel none -noshadow 2>&1)
-        grep -qE 'Total: [0-9]+' <<< "$out" && break
-        echo "hung: $t (try $try)"
+        grep -qE 'Total: [0-9]+' <<< "$out" && ! grep -q 'waited in vain for start$' <<< "$out" && break
+        echo "hung or not started: $t (try $try)"
     done
     summary=$(grep -oE 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' <<< "$out" | tail -1)
     read -r total errors fails skips <<< "$(grep -oE '[0-9]+' <<< "$summary" | tr '\n' ' ')"
