@@ -23,13 +23,6 @@ namespace DraroDor.Tests
             }
         }
 
-        private static void Tap(Control c, int x, int y)
-        {
-            foreach (int msg in new[] { 0x0201, 0x0202 })   // WM_LBUTTONDOWN, WM_LBUTTONUP
-                typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] {
-                    Message.Create(c.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((y << 16) | x)) });
-        }
-
         [DllImport("coredll.dll")]
         private static extern int CloseHandle(IntPtr handle);
 
@@ -62,7 +55,7 @@ namespace DraroDor.Tests
                 var second = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "DraroDor.exe") + "\"") { UseShellExecute = false });
                 secondStart = second.WaitForExit(60000) ? second.ExitCode : -2;
                 // The right soft key of the status bar (Exit).
-                Tap(bar, bar.Width * 3 / 4, bar.Height / 2);
+                Internals.Tap(bar, bar.Width * 3 / 4, bar.Height / 2);
                 exitedByTap = orders.IsDisposed;
                 if (!exitedByTap)
                     App.Instance.Exit(true);

@@ -255,6 +255,20 @@ namespace DraroDor.Tests
             App.Instance.OrdersForm.BeginInvoke((Action)(() => Invoke(o, method, args)));
         }
 
+        /// <summary>Taps the control at (x, y) as a finger does: button down and up, each through its window procedure.</summary>
+        public static void Tap(Control c, int x, int y)
+        {
+            foreach (int msg in new[] { 0x0201, 0x0202 })   // WM_LBUTTONDOWN, WM_LBUTTONUP
+                Call(c, "WndProc", Message.Create(c.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((y << 16) | x)));
+        }
+
+        /// <summary>Types the text key by key (WM_CHAR), each key to the form's control that has the focus then.</summary>
+        public static void TypeKeys(ContainerControl form, string text)
+        {
+            foreach (char key in text)
+                Call(form.ActiveControl, "WndProc", Message.Create(form.ActiveControl.Handle, 0x0102, (IntPtr)key, IntPtr.Zero));
+        }
+
         private static object Invoke(object o, string method, object[] args)
         {
             MethodInfo m;

@@ -237,25 +237,14 @@ namespace DraroDor.Tests
                     Menu(MenuCommands.GoToMessages);
                     var keyboard = WriteMessage("Диспетчер Ольга");
                     var box = Field<TextBox>(keyboard, "textBoxInput");
-                    Action<Control> tap = c =>
-                    {
-                        foreach (int msg in new[] { 0x0201, 0x0202 })
-                            Call(c, "WndProc", Message.Create(c.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)(5 << 16 | 5)));
-                    };
-                    // Keys go to the control that has the focus; Accept sends.
-                    Action<string> type = text =>
-                    {
-                        foreach (char key in text)
-                            Call(keyboard.ActiveControl, "WndProc", Message.Create(keyboard.ActiveControl.Handle, 0x0102, (IntPtr)key, IntPtr.Zero));
-                    };
-                    tap(box);
-                    type("abc");
+                    Tap(box, 5, 5);
+                    TypeKeys(keyboard, "abc");
                     // A tap beside the box moves the focus to Accept, till the next opening.
-                    tap(keyboard);
+                    Tap(keyboard, 5, 5);
                     Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
                     server.WaitFor("old SendMessage(1, ", "abc");
                     keyboard = WriteMessage("Петров Пётр");
-                    type("xyz");
+                    TypeKeys(keyboard, "xyz");
                     Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
                     server.WaitFor("old SendMessage(2, ", "xyz");
                 });

@@ -20,13 +20,7 @@ namespace DraroDor.Tests
         private static void TapRow(MultiLineListBox list, int row)
         {
             Harness.Until(() => list.Items.Count > row && ((MultilineListBoxItem)list.Items[row]).Tag != null, "row " + row + " of " + list.Name);
-            Harness.Ui(() =>
-            {
-                int y = Field<int[]>(list, "m_tops")[row] + 2;
-                foreach (int msg in new[] { 0x0201, 0x0202 })
-                    typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] {
-                        Message.Create(list.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((y << 16) | 5)) });
-            });
+            Tap(list, 5, Harness.Ui(() => Field<int[]>(list, "m_tops")[row] + 2));
         }
 
         /// <summary>Waits for a form's own file dialog (a field of it), then types the path and presses Open/Save.</summary>

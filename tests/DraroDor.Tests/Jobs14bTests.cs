@@ -84,10 +84,8 @@ namespace DraroDor.Tests
                     var cell = Harness.Ui(() => grid.GetCellBounds(0, 0));
                     // The one phone's row shows whole, under no scroll bar of the grid.
                     Assert.Null(Harness.Ui(() => grid.GetChildAtPoint(new System.Drawing.Point(cell.Left + 2, cell.Bottom - 2), GetChildAtPointSkip.Invisible)));
-                    foreach (int msg in new[] { 0x0201, 0x0202 })
-                        Call(grid, "WndProc", Message.Create(grid.Handle, msg, (IntPtr)(msg == 0x0201 ? 1 : 0), (IntPtr)((cell.Top + 2 << 16) | cell.Left + 2)));
-                    foreach (char key in "+79990001122")
-                        Call(form.ActiveControl, "WndProc", Message.Create(form.ActiveControl.Handle, 0x0102, (IntPtr)key, IntPtr.Zero));
+                    Tap(grid, cell.Left + 2, cell.Top + 2);
+                    TypeKeys(form, "+79990001122");
                     var save = Field<Control>(form, "btnSavePersonalSettings");
                     Assert.True(Harness.Ui(() => save.Enabled));
                     Post(form, "btnSavePersonalSettings_Click", save, EventArgs.Empty);
