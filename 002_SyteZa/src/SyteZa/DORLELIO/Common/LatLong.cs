@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace SyteZa.DORLELIO.Common
 {
@@ -33,10 +34,9 @@ namespace SyteZa.DORLELIO.Common
 
             if (parts.Length != 2)
                 throw new ArgumentException("latLong must contain two values separated by ;");
-            // The current culture is used, so a decimal written with the other separator can parse
-            // wrongly or throw.
-            m_latitude = double.Parse(parts[0]);
-            m_longitude = double.Parse(parts[1]);
+            // The invariant culture is used, so decimals are read with a dot separator.
+            m_latitude = double.Parse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture);
+            m_longitude = double.Parse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         public LatLong(LatLong latLong)
