@@ -385,9 +385,8 @@ namespace SyteZa.MiteVo.Addresses
             {
                 if (!string.IsNullOrEmpty(builder.ToString()))
                     builder.Append(", ");
-                // AppendFormat treats braces in the text as format items, so a "{" or "}" in an
-                // address part makes it throw.
-                builder.AppendFormat(objectLocation);
+                // The text is appended as is, so braces in an address part are kept literally.
+                builder.Append(objectLocation);
             }
 
             // Only reached when both parts are empty, which needs an empty city; it never adds
@@ -700,22 +699,23 @@ namespace SyteZa.MiteVo.Addresses
         }
 
         /// <summary>
-        /// Hashes the stored case and spacing while Equals ignores case and calls Correct, so equal
-        /// addresses can hash apart. Throws if GeoPoint is null. The project's overflow checking
-        /// decides whether the multiply can throw.
+        /// Hashes a corrected copy with the same case rules as Equals, so equal addresses hash
+        /// alike. The project's overflow checking decides whether the multiply can throw.
         /// </summary>
         public override int GetHashCode()
         {
-            var result = Id;
-            result = (result * 397) ^ (CountryName != null ? CountryName.GetHashCode() : 0);
-            result = (result * 397) ^ (CityName != null ? CityName.GetHashCode() : 0);
-            result = (result * 397) ^ (LocalityName != null ? LocalityName.GetHashCode() : 0);
-            result = (result * 397) ^ (PostalCode != null ? PostalCode.GetHashCode() : 0);
-            result = (result * 397) ^ (StreetName != null ? StreetName.GetHashCode() : 0);
-            result = (result * 397) ^ (ObjectName != null ? ObjectName.GetHashCode() : 0);
-            result = (result * 397) ^ (HouseNumber != null ? HouseNumber.GetHashCode() : 0);
-            result = (result * 397) ^ (ApartmentNumber != null ? ApartmentNumber.GetHashCode() : 0);
-            result = (result * 397) ^ GeoPoint.GetHashCode();
+            var corrected = new AddressInfo(this);
+            corrected.Correct();
+            var result = corrected.Id;
+            result = (result * 397) ^ corrected.CountryName.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.CityName.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.LocalityName.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.PostalCode.GetHashCode();
+            result = (result * 397) ^ corrected.StreetName.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.ObjectName.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.HouseNumber.ToLower().GetHashCode();
+            result = (result * 397) ^ corrected.ApartmentNumber.ToLower().GetHashCode();
+            result = (result * 397) ^ (GeoPoint != null ? GeoPoint.GetHashCode() : corrected.GeoPoint.GetHashCode());
             return result;
         }
 
