@@ -97,6 +97,7 @@ namespace SyteZa.Windows.Forms
             EventHandler handler = ButtonClick;
             if (m_bButtonPressed && handler != null)
                 handler(this, e);
+            base.OnClick(e);
         }
 
         protected override void OnDrawItem(object sender, DrawItemEventArgs e)
