@@ -145,14 +145,14 @@ namespace SyteZa.Windows.Forms
 					Array.Copy(value, m_symbolsArray, value.Length);
 
 					// Labels are assigned across rows in order. Buttons past the symbol count are
-					// blanked unless they carry one of the four command labels, so those keys
-					// survive a switch between sets.
+					// blanked unless they carry a command key's label ("123" or "ABC" on the switch
+					// key), so those keys survive a switch between sets.
 					int index = 0;
 					foreach(ButtonRow row in m_rowsArray)
 						foreach(KeyButton btn in row.Buttons)
 						{
 							if (index < m_symbolsArray.Length) btn.Text = m_symbolsArray[index];
-							else if (btn.Text != "__" && btn.Text != "123" && btn.Text != "<-" && btn.Text != "Shift") btn.Text = String.Empty;
+							else if (btn.Text != "__" && btn.Text != "123" && btn.Text != "ABC" && btn.Text != "<-" && btn.Text != "Shift") btn.Text = String.Empty;
 
 							index++;
 						}
