@@ -229,10 +229,16 @@ namespace DORLELIO.WindowsMobile.GPS
                     else
                     {
                         IsConnecting = true;
-                        Gps = new SerialGpsDeviceCe(PortName, BaudRate);
-                        SetupGpsDevice();
-                        Gps.Open();
-                        IsConnecting = false;
+                        try
+                        {
+                            Gps = new SerialGpsDeviceCe(PortName, BaudRate);
+                            SetupGpsDevice();
+                            Gps.Open();
+                        }
+                        finally
+                        {
+                            IsConnecting = false;
+                        }
                     }
                 }
                 else 
