@@ -38,8 +38,8 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
 		#region Propertyes
 
 		/// <summary>
-		/// Holds the parameters from the most recent non-empty update; an empty update leaves the
-		/// previous array in place.
+		/// Holds the parameters from the most recent update; an empty update leaves an empty
+		/// array in place.
 		/// </summary>
 		private static GeoPointParameter[] GeoPointParameters { get; set; }
 
@@ -56,11 +56,11 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
 			// The known points are cleared first, so lookups find nothing until the client answers
 			// with fresh points.
 			m_transferPoints = new TransferPoint[0];
+			GeoPointParameters = parameters ?? new GeoPointParameter[0];
 
 			if (parameters == null || parameters.Length == 0)
 				return;
 
-			GeoPointParameters = parameters;
 			// Duplicate point ids are removed before the request so each point is asked for once.
 			int[] intIds = parameters.Select(item => item.GeoPointId).Distinct().ToArray();
 			try
