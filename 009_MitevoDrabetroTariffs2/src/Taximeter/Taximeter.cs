@@ -31,6 +31,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
         private const int TimerInterval = 1000;
         private readonly TaximeterModel m_model;
         private readonly Timer m_timer;
+        private readonly object m_sync = new object();
 
         public static Func<int> GetSpeed;
         public static Func<LatLong> GetPosition;
@@ -87,36 +88,41 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
 
         private void TimerTick(object sender)
         {
-            // Runs before pricing so every Change method sees this tick's distance.
-            UpdateOffsetDistance();
-
-            // Free with an order means driving to the pickup; services are priced with clientInCar
-            // false, and ChangeHours is called too.
-            if (m_model.TaximeterStatus == TaximeterStatus.Free && m_model.OrderId != -1)
+            // One tick at a time. The status methods take no lock: a tick waits on the UI thread
+            // when a cost change is shown, and they are called on it.
+            lock (m_sync)
             {
-                ChangeDistance(false);
-                ChangeMinutes(false);
-                ChangeHours(false);
-                ChangeOneTimeCost(false);
-            }
+                // Runs before pricing so every Change method sees this tick's distance.
+                UpdateOffsetDistance();
 
-            if (m_model.TaximeterStatus == TaximeterStatus.WaitingForCustomer)
-            {
-                ChangeWaitingTime();
-            }
+                // Free with an order means driving to the pickup; services are priced with clientInCar
+                // false, and ChangeHours is called too.
+                if (m_model.TaximeterStatus == TaximeterStatus.Free && m_model.OrderId != -1)
+                {
+                    ChangeDistance(false);
+                    ChangeMinutes(false);
+                    ChangeHours(false);
+                    ChangeOneTimeCost(false);
+                }
 
-            if (m_model.TaximeterStatus == TaximeterStatus.Work)
-            {
-                ChangeDistance(true);
-                ChangeMinutes(true);
-                ChangeHours(true);
-                ChangeOneTimeCost(true);
-            }
+                if (m_model.TaximeterStatus == TaximeterStatus.WaitingForCustomer)
+                {
+                    ChangeWaitingTime();
+                }
 
-            // Orders with id -1 are never backed up.
-            if (m_model.OrderId != -1)
-            {
-                BackupHelper.Save(m_model.OrderId, new BackupTaximeter(m_model));
+                if (m_model.TaximeterStatus == TaximeterStatus.Work)
+                {
+                    ChangeDistance(true);
+                    ChangeMinutes(true);
+                    ChangeHours(true);
+                    ChangeOneTimeCost(true);
+                }
+
+                // Orders with id -1 are never backed up.
+                if (m_model.OrderId != -1)
+                {
+                    BackupHelper.Save(m_model.OrderId, new BackupTaximeter(m_model));
+                }
             }
         }
 
@@ -332,8 +338,8 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
                 return;
             }
 
-            // Also adds to MinutesInWay, which ChangeMinutes advances too, so both can count the
-            // same tick.
+            // ChangeMinutes adds to MinutesInWay too, but only a rent tariff has hour rates and it
+            // has no minute rates, so a tick is counted once.
             m_model.MinutesInWay += MinutesInterval;
 
             // Time included in the minimal rent (hours × 60 minutes) is not charged.
