@@ -220,9 +220,18 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
             try
             {
                 // Create pressed / normal images
-                NormalImage = CreateButtonImage(IsHeader ? Color.FromArgb(74, 74, 74) : NormalColor, false);
-                PressedImage = CreateButtonImage(IsHeader ? Color.FromArgb(74, 74, 74) : PressedColor, false);
-                DisabledImage = CreateButtonImage(NormalColor, true);
+                Image newNormal = CreateButtonImage(IsHeader ? Color.FromArgb(74, 74, 74) : NormalColor, false);
+                Image newPressed = CreateButtonImage(IsHeader ? Color.FromArgb(74, 74, 74) : PressedColor, false);
+                Image newDisabled = CreateButtonImage(NormalColor, true);
+                if (NormalImage != null)
+                    NormalImage.Dispose();
+                if (PressedImage != null)
+                    PressedImage.Dispose();
+                if (DisabledImage != null)
+                    DisabledImage.Dispose();
+                NormalImage = newNormal;
+                PressedImage = newPressed;
+                DisabledImage = newDisabled;
             }
             catch (Exception e)
             {
