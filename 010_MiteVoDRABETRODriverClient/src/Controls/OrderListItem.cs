@@ -128,15 +128,15 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
 			};
 			buttons.Add(new MenuButtonInfo() { Command = MenuCommands.SendAddressToShturman, Text = "Штурман" });
 
-			if (!Message.OrderInfo.IsAccepted)
+			if (Message != null && Message.OrderInfo != null && !Message.OrderInfo.IsAccepted)
 			{
 				buttons.Add(new MenuButtonInfo { Command = MenuCommands.AcceptOrder, Text = Strings.StrAcceptOrder });
 			}
 
-			var order = this.Message.OrderInfo;
+			var order = this.Message != null ? this.Message.OrderInfo : null;
 
 			int currentOrder = App.Instance.CurrentOrderId;
-			if (order.OrderType == SyteZa.DORLELIO.Common.OrderType.Preorder && currentOrder != order.OrderId)
+			if (order != null && order.OrderType == SyteZa.DORLELIO.Common.OrderType.Preorder && currentOrder != order.OrderId)
 				buttons.Add(new MenuButtonInfo { Command = MenuCommands.CancelOrder, Text = string.Format(Strings.StrCancelOrder, Message.OrderID) });
 
 			return buttons;
