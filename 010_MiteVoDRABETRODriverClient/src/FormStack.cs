@@ -360,7 +360,7 @@ namespace MiteVo.DRABETRO.DriverClient
 
 					ShowForm(storedForm, true);
 
-					if (currentForm != null)
+					if (currentForm != null && !currentForm.Equals(storedForm))
 						currentForm.Visible = false;
 
 					break;
