@@ -165,6 +165,8 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 this.btnSelectRecepient.Enabled = false;
 
+                foreach (var oldItem in this.pnlRecepients.Controls.OfType<Control>().ToArray())
+                    oldItem.Dispose();
                 this.pnlRecepients.Controls.Clear();
                 var recepient = new RecepientItem(statusList.Images[11], -2, Strings.StrSendToDispatchers);
                 recepient.OnItemCheckChanged += this.OnRecepientItemCheckChanged;
