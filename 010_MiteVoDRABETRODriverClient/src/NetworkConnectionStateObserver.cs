@@ -58,7 +58,9 @@ namespace MiteVo.DRABETRO.DriverClient
                 // timeout at once.
                 m_lastNetworkEventTime = DateTime.Now;
                 // The timer ticks every 10000 ms, so detection lags the real silence by up to 10
-                // seconds. Calling Start again replaces the timer without disposing the old one.
+                // seconds. Calling Start again disposes the old timer before replacing it.
+                if (m_internalTimer != null)
+                    m_internalTimer.Dispose();
                 m_internalTimer = new SafeTimer(new Action(TimerCallback), 10000);
             }
         }
