@@ -129,9 +129,10 @@ namespace MiteVo.DRABETRO.DriverClient
 
         public virtual void OnProgress(ProgressEventArgs e)
         {
-            // Raises without a null check, so it throws when nobody has subscribed to
-            // ProgressChanged.
-            ProgressChanged(this, e);
+            // Raises only when someone has subscribed to ProgressChanged.
+            ProgressChangedEventHandler handler = ProgressChanged;
+            if (handler != null)
+                handler(this, e);
         }
 
         public void EnableControls(bool enable)
