@@ -211,14 +211,16 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             StreamWriter sw = null;
             try
             {
-                // After this reload the set holds exactly what is already in the file.
-                this.SavedAddresses.Clear();
+                // After this read inFile holds exactly what is already in the file; those lines
+                // are also merged into the set.
+                var inFile = new HashSet<string>();
                 if (File.Exists(this.Path))
                 {
                     var sr = new StreamReader(this.Path);
                     while (!sr.EndOfStream)
                     {
                         var key = sr.ReadLine();
+                        inFile.Add(key);
                         lock (this.LockObj)
                         {
                             if (!this.SavedAddresses.ContainsKey(key))
@@ -233,7 +235,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
                 // Opened for appending, so existing lines stay. Only snapshot keys missing from
                 // the file are written, which keeps each address once on disk.
                 sw = new StreamWriter(this.Path, true);
-                foreach (var key in keys.Where(key => !this.SavedAddresses.ContainsKey(key)))
+                foreach (var key in keys.Where(key => !inFile.Contains(key)))
                 {
                     sw.WriteLine(key);
                 }
