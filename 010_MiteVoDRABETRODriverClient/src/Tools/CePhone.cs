@@ -58,7 +58,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
 
                 errorCode = MakeCall(hLine, phoneNumber);
 
-                if (errorCode != (int)TapiErrors.Success)
+                if (errorCode < (int)TapiErrors.Success)
                 {
                     ProccessErrorCode(errorCode);
                     return;
