@@ -79,6 +79,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
 
             //Cleanup object
             attributes.Dispose();
+            backgroundTemp.Dispose();
             // Nothing is disposed if a step throws, because no using or finally is present.
             gxAlphaImage.Dispose();
             alphaImage.Dispose();
@@ -133,6 +134,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             var image = new Bitmap(rc.Width, rc.Height);
             //Create graphics element
             var gxImage = Graphics.FromImage(image);
+            gxImage.Dispose();
 
             return image;
         }
@@ -155,6 +157,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
         {
             var image = GetGradiendRoundedRectangle(new Rectangle(0, 0, rc.Width, rc.Height), startColorValue, endColorValue, borderColor, size);
             DrawImageTransparent(gx, image, rc);
+            image.Dispose();
         }
 
         /// <summary>
@@ -183,6 +186,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             attributes.SetColorKey(Color.Green, Color.Green);
             //Draw rectangle on right image
             gxImage.DrawImage(backgroundTemp, rc, 0, 0, backgroundTemp.Width, backgroundTemp.Height, GraphicsUnit.Pixel, attributes);
+            backgroundTemp.Dispose();
 
             //Cleanup object
             attributes.Dispose();
@@ -221,6 +225,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             attributes.SetColorKey(Color.Green, Color.Green);
             //Draw rectangle on right image
             gxImage.DrawImage(backgroundTemp, rc, 0, 0, backgroundTemp.Width, backgroundTemp.Height, GraphicsUnit.Pixel, attributes);
+            backgroundTemp.Dispose();
 
             //Cleanup object
             attributes.Dispose();
@@ -331,6 +336,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
 
             //Cleanup object
             attributes.Dispose();
+            backgroundTemp.Dispose();
             gxAlphaImage.Dispose();
             alphaImage.Dispose();
             image.Dispose();
