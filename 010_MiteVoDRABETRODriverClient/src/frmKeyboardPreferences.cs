@@ -72,7 +72,7 @@ namespace MiteVo.DRABETRO.DriverClient
             var settings = App.Instance.Settings;
             // An index outside 0-1 makes the combo throw.
             cmbKBLayout.SelectedIndex = settings.GetInt("KBLayout");
-            cmbKBLanguage.Text = settings.GetString("KBLanguage");
+            cmbKBLanguage.Text = cmbKBLanguage.Items[cmbKBLanguage.SelectedIndex].ToString();
         }
 
         private void buttonBack_Click(object sender, EventArgs e)
