@@ -70,7 +70,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 fontSize += 1;
                 font = new Font(this.Font.Name, fontSize, FontStyle.Regular);
             }
-            while (viewHeight < Height - 15);
+            while (viewHeight < Height - 15 && fontSize <= 24);
 
             
             
