@@ -57,6 +57,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			this.txtLogin.Name = "txtLogin";
 			this.txtLogin.Size = new System.Drawing.Size(192, 23);
 			this.txtLogin.TabIndex = 0;
+			this.txtLogin.GotFocus += delegate(object sender, System.EventArgs e) { this.SIP.Enabled = true; };
 			this.labelPassword.Location = new System.Drawing.Point(24, 72);
 			this.labelPassword.Name = "labelPassword";
 			this.labelPassword.Size = new System.Drawing.Size(192, 20);
@@ -67,6 +68,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			this.txtPassword.PasswordChar = '*';
 			this.txtPassword.Size = new System.Drawing.Size(192, 23);
 			this.txtPassword.TabIndex = 1;
+			this.txtPassword.GotFocus += delegate(object sender, System.EventArgs e) { this.SIP.Enabled = true; };
 			this.buttonLogIn.Location = new System.Drawing.Point(67, 136);
 			this.buttonLogIn.Name = "buttonLogIn";
 			this.buttonLogIn.NormalColor = System.Drawing.Color.Gainsboro;
@@ -170,7 +172,8 @@ namespace MiteVo.DRABETRO.DriverClient
 
 		private void frmAuthentication_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			// A tap inside a text box shows the input panel, any other tap hides it.
+			// A tap on the form beside the text boxes hides the input panel (a tap in a box goes to
+			// the box, which shows the panel when it takes the focus).
 			this.SIP.Enabled = this.txtLogin.Bounds.Contains(e.X, e.Y) || this.txtPassword.Bounds.Contains(e.X, e.Y);
 		}
 	}

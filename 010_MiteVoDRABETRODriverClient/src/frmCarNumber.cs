@@ -48,6 +48,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			this.txtCarNumber.Name = "txtCarNumber";
 			this.txtCarNumber.Size = new System.Drawing.Size(100, 23);
 			this.txtCarNumber.TabIndex = 0;
+			this.txtCarNumber.GotFocus += delegate(object sender, System.EventArgs e) { this.SIP.Enabled = true; };
 			this.buttonOk.Location = new System.Drawing.Point(67, 110);
 			this.buttonOk.Name = "buttonOk";
 			this.buttonOk.NormalColor = System.Drawing.Color.Gainsboro;

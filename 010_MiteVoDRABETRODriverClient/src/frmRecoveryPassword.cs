@@ -52,6 +52,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			this.txtDriverName.Name = "txtDriverName";
 			this.txtDriverName.Size = new System.Drawing.Size(100, 23);
 			this.txtDriverName.TabIndex = 1;
+			this.txtDriverName.GotFocus += delegate(object sender, System.EventArgs e) { this.SIP.Enabled = true; };
 			this.lblRecoveryCaption.Location = new System.Drawing.Point(24, 16);
 			this.lblRecoveryCaption.Name = "lblRecoveryCaption";
 			this.lblRecoveryCaption.Size = new System.Drawing.Size(204, 81);
@@ -168,8 +169,8 @@ namespace MiteVo.DRABETRO.DriverClient
 
 		private void FrmRecoveryPassword_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			// A tap inside the name box shows the input panel, and any other tap on the form hides
-			// it. The box is a direct child, so its bounds share the form's coordinates.
+			// A tap on the form beside the name box hides the input panel; a tap in the box goes to
+			// the box, which shows the panel when it takes the focus.
 			this.SIP.Enabled = this.txtDriverName.Bounds.Contains(e.X, e.Y);
 		}
 	}
