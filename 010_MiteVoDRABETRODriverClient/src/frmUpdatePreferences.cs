@@ -13,6 +13,7 @@ namespace MiteVo.DRABETRO.DriverClient
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing) App.Instance.ApplicationUpdateReceived -= OnApplicationUpdateReceived;
             if (disposing && (components != null)) components.Dispose();
             base.Dispose(disposing);
         }
@@ -179,7 +180,7 @@ namespace MiteVo.DRABETRO.DriverClient
             this.buttonBack.Visible = (AppInstance.WmVersion > WmVersion.WM_2002);
             Strings.Translate(this, "AppName");
             // The form subscribes to update notifications for its lifetime; this subscription is
-            // not removed in Dispose.
+            // removed in Dispose.
             App.Instance.ApplicationUpdateReceived += OnApplicationUpdateReceived;
         }
         public override void OnColorThemeChanged(object sender)
