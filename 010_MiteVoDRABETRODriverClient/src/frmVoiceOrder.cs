@@ -267,6 +267,7 @@ namespace MiteVo.DRABETRO.DriverClient
                 }
                 else
                 {
+                    SetRecordState(RECORDING_STOP);
                     App.Instance.FormStack.Pop((uint)FormAction.FORM_OK);
                 }
             }
