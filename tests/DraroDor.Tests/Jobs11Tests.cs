@@ -106,8 +106,9 @@ namespace DraroDor.Tests
                     {
                         again.WaitFor("connected");
                         again.WaitFor("old Authentication(", ", 1, А123ВС77)");
-                        Harness.Until(() => App.Instance.IsServerConnected && App.Instance.IsUserAuthenticated, "logged in again");
-                        Assert.Equal(SyteZa.DORLELIO.Common.ClientStatus.Authentificated, Harness.Ui(() => App.Instance.Statistics.ClientStatus));
+                        // The driver stays authenticated through the drop, so the status tells when the new login is answered.
+                        Harness.Until(() => App.Instance.IsServerConnected && App.Instance.IsUserAuthenticated
+                            && Harness.Ui(() => App.Instance.Statistics.ClientStatus) == SyteZa.DORLELIO.Common.ClientStatus.Authentificated, "logged in again");
                     }
                 }, "ServerReconnectInterval", "1");
             }

@@ -121,6 +121,18 @@ namespace DraroDor.Tests
         }
 
         [Fact]
+        public void ATariffWithoutGeoPointsAsksForNoTransferPointAfterOneWithAnInPoint()
+        {
+            bool asked = false;
+            GeoPointHelper.SelectTransferGeoPoint = () => { asked = true; return null; };
+            Meter("MainCost|30|Km|1-In|GeoPoint").CustomerOnBoard();
+            Assert.True(asked);
+            asked = false;
+            Meter(T).CustomerOnBoard();
+            Assert.False(asked);
+        }
+
+        [Fact]
         public void BackupIsRestoredAfterARestart()
         {
             var backup = Backup(9042);
