@@ -50,11 +50,11 @@ namespace Mitevo.Drabetro.Tariffs2.Parameters
         /// <summary>
         /// Единственный конструктор класса <see cref="TravelDistanceParameter"/>
         /// </summary>
-        /// <param name="еravelDistance">Расстояние поездки</param>
-        private TravelDistanceParameter(int еravelDistance)
+        /// <param name="travelDistance">Расстояние поездки</param>
+        private TravelDistanceParameter(int travelDistance)
         {
             // IsCondition is not set here and stays false unless assigned.
-            Value = еravelDistance;
+            Value = travelDistance;
             IsEnabled = true;
         }
 
@@ -82,10 +82,10 @@ namespace Mitevo.Drabetro.Tariffs2.Parameters
             {
                 return new TravelDistanceParameter();
             }
-            var strТravelDistance = parameters.DictionaryParameters[ParameterName];
+            var strTravelDistance = parameters.DictionaryParameters[ParameterName];
             // The whole string must be an integer. Text such as "2.5" or a value out of int range
             // throws, while zero and negative values are accepted.
-            var travelDistance = int.Parse(strТravelDistance);
+            var travelDistance = int.Parse(strTravelDistance);
             return new TravelDistanceParameter(travelDistance);
         }
 

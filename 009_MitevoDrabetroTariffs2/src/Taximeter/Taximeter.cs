@@ -26,7 +26,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
             get { return GetPosition != null ? GetPosition() : new LatLong(); }
         }
 
-        public WorkMode СurrentWorkMode { get; private set; }
+        public WorkMode CurrentWorkMode { get; private set; }
 
         private const int TimerInterval = 1000;
         private readonly TaximeterModel m_model;
@@ -56,7 +56,7 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
                 return;
             }
 
-            СurrentWorkMode = workMode;
+            CurrentWorkMode = workMode;
 
             m_model = new TaximeterModel(parameters, orderId, rent, basicTariffId)
             {

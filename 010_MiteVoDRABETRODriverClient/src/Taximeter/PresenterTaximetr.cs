@@ -105,7 +105,7 @@ namespace MiteVo.DRABETRO.DriverClient.Taximeter
         {
             get
             {
-                return m_taximeter == null ? WorkMode.Waiting : m_taximeter.СurrentWorkMode;
+                return m_taximeter == null ? WorkMode.Waiting : m_taximeter.CurrentWorkMode;
             }
         }
 
@@ -414,7 +414,7 @@ namespace MiteVo.DRABETRO.DriverClient.Taximeter
 
         private void OkButtonClick()
         {
-            if (m_taximeter != null && m_taximeter.СurrentWorkMode == WorkMode.Modeling)
+            if (m_taximeter != null && m_taximeter.CurrentWorkMode == WorkMode.Modeling)
             {
                 StopTaximeter(true);
                 App.Instance.FormStack.Push(typeof(frmOrders).FullName, true);
@@ -425,7 +425,7 @@ namespace MiteVo.DRABETRO.DriverClient.Taximeter
             // use, and the order is finished. The meter is stopped in every branch here.
             if (!IsFixedCost && m_taximeter != null)
             {
-                if (m_taximeter.СurrentWorkMode == WorkMode.Normal)
+                if (m_taximeter.CurrentWorkMode == WorkMode.Normal)
                 {
                     if (App.Instance.AllowChangeFare && !IsCashlessOrder)
                         App.Instance.FormStack.Push(typeof(frmOrderCost).FullName, true);
