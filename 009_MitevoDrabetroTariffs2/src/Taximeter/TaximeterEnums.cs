@@ -1,8 +1,3 @@
-#region
-
-
-#endregion
-
 namespace Mitevo.Drabetro.Tariffs2.Taximeter
 {
     /// <summary>
