@@ -450,19 +450,17 @@ namespace SyteZa.Windows.Forms
 				h += 0.5;
 				w += 0.5;
 
-				// cwidth holds the row height and cheight the key width, as the row assignments
-				// below show.
-				int cwidth = (int)h;
-				int cheight = (int)w;
+				int rowHeight = (int)h;
+				int keyWidth = (int)w;
 				
 				// Example: round(240 / 44) = 5 columns. The leftover 240 - 220 = 20 is spread back
 				// over the keys, giving 44 + 4 = 48.
-				int cols = Convert.ToInt32((double)sw/(double)cheight);
-				cheight = (int)w + Convert.ToInt32((sw - (double)cols*cheight)/cols);
+				int cols = Convert.ToInt32((double)sw/(double)keyWidth);
+				keyWidth = (int)w + Convert.ToInt32((sw - (double)cols*keyWidth)/cols);
 
 				// (Length + 4) / cols is integer division. In the example 30 / 5 = 6 rows, so
 				// round(100 / 6) = 17 pixels per row.
-				cwidth = Convert.ToInt32(sh/((m_symbolsArray.Length + 4)/cols));
+				rowHeight = Convert.ToInt32(sh/((m_symbolsArray.Length + 4)/cols));
 
 				Rows.Clear();
 
@@ -475,11 +473,11 @@ namespace SyteZa.Windows.Forms
 					index -= cols;
 					Array.Copy(m_symbolsArray, i, array, 0 , cols);
 
-					ButtonRow row = new ButtonRow(array, 0, Rows.Count*cwidth);
+					ButtonRow row = new ButtonRow(array, 0, Rows.Count*rowHeight);
 					
 					row.RowSpace = 0;
-					row.ButtonWidth = cheight;
-					row.ButtonHeight = cwidth;
+					row.ButtonWidth = keyWidth;
+					row.ButtonHeight = rowHeight;
 
 					foreach(KeyButton b in row.Buttons)
 					{
