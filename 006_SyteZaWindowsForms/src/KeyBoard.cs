@@ -137,7 +137,7 @@ namespace SyteZa.Windows.Forms
 				// Array.Copy throw.
 				if (value != null && m_languageMap != null)
 				{
-					Array.Clear(m_symbolsArray, 0, (int)m_languageMap.Length);
+					Array.Clear(m_symbolsArray, 0, m_languageMap.Length);
 					
 					for(int i = 0; i < m_symbolsArray.Length; i++)
 						m_symbolsArray[i] = String.Empty;
@@ -455,8 +455,8 @@ namespace SyteZa.Windows.Forms
 				
 				// Example: round(240 / 44) = 5 columns. The leftover 240 - 220 = 20 is spread back
 				// over the keys, giving 44 + 4 = 48.
-				int cols = Convert.ToInt32((double)sw/(double)keyWidth);
-				keyWidth = (int)w + Convert.ToInt32((sw - (double)cols*keyWidth)/cols);
+				int cols = Convert.ToInt32(sw/keyWidth);
+				keyWidth = (int)w + Convert.ToInt32((sw - cols*keyWidth)/cols);
 
 				// (Length + 4) / cols is integer division. In the example 30 / 5 = 6 rows, so
 				// round(100 / 6) = 17 pixels per row.
@@ -525,8 +525,8 @@ namespace SyteZa.Windows.Forms
 			{
 				// The array length comes from the map, not from the set copied into it. Unused
 				// slots stay empty strings.
-				m_symbolsArray = new string[(int)m_languageMap.Length];
-				Array.Clear(m_symbolsArray, 0, (int)m_languageMap.Length);
+				m_symbolsArray = new string[m_languageMap.Length];
+				Array.Clear(m_symbolsArray, 0, m_languageMap.Length);
 					
 				for(int i = 0; i < m_languageMap.Length; i++)
 					m_symbolsArray[i] = "";
@@ -561,7 +561,6 @@ namespace SyteZa.Windows.Forms
 			int borderThick = SystemInformation.BorderSize.Width;
 
 			Rectangle btnRect = new Rectangle(rect.Left + borderThick, rect.Top + borderThick, rect.Width - (2 * borderThick), rect.Height - (2 * borderThick));
-			int thinkness = borderThick;
 
 			SizeF sz = gx.MeasureString(button.Text, Font);
 
@@ -570,11 +569,11 @@ namespace SyteZa.Windows.Forms
 			int y = btnRect.Top + ((int)((btnRect.Height - sz.Height) / 2)); 
 
 			// Setup brushes and pens.
-			Brush backBrush = (Brush)new SolidBrush(backColor);
-			Brush foreBrush = (Brush)new SolidBrush(foreColor);
+			Brush backBrush = new SolidBrush(backColor);
+			Brush foreBrush = new SolidBrush(foreColor);
 
-			Pen borderPen = new Pen(borderColor, (float)thinkness);         
-			Pen shadowPen = new Pen(SystemColors.InactiveBorder, (float)thinkness);
+			Pen borderPen = new Pen(borderColor, borderThick);         
+			Pen shadowPen = new Pen(SystemColors.InactiveBorder, borderThick);
 
 			// Draw the Key.
 			switch(m_buttonType)
