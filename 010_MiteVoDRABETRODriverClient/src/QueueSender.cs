@@ -614,7 +614,7 @@ namespace MiteVo.DRABETRO.DriverClient
 										// Resend throttle of 30 seconds. New items and Reset
 										// back-date SendTime by an hour so the first attempt goes
 										// out at once.
-										if (ts.TotalSeconds >= 30)
+										if (ts.TotalSeconds >= Consts.RESENDMESSAGE_TIMEOUT)
 										{
 											//Отправим данные на сервер
 											MiteVo.DRABETRO.DriverClient.Service.ServerProxy.Instance.SendOldCommand(dataMessage);

@@ -426,7 +426,7 @@ namespace MiteVo.DRABETRO.DriverClient
 							// The recorder limits the take to 15 seconds and then raises
 							// RecordFinished on its own; the tick handler enforces the same limit
 							// for the label and buttons.
-							m_voiceRecorder.RecordFor(m_recorderStream, 15, SoundFormats.Mono11k8Bit);
+							m_voiceRecorder.RecordFor(m_recorderStream, Consts.VOICERECORD_MAX_SECONDS, SoundFormats.Mono11k8Bit);
 
 							m_recordStartTime = DateTime.Now;
 
@@ -832,9 +832,9 @@ namespace MiteVo.DRABETRO.DriverClient
 			// Определим прошедшее с начала записи время
 			TimeSpan span = DateTime.Now - m_recordStartTime;
 			// 15 секунд - максимальное время записи
-			if (span.Seconds > 15)
+			if (span.Seconds > Consts.VOICERECORD_MAX_SECONDS)
 			{
-				labelRecordTimer.Text = new TimeSpan(0, 0, 15).ToString().Remove(0, 3);
+				labelRecordTimer.Text = new TimeSpan(0, 0, Consts.VOICERECORD_MAX_SECONDS).ToString().Remove(0, 3);
 				timerRecordTime.Enabled = false;
 				buttonStopRecord_Click(this, EventArgs.Empty);
 			}

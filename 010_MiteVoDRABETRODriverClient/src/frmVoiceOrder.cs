@@ -101,10 +101,10 @@ namespace MiteVo.DRABETRO.DriverClient
                                 m_voiceRecorder = new Recorder();
                                 m_voiceRecorder.RecordFinished += new WaveFinishedHandler(OnRecordFinished);
 
-                                // The recording runs for at most 15 (short) into the memory stream
+                                // The recording runs for at most 15 seconds into the memory stream
                                 // in AMR 12.2 format; OnRecordFinished fires when it ends or is
                                 // stopped.
-                                m_voiceRecorder.RecordFor(m_recorderStream, (short)15, SoundFormats.WallceAmr122 );
+                                m_voiceRecorder.RecordFor(m_recorderStream, Consts.VOICERECORD_MAX_SECONDS, SoundFormats.WallceAmr122 );
 
                                 m_startTime = System.DateTime.Now;
                                 labelRecordTimer.Text = "00:00";
