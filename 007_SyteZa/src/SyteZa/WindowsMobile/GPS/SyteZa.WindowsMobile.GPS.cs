@@ -11,13 +11,13 @@ namespace SyteZa.WindowsMobile.GPS
         {
             // The buffer is 0xd8 (216) bytes, the same as the layout size that is also written at
             // offset 4.
-            this.m_data = new byte[0xd8];
+            this.m_data = new byte[GPSDevice_Size];
             // The layout starts with Version = 1 at offset 0 and Size = 216 at offset 4; the rest
             // stays zero until the buffer is filled through the implicit byte[] conversion.
-            byte[] bytes = BitConverter.GetBytes((int) 1);
-            bytes.CopyTo(this.m_data, 0);
-            byte[] buffer2 = BitConverter.GetBytes((int) 0xd8);
-            buffer2.CopyTo(this.m_data, 4);
+            byte[] version = BitConverter.GetBytes(1);
+            version.CopyTo(this.m_data, 0);
+            byte[] size = BitConverter.GetBytes((int) GPSDevice_Size);
+            size.CopyTo(this.m_data, 4);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace SyteZa.WindowsMobile.GPS
             {
                 // This reads 64 characters (128 bytes) starting at byte 0x58, so it ends at 0xd8,
                 // the end of the buffer.
-                return this.BitsToString(0x40, 0x58);
+                return this.BitsToString((int) GPSMax.FriendlyName, 0x58);
             }
         }
 
@@ -53,7 +53,7 @@ namespace SyteZa.WindowsMobile.GPS
             {
                 // This reads 16 characters (32 bytes) at bytes 0x18 to 0x37, which ends exactly
                 // where GPSMultiplexPrefix begins.
-                return this.BitsToString(0x10, 0x18);
+                return this.BitsToString((int) GPSMax.PrefixName, 0x18);
             }
         }
 
@@ -63,7 +63,7 @@ namespace SyteZa.WindowsMobile.GPS
             {
                 // This reads 16 characters (32 bytes) at bytes 0x38 to 0x57, which ends exactly
                 // where FriendlyName begins.
-                return this.BitsToString(0x10, 0x38);
+                return this.BitsToString((int) GPSMax.PrefixName, 0x38);
             }
         }
 
@@ -213,20 +213,20 @@ namespace DORLELIO.WindowsMobile.GPS
                 base.InvokeOnGpsStarted();
                 try
                 {
-                    int num2 = 0;
+                    int emptyReads = 0;
                     byte[] lpInBuffer = new byte[0x400];
-                    int num = 0;
+                    int waitResult = 0;
                     while (true)
                     {
                         // The wait also acts as the pause between reads, which paces the loop at
                         // about one read every 200 ms or less.
-                        num = GpsUtils.WaitForSingleObject(this.StopHandle, 200);
-                        if (num == -1)
+                        waitResult = GpsUtils.WaitForSingleObject(this.StopHandle, 200);
+                        if (waitResult == -1)
                         {
                             failed = true;
                             return;
                         }
-                        if (num == 0)
+                        if (waitResult == 0)
                         {
                             break;
                         }
@@ -257,8 +257,8 @@ namespace DORLELIO.WindowsMobile.GPS
                         {
                             // Up to 50 empty or failed reads in a row are tolerated; the 51st ends
                             // the loop as a failure. Any non-empty read resets the count.
-                            num2++;
-                            if (num2 > 50)
+                            emptyReads++;
+                            if (emptyReads > 50)
                             {
                                 failed = true;
                                 break;
@@ -275,7 +275,7 @@ namespace DORLELIO.WindowsMobile.GPS
                         {
                             data = data.Substring(0, 0x5dc);
                         }
-                        num2 = 0;
+                        emptyReads = 0;
                         // Line breaks are removed, so the parser sees sentences joined together,
                         // and a CR/LF pair split across two reads is left in place.
                         data = data.Replace("\r\n", "");
@@ -291,16 +291,16 @@ namespace DORLELIO.WindowsMobile.GPS
                         }
                     }
                 }
-                catch (Exception exception2)
+                catch (Exception exception)
                 {
                     failed = true;
-                    base.InvokeOnGpsError(exception2);
+                    base.InvokeOnGpsError(exception);
                 }
             }
-            catch (Exception exception3)
+            catch (Exception exception)
             {
                 failed = true;
-                base.InvokeOnGpsError(exception3);
+                base.InvokeOnGpsError(exception);
             }
             finally
             {
