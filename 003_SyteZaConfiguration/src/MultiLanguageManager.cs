@@ -167,14 +167,14 @@ namespace SyteZa.Configuration
 
             foreach (FieldInfo field in fields)
             {
-                object value2 = field.GetValue(obj);
+                object fieldValue = field.GetValue(obj);
                 string fieldName = field.Name;
                 bool valueIsEmpty = true;
                 string originalValue = string.Empty;
 
-                if (value2 is Control)
+                if (fieldValue is Control)
                 {
-                    Control control = (Control)value2;
+                    Control control = (Control)fieldValue;
                     if (control.Tag == DoNotTranslate)
                     {
                         continue;
@@ -202,48 +202,48 @@ namespace SyteZa.Configuration
                     {
                         // Only user controls and panels are searched further; children of other
                         // containers such as group boxes or tab pages keep their text.
-                        if (((value2 is UserControl)) || ((value2 is Panel)))
+                        if (((fieldValue is UserControl)) || ((fieldValue is Panel)))
                         {
                             ControlsChildsInit(control.GetType(), control);
                         }
                     }
                 }
 
-                if (value2 is MenuItem)
+                if (fieldValue is MenuItem)
                 {
                     var strCaptionResource = GetString(fieldName);
 
                     if (strCaptionResource != string.Empty)
                     {
-                        ((MenuItem)value2).Text = strCaptionResource;
+                        ((MenuItem)fieldValue).Text = strCaptionResource;
                     }
                     else
                     {
-                        originalValue = ((MenuItem)value2).Text;
+                        originalValue = ((MenuItem)fieldValue).Text;
                         valueIsEmpty = false;
                     }
                 }
 
-                if (value2 is ColumnHeader)
+                if (fieldValue is ColumnHeader)
                 {
                     var strCaptionResource = GetString(fieldName);
 
                     if (strCaptionResource != string.Empty)
                     {
-                        ((ColumnHeader)value2).Text = strCaptionResource;
+                        ((ColumnHeader)fieldValue).Text = strCaptionResource;
                     }
                     else
                     {
-                        originalValue = ((ColumnHeader)value2).Text;
+                        originalValue = ((ColumnHeader)fieldValue).Text;
                         valueIsEmpty = false;
                     }
                 }
 
                 // Any field value with a writable Caption property is set too, including controls
                 // already handled above, so they can be written twice with the same key.
-                if (value2 != null)
+                if (fieldValue != null)
                 {
-                    PropertyInfo caption = value2.GetType().GetProperty("Caption");
+                    PropertyInfo caption = fieldValue.GetType().GetProperty("Caption");
                     if (caption != null && caption.CanWrite)
                     {
                         var strCaptionResource = GetString(fieldName);
@@ -251,7 +251,7 @@ namespace SyteZa.Configuration
                         {
                             if (strCaptionResource != string.Empty)
                             {
-                                caption.SetValue(value2, strCaptionResource, null);
+                                caption.SetValue(fieldValue, strCaptionResource, null);
                             }
                             else
                             {

@@ -45,7 +45,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			// Offset that vertically centres the shorter phone label on the text box. For example,
 			// a 23 px box and an 18 px label give (23 - 18) / 2 = 2, since integer division drops
 			// the half pixel.
-			int num = (textBoxPhone.Height - labelPhone.Height) / 2;
+			int labelOffset = (textBoxPhone.Height - labelPhone.Height) / 2;
 			int width = base.Width;
 			int height = base.Height;
 			// Portrait stacks the text box and the button right-aligned under a taller message.
@@ -53,7 +53,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			if (height > width)
 			{
 				labelMessage.Bounds = new System.Drawing.Rectangle(borderOffset, borderOffset, width - 2 * borderOffset, 17 * borderOffset);
-				labelPhone.Location = new System.Drawing.Point(2 * borderOffset, labelMessage.Bottom + borderOffset + num);
+				labelPhone.Location = new System.Drawing.Point(2 * borderOffset, labelMessage.Bottom + borderOffset + labelOffset);
 				textBoxPhone.Location = new System.Drawing.Point(base.Width - 2 * borderOffset - textBoxPhone.Width, labelMessage.Bottom + borderOffset);
 				buttonRegister.Bounds = new System.Drawing.Rectangle(base.Width - 2 * borderOffset - textBoxPhone.Width, textBoxPhone.Bottom + borderOffset, textBoxPhone.Width, textBoxPhone.Height);
 				// The link sits 6 offsets above the status bar so it stays visible whatever the
@@ -63,7 +63,7 @@ namespace MiteVo.DRABETRO.DriverClient
 			else
 			{
 				labelMessage.Bounds = new System.Drawing.Rectangle(borderOffset, borderOffset, width - 2 * borderOffset, 12 * borderOffset);
-				labelPhone.Location = new System.Drawing.Point(borderOffset, labelMessage.Bottom + borderOffset + num);
+				labelPhone.Location = new System.Drawing.Point(borderOffset, labelMessage.Bottom + borderOffset + labelOffset);
 				textBoxPhone.Location = new System.Drawing.Point(labelPhone.Right + borderOffset, labelMessage.Bottom + borderOffset);
 				buttonRegister.Bounds = new System.Drawing.Rectangle(textBoxPhone.Right + 2 * borderOffset, labelMessage.Bottom + borderOffset, textBoxPhone.Width, textBoxPhone.Height);
 				lblGotoAuthenticationLink.Bounds = new System.Drawing.Rectangle(borderOffset, height - statusBarHeight - 6 * borderOffset, width - 2 * borderOffset, 5 * borderOffset);

@@ -116,17 +116,17 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceTypes
 		public bool FindConflict(IEnumerable<ICostService> services)
 		{
 			// Only other rounding rules with the same CostRange enabled state are compared.
-			var coincedenceFishes = services.Where(service => service is RoundHours && service != this && ((RoundHours)service).CostRange.IsEnabled == CostRange.IsEnabled);
+			var otherRules = services.Where(service => service is RoundHours && service != this && ((RoundHours)service).CostRange.IsEnabled == CostRange.IsEnabled);
 
-			foreach (RoundHours coincedenceFish in coincedenceFishes)
+			foreach (RoundHours otherRule in otherRules)
 			{
 				// Two rules with no enabled conditions always conflict, since both apply
 				// everywhere.
-				if (coincedenceFish.CountEnabledParameters == 0 && CountEnabledParameters == 0)
+				if (otherRule.CountEnabledParameters == 0 && CountEnabledParameters == 0)
 					return true;
 
 				int matchCounter = 0;
-				if (CostRange.FindConflict(coincedenceFish.CostRange)) matchCounter++;
+				if (CostRange.FindConflict(otherRule.CostRange)) matchCounter++;
 
 				// A conflict needs every enabled condition of this rule to overlap the other's.
 				if (matchCounter == CountEnabledParameters)

@@ -95,9 +95,9 @@ namespace Mitevo.Drabetro.Tariffs2.Taximeter
                 }
 
                 // Prefix "В" marks a transfer point at the end of the trip, "Из" one at the start.
-                var gugeString = m_model.TransferGeoPoint.ConditionsUse == ConditionsUseGeoPoint.End ? "В" : "Из";
+                var directionPrefix = m_model.TransferGeoPoint.ConditionsUse == ConditionsUseGeoPoint.End ? "В" : "Из";
 
-                return string.Format("{0}-{1}", gugeString, transferPoint.Name);
+                return string.Format("{0}-{1}", directionPrefix, transferPoint.Name);
             }
         }
 

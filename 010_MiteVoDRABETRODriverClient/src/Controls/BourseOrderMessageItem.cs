@@ -142,15 +142,15 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
                         SyteZa.MiteVo.DataStructures.MobileAuction auction = (SyteZa.MiteVo.DataStructures.MobileAuction)this.Tag;
                         // The offered value follows the cost in parentheses with a minus sign; an
                         // OfferedValue of 50 appends "(-50)".
-                        string prop1 = string.Format(Strings.StrOrderCost, auction.Cost) + "(-" + auction.OfferedValue + ")";
+                        string auctionText = string.Format(Strings.StrOrderCost, auction.Cost) + "(-" + auction.OfferedValue + ")";
 
-                        if (!string.IsNullOrEmpty(prop1)) prop1 += ";";
+                        if (!string.IsNullOrEmpty(auctionText)) auctionText += ";";
 
-                        prop1 += string.Format(Strings.StrOrderRoute, auction.Route) + ";";
+                        auctionText += string.Format(Strings.StrOrderRoute, auction.Route) + ";";
                         // Auctions show both Description and Properties, with null treated as
                         // empty.
-                        prop1 += (auction.Description ?? string.Empty) + "; " + (auction.Properties ?? string.Empty);
-                        return prop1;
+                        auctionText += (auction.Description ?? string.Empty) + "; " + (auction.Properties ?? string.Empty);
+                        return auctionText;
                     default:
                         return string.Empty;
                 }

@@ -363,8 +363,8 @@ namespace MiteVo.DRABETRO.DriverClient.Service
             try
             {
                 var commandId = Guid.NewGuid().ToString();
-                var remoteCommand2 = RemoteCommandHelper.GetBinaryCommand(remoteCommand, commandId, parameter);
-                return SendRemoteCommandDataSynch<T>(remoteCommand2, commandId);
+                var binaryCommand = RemoteCommandHelper.GetBinaryCommand(remoteCommand, commandId, parameter);
+                return SendRemoteCommandDataSynch<T>(binaryCommand, commandId);
             }
             finally
             {
@@ -381,8 +381,8 @@ namespace MiteVo.DRABETRO.DriverClient.Service
 			try
 			{
 			    var commandId = Guid.NewGuid().ToString();
-			    var remoteCommand2 = RemoteCommandHelper.GetBinaryCommand(remoteCommand, commandId, parameter);
-			    SendRemoteCommandDataSynch(remoteCommand2, commandId);
+			    var binaryCommand = RemoteCommandHelper.GetBinaryCommand(remoteCommand, commandId, parameter);
+			    SendRemoteCommandDataSynch(binaryCommand, commandId);
 			}
 		    finally
 		    {
@@ -397,8 +397,8 @@ namespace MiteVo.DRABETRO.DriverClient.Service
         /// </summary>
         private void ExecuteCommandAsync(RemoteCommands remoteCommand, params RemoteParameter[] parameter)
         {
-            var remoteCommand2 = RemoteCommandHelper.GetBinaryCommand(remoteCommand, parameter);
-            SendRemoteCommandData(remoteCommand2);
+            var binaryCommand = RemoteCommandHelper.GetBinaryCommand(remoteCommand, parameter);
+            SendRemoteCommandData(binaryCommand);
         }
 
         /// <summary>

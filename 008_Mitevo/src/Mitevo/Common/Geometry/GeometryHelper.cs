@@ -227,13 +227,13 @@ namespace Mitevo.Common.Geometry
 				return false;
 			}
 
-			int cntPoint11 = xArray.Count;
+			int pointCount = xArray.Count;
 			IList<double> tmpX = new List<double>();
 			IList<double> tmpY = new List<double>();
 
-			for (int i = 0; i < cntPoint11; i++)
+			for (int i = 0; i < pointCount; i++)
 			{
-				int j = (i + 1) % cntPoint11;
+				int j = (i + 1) % pointCount;
 				// A vertex is kept only when both x and y differ from the next vertex, so vertices
 				// followed by an axis-parallel edge are dropped as well as duplicates.
 				if (xArray[i] != xArray[j] && yArray[i] != yArray[j])
@@ -242,17 +242,17 @@ namespace Mitevo.Common.Geometry
 					tmpX.Add(xArray[i]);
 				}
 			}
-			cntPoint11 = tmpX.Count;
+			pointCount = tmpX.Count;
 
-			for (int k = 0; k < cntPoint11 - 1; k++)
+			for (int k = 0; k < pointCount - 1; k++)
 			{
-				for (int i = k + 1; i < cntPoint11; i++)
+				for (int i = k + 1; i < pointCount; i++)
 				{
-					int j = (i + 1) % cntPoint11;
+					int j = (i + 1) % pointCount;
 
 					// Adjacent edges share a vertex and are excluded so that their common endpoint
 					// is not reported as a self-intersection.
-					if (DoSegmentsCross(tmpX[k], tmpY[k], tmpX[k + 1], tmpY[k + 1], tmpX[i], tmpY[i], tmpX[j], tmpY[j]) && ((i != k + 1) && (k != (i + 1) % cntPoint11)))
+					if (DoSegmentsCross(tmpX[k], tmpY[k], tmpX[k + 1], tmpY[k + 1], tmpX[i], tmpY[i], tmpX[j], tmpY[j]) && ((i != k + 1) && (k != (i + 1) % pointCount)))
 					{
 						return false;
 					}
