@@ -390,7 +390,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceTypes
                 var historyText = string.Empty;
                 if (ParameterMeasure != ParameterMeasure.None)
                 {
-                    historyText = String.Format(" {0}{1}", historyValue, this.GetParameterMeasureText2());
+                    historyText = String.Format(" {0}{1}", historyValue, this.GetParameterUnitText());
                 }
 
                 result += String.Format("{0} {1} =>{2} ({3}руб)\r\n",
@@ -458,7 +458,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceTypes
         /// <summary>
         /// A flat rate with measure None gets no unit text.
         /// </summary>
-        private string GetParameterMeasureText2()
+        private string GetParameterUnitText()
         {
             var result = string.Empty;
             switch (ParameterMeasure)

@@ -12,7 +12,7 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
     /// </summary>
     public class MultiLineListBox : Control
     {
-        private const int Padding2 = 4;
+        private const int ItemPadding = 4;
 
         private readonly ItemCollection m_items;
         private readonly VScrollBar m_scroll;
@@ -61,8 +61,8 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
 
         private int TextWidth(MultilineListBoxItem item)
         {
-            int width = ClientSize.Width - (m_scroll.Visible ? m_scroll.Width : 0) - 2 * Padding2;
-            return Math.Max(10, item.Icon != null ? width - IconSize - Padding2 : width);
+            int width = ClientSize.Width - (m_scroll.Visible ? m_scroll.Width : 0) - 2 * ItemPadding;
+            return Math.Max(10, item.Icon != null ? width - IconSize - ItemPadding : width);
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
                         int height = StringMeasureUtils.SplitByWidth(g, item.Text ?? string.Empty, Font, TextWidth(item)).Length * Font.Height;
                         if (item.Icon != null)
                             height = Math.Max(height, IconSize);
-                        m_tops[i + 1] = m_tops[i] + height + 2 * Padding2;
+                        m_tops[i + 1] = m_tops[i] + height + 2 * ItemPadding;
                     }
                     m_totalHeight = m_tops[m_items.Count];
                     bool scroll = m_totalHeight > ClientSize.Height;
@@ -140,15 +140,15 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
                     bool selected = i == m_selectedIndex;
                     if (selected)
                         g.FillRectangle(selectedBrush, rect);
-                    int x = Padding2;
+                    int x = ItemPadding;
                     if (item.Icon != null)
                     {
-                        g.DrawImage(item.Icon, new Rectangle(x, rect.Y + Padding2, IconSize, IconSize));
-                        x += IconSize + Padding2;
+                        g.DrawImage(item.Icon, new Rectangle(x, rect.Y + ItemPadding, IconSize, IconSize));
+                        x += IconSize + ItemPadding;
                     }
                     var lines = StringMeasureUtils.SplitByWidth(g, item.Text ?? string.Empty, Font, TextWidth(item));
                     for (int l = 0; l < lines.Length; l++)
-                        g.DrawString(lines[l], Font, selected ? selectedTextBrush : textBrush, x, rect.Y + Padding2 + l * Font.Height);
+                        g.DrawString(lines[l], Font, selected ? selectedTextBrush : textBrush, x, rect.Y + ItemPadding + l * Font.Height);
                     g.DrawLine(linePen, 0, rect.Bottom - 1, right, rect.Bottom - 1);
                 }
             }
