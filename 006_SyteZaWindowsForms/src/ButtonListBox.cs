@@ -191,7 +191,7 @@ namespace SyteZa.Windows.Forms
                 if (!textRect.Contains(e.X, e.Y))
                 {
                     m_bItemPressed = false;
-                    ListItem item = (ListItem)Items[SelectedIndex];
+                    ListItem item = Items[SelectedIndex];
                     item.Pressed = false;
                     Invalidate();
                 }
@@ -218,7 +218,7 @@ namespace SyteZa.Windows.Forms
             if (m_bItemPressed & SelectedIndex >= 0)
             {
                 m_bItemPressed = false;
-                ListItem item = (ListItem)Items[SelectedIndex];
+                ListItem item = Items[SelectedIndex];
                 item.Pressed = false;
             }
 

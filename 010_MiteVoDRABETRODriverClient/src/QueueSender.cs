@@ -609,8 +609,7 @@ namespace MiteVo.DRABETRO.DriverClient
 									if (m_appInstance.ClientSocket != null)
 									{
 										//С прошлой отправки прошло не меньше 30 секунд
-										TimeSpan ts = new TimeSpan();
-										ts = DateTime.Now - m_curItem.SendTime;
+										TimeSpan ts = DateTime.Now - m_curItem.SendTime;
 										// Resend throttle of 30 seconds. New items and Reset
 										// back-date SendTime by an hour so the first attempt goes
 										// out at once.

@@ -23,7 +23,7 @@ namespace MiteVo.DRABETRO.DriverClient
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && (object)this.components != null)
+			if (disposing && this.components != null)
 			{
 				this.components.Dispose();
 			}

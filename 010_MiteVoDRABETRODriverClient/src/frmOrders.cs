@@ -309,7 +309,7 @@ namespace MiteVo.DRABETRO.DriverClient
             // Cycles the pages leftwards and wraps from OrdersPage to BoursePage. This assumes
             // OrdersPage is the lowest PageTypes value, BoursePage the highest, and that the pages
             // in between are numbered consecutively.
-            this.CurrentPage = this.CurrentPage == PageTypes.OrdersPage ? PageTypes.BoursePage : (PageTypes)(this.CurrentPage - 1);
+            this.CurrentPage = this.CurrentPage == PageTypes.OrdersPage ? PageTypes.BoursePage : this.CurrentPage - 1;
             this.ShowCurrentPage();
         }
 
@@ -1313,7 +1313,7 @@ namespace MiteVo.DRABETRO.DriverClient
                     item.Size = new Size(pnlBourseOrders.Width - (sumHeight > pnlBourseOrders.Height ? ScrollWidth : 8), ItemHeight);
 
                     var size = StringMeasureUtils.GetStringSize(this.CreateGraphics(), item.ItemText,
-                        new Rectangle(0, 0, ((Control) item).ClientRectangle.Width - item.WidthCorrection, ItemHeight), false);
+                        new Rectangle(0, 0, item.ClientRectangle.Width - item.WidthCorrection, ItemHeight), false);
                     item.Height = size.Height <= ImageSize.Height ? ImageSize.Height + spaceBetweenItems : size.Height + spaceBetweenItems;
                     // Auction items keep their own background colour. The toggle still flips for
                     // them, so the stripes of the other items stay in step with their positions.

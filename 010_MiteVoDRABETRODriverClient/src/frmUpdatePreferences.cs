@@ -189,7 +189,6 @@ namespace MiteVo.DRABETRO.DriverClient
         }
         public override void RealignControls()
         {
-            int brdr = App.Instance.BorderWidth;
             int sbh = App.Instance.StatusBarHeight;
             int brdrofs = App.Instance.BorderOffset;
 

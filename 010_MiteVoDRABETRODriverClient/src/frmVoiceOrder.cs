@@ -311,8 +311,7 @@ namespace MiteVo.DRABETRO.DriverClient
         // обновляем таймер записи
         private void timerRecording_Tick(object sender, EventArgs e)
         {
-			TimeSpan recordTime = new TimeSpan();
-			recordTime = DateTime.Now - m_startTime;
+			TimeSpan recordTime = DateTime.Now - m_startTime;
 
 			// TimeSpan.ToString gives "hh:mm:ss"; dropping the first three characters leaves
 			// "mm:ss", e.g. "00:01:07" becomes "01:07". Records of an hour or more would lose the

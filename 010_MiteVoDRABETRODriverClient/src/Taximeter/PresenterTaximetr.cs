@@ -249,7 +249,7 @@ namespace MiteVo.DRABETRO.DriverClient.Taximeter
             catch
             {
                 if (m_taximeter != null)
-                    m_taximeter.SetSpecialTravel((TaximeterSpecialTravel) null);
+                    m_taximeter.SetSpecialTravel(null);
             }
         }
 

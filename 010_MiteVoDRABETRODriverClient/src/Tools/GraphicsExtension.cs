@@ -205,10 +205,6 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             //Create graphics element
             var gxImage = Graphics.FromImage(image);
 
-            //Create top rectangle element
-            var rectTop = new Rectangle(0, 0, rc.Width, rc.Height / 2);
-            //Create rear rectangle element
-            var rectBack = new Rectangle(0, rc.Height / 2, rc.Width, rc.Height / 2);
            
             //Create foreground rectangle element
             var rect = rc;

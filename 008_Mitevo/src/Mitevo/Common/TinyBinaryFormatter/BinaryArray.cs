@@ -56,7 +56,7 @@ namespace Mitevo.Common.TinyBinaryFormatter
 				var binary = item == null && !this.ArrayType.IsPrimitive() ? null : this.GetBinary(item);
 				// Primitive items have a fixed size and are written without a length; other items
 				// get a 32-bit length prefix, -1 for a null item.
-				if (!this.ArrayType.IsPrimitive()) writer.Write(binary == null ? -1 : (int)binary.Length);
+				if (!this.ArrayType.IsPrimitive()) writer.Write(binary == null ? -1 : binary.Length);
 				if (binary != null) writer.Write(binary);
 			}
 

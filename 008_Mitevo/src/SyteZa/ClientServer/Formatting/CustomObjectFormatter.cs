@@ -1100,7 +1100,6 @@ namespace SyteZa.ClientServer.Formatting
 			if (objs == null)
 				throw new ArgumentNullException("objs");
 
-			StringBuilder arrayResult = stringBuilder;
 			var referenceManager = new ReferenceManager();
 			if (formatInfoProvider == null)
 				formatInfoProvider = index => ObjectFormatInfo.None;
@@ -1108,7 +1107,7 @@ namespace SyteZa.ClientServer.Formatting
 			if (stringBuilder.Length > 0)
 				stringBuilder.Append(';').Append(nextItemToken);
 
-			FormatArray(objs, referenceManager, arrayResult, binaryData, formatInfoProvider);
+			FormatArray(objs, referenceManager, stringBuilder, binaryData, formatInfoProvider);
 
 			for (int i = 0; i < referenceManager.Count; i++)
 				ResolveReferences(referenceManager.GetObject(i), referenceManager);
