@@ -10,7 +10,7 @@ runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 dll=tests/DraroDor.Tests/bin/Release/net48/DraroDor.Tests.dll
 export MONO_IOMAP=all
 # A home of its own: Mono keeps the file dialog's last folder in ~/.mono, and a folder since removed (an earlier
-# clone's) left J20's file dialog waiting.
+# clone's) left the GPS preferences' file dialog waiting.
 home=$(mktemp -d); trap 'rm -rf "$home"' EXIT; export HOME=$home
 tests=$(for f in tests/DraroDor.Tests/*Tests.cs; do
     awk -v c="$(basename "$f" .cs)" '/\[(Fact|Theory)/ { t = 1; next } t && match($0, /public void [A-Za-z0-9_]+/) { print c "." substr($0, RSTART + 12, RLENGTH - 12); t = 0 }' "$f"

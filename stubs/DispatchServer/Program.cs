@@ -1,4 +1,4 @@
-// Stand-in for the taxi dispatch server, the server that commands the drivers' devices (shared/plan.md §2); none can
+// Stand-in for the taxi dispatch server, the server that commands the drivers' devices; none can
 // be had here. A console program (run with mono) that listens on 127.0.0.1, port 4020 or the port given as its first
 // argument, and talks to the client with the project's own protocol classes: frames of [Int32 length][TinyFormatter
 // (RemoteCommand)] as ClientSocket writes them, RemoteCommands of IServerProxy answered by name as ServerService does it

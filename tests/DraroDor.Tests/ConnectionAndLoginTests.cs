@@ -12,8 +12,8 @@ using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
-    /// <summary>Jobs J2-J7: connect, network settings, log in, log in by hand, register and recover, change user.</summary>
-    public class Jobs11Tests
+    /// <summary>Connect, network settings, log in, log in by hand, register and recover, change user.</summary>
+    public class ConnectionAndLoginTests
     {
         /// <summary>Taps a control of the form (its Click event).</summary>
         private static void Tap(object form, string control)
@@ -64,7 +64,7 @@ namespace DraroDor.Tests
         private static string AutoLoginFile { get { return Path.Combine(Harness.DataPath, "AutoLogin.al"); } }
 
         [Fact]
-        public void J2_MenuConnectShowsTheServerAndConnects()
+        public void MenuConnectShowsTheServerAndConnects()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -81,7 +81,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J2_BeforeAnyLoginTheMainWindowShowsItsOrdersPage()
+        public void BeforeAnyLoginTheMainWindowShowsItsOrdersPage()
         {
             Harness.Run(null, () =>
             {
@@ -91,7 +91,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J2_AfterADropTheClientReconnectsAndLogsInAgain()
+        public void AfterADropTheClientReconnectsAndLogsInAgain()
         {
             int port;
             using (var server = new StandInServer())
@@ -115,7 +115,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J3_NetworkSettingsChooseTheServerOfTheNextConnection()
+        public void NetworkSettingsChooseTheServerOfTheNextConnection()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -140,7 +140,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J4_TheDriverPicksHimselfAndHisCarAndNextStartLogsInByItself()
+        public void TheDriverPicksHimselfAndHisCarAndNextStartLogsInByItself()
         {
             using (var server = new StandInServer())
             {
@@ -164,7 +164,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J4_ARefusedLoginShowsItsReasonAndTheDriverList()
+        public void ARefusedLoginShowsItsReasonAndTheDriverList()
         {
             // A saved login of a driver the server does not have on this device.
             Directory.CreateDirectory(Harness.DataPath);
@@ -180,7 +180,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J5_ADriverAndACarNotInTheListsAreEnteredByHand()
+        public void ADriverAndACarNotInTheListsAreEnteredByHand()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -210,7 +210,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J5_AListedDriverLoggedInByPasswordPicksOneOfHisCars()
+        public void AListedDriverLoggedInByPasswordPicksOneOfHisCars()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -224,7 +224,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J6_RegisterByPhoneThenRecoverAPassword()
+        public void RegisterByPhoneThenRecoverAPassword()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -258,7 +258,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J7_ChangeUserThenRemoveTheDriverFromTheDevice()
+        public void ChangeUserThenRemoveTheDriverFromTheDevice()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -281,7 +281,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J7_AfterAChangeOfUserACarEnteredByHandAuthenticatesOnce()
+        public void AfterAChangeOfUserACarEnteredByHandAuthenticatesOnce()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>

@@ -13,10 +13,10 @@ using static DraroDor.Tests.Internals;
 namespace DraroDor.Tests
 {
     /// <summary>
-    /// Jobs J13-J18 (issue 12): order exchange, messages, voice, calling the customer, the navigator, the current
+    /// Order exchange, messages, voice, calling the customer, the navigator, the current
     /// driver's info.
     /// </summary>
-    public class Jobs12bTests
+    public class ExchangeAndMessageTests
     {
         static frmOrders Orders { get { return Harness.Active<frmOrders>(); } }
 
@@ -46,7 +46,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J13ExchangeShowsBourseOrdersAuctionsAndExternalOrders()
+        public void ExchangeShowsBourseOrdersAuctionsAndExternalOrders()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -66,7 +66,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J13TakeBidAndConfirmReachTheServerAndTheirAnswersShow()
+        public void TakeBidAndConfirmReachTheServerAndTheirAnswersShow()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -94,7 +94,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J13PreferencesFiltersGoIntoTheRequests()
+        public void PreferencesFiltersGoIntoTheRequests()
         {
             // A position set by hand in St Petersburg: the exchange's order is in Moscow, 630 km away.
             using (var server = new StandInServer())
@@ -165,7 +165,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J14MessagesReceiveWriteResendDeleteClear()
+        public void MessagesReceiveWriteResendDeleteClear()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -211,7 +211,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J14CancelledMessageIsNotSentWithTheNext()
+        public void CancelledMessageIsNotSentWithTheNext()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -228,7 +228,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J14TheKeyboardTakesTypingAfterATapInItsBoxAndAtEachOpening()
+        public void TheKeyboardTakesTypingAfterATapInItsBoxAndAtEachOpening()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -262,7 +262,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J14VoiceMessagePlaysAndItsFileGoesWithIt()
+        public void VoiceMessagePlaysAndItsFileGoesWithIt()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -286,7 +286,7 @@ namespace DraroDor.Tests
     
 
         [Fact]
-        public void J15NoMicrophoneRecordDisabledKeyboardAndVoiceOrderWork()
+        public void NoMicrophoneRecordDisabledKeyboardAndVoiceOrderWork()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -319,7 +319,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J16CallTheCustomerEndsInTheTelephonyError()
+        public void CallTheCustomerEndsInTheTelephonyError()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -350,7 +350,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J17NavigatorNotRunningSaysSo()
+        public void NavigatorNotRunningSaysSo()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -364,7 +364,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J18CurrentUserInfoShowsDriverCarGpsAndBalance()
+        public void CurrentUserInfoShowsDriverCarGpsAndBalance()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -396,7 +396,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J8J11J14J16PopUpsOpenWhereTheMainWindowPlacesThem()
+        public void PopUpsOpenWhereTheMainWindowPlacesThem()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>

@@ -12,10 +12,10 @@ using static DraroDor.Tests.Internals;
 namespace DraroDor.Tests
 {
     /// <summary>
-    /// Jobs J8-J12 (issue 12): orders offered, accepted, refused, changed and taken away; the driver's status; finishing
+    /// Orders offered, accepted, refused, changed and taken away; the driver's status; finishing
     /// an order with its fare; ready by completion; notifying the customer.
     /// </summary>
-    public class Jobs12aTests
+    public class OrderTests
     {
         static frmOrders Orders { get { return App.Instance.OrdersForm; } }
 
@@ -65,7 +65,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J8_AnOfferAcceptedBecomesTheDriversOrderARefusedOneIsDropped()
+        public void AnOfferAcceptedBecomesTheDriversOrderARefusedOneIsDropped()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -94,7 +94,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J8_OrdersChangedOrTakenAwayByTheServerRefreshAndDetails()
+        public void OrdersChangedOrTakenAwayByTheServerRefreshAndDetails()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -131,7 +131,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J9_TheStatusMenuSendsStatusesAlarmAndCancelAndPushedStatusesShow()
+        public void TheStatusMenuSendsStatusesAlarmAndCancelAndPushedStatusesShow()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -152,7 +152,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J9_OrderStatusesGoToTheServerAndAFailedOrderLeavesTheList()
+        public void OrderStatusesGoToTheServerAndAFailedOrderLeavesTheList()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -171,7 +171,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J10_FinishingAnOrderConfirmsTheFareAndCompletesItWithThatCost()
+        public void FinishingAnOrderConfirmsTheFareAndCompletesItWithThatCost()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -199,7 +199,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J10_ACashlessOrderIsCompletedWithTheTaximetersFareAndNoFareToConfirm()
+        public void ACashlessOrderIsCompletedWithTheTaximetersFareAndNoFareToConfirm()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -218,7 +218,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J11_ReadyByCompletionListsTheDistrictsAndSendsTheChosenOne()
+        public void ReadyByCompletionListsTheDistrictsAndSendsTheChosenOne()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -239,7 +239,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J12_TheCustomerIsNotifiedOnTheServersOfferOrTheDriversSend()
+        public void TheCustomerIsNotifiedOnTheServersOfferOrTheDriversSend()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>

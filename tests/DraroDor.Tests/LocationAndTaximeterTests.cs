@@ -13,8 +13,8 @@ using static DraroDor.Tests.Internals;
 
 namespace DraroDor.Tests
 {
-    /// <summary>Jobs J19-J21: location by hand and taxi stands, GPS, taximeter.</summary>
-    public class Jobs13Tests
+    /// <summary>Location by hand and taxi stands, GPS, taximeter.</summary>
+    public class LocationAndTaximeterTests
     {
         /// <summary>Taps row `row` of a list as a finger does (button down and up, which clicks).</summary>
         private static void TapRow(MultiLineListBox list, int row)
@@ -59,7 +59,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J19_WithoutGpsTheDriverSendsAnAddressAndThenATaxiStand()
+        public void WithoutGpsTheDriverSendsAnAddressAndThenATaxiStand()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -95,7 +95,7 @@ namespace DraroDor.Tests
         }
     
         [Fact]
-        public void J19_TheLastTaxiStandIsSentAgainAtStartAndAPostcodeMatchIsConfirmed()
+        public void TheLastTaxiStandIsSentAgainAtStartAndAPostcodeMatchIsConfirmed()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -120,9 +120,9 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J20_GpsPreferencesDiscoverTheReceiverRecordALogSendPositionsAndReplayTheLog()
+        public void GpsPreferencesDiscoverTheReceiverRecordALogSendPositionsAndReplayTheLog()
         {
-            string log = Path.Combine(Path.GetTempPath(), "jobs13-gps-" + Guid.NewGuid().ToString("N") + ".txt");
+            string log = Path.Combine(Path.GetTempPath(), "gps-log-" + Guid.NewGuid().ToString("N") + ".txt");
             using (var receiver = new Receiver())
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -164,7 +164,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J20_StartShowsStopOnTheButtonOnceTheReceiverRuns()
+        public void StartShowsStopOnTheButtonOnceTheReceiverRuns()
         {
             using (var receiver = new Receiver())
                 Harness.Run(null, () =>
@@ -192,7 +192,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J21_TaximeterPricesTheRideFromGpsWithAServiceAndTheFareGoesToTheServer()
+        public void TaximeterPricesTheRideFromGpsWithAServiceAndTheFareGoesToTheServer()
         {
             using (var receiver = new Receiver())
             using (var server = new StandInServer())
@@ -241,7 +241,7 @@ namespace DraroDor.Tests
         }
     
         [Fact]
-        public void J21_ARouteThatAsksForATransferPointGetsItFromTheDriverAndTheSpecialTravelFromTheServer()
+        public void ARouteThatAsksForATransferPointGetsItFromTheDriverAndTheSpecialTravelFromTheServer()
         {
             using (var receiver = new Receiver())
             using (var server = new StandInServer())

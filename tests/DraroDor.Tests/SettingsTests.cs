@@ -15,10 +15,10 @@ using static DraroDor.Tests.Internals;
 namespace DraroDor.Tests
 {
     /// <summary>
-    /// Jobs J22-J28 (issue 14): the QIWI bill, the settings hub, general, audio, keyboard, hardware buttons and
+    /// The QIWI bill, the settings hub, general, audio, keyboard, hardware buttons and
     /// printer preferences.
     /// </summary>
-    public class Jobs14aTests
+    public class SettingsTests
     {
         static void Set(Action a) { Harness.Ui(a); }
 
@@ -66,7 +66,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J22QiwiBillSendsAmountAndShowsResult()
+        public void QiwiBillSendsAmountAndShowsResult()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -105,7 +105,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J23SettingsHubPagesScreensAndMenu()
+        public void SettingsHubPagesScreensAndMenu()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -167,7 +167,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J24GeneralPreferencesLanguageThemeFontAndSwitchesKeptToNextStart()
+        public void GeneralPreferencesLanguageThemeFontAndSwitchesKeptToNextStart()
         {
             string file = Path.Combine(Harness.DataPath, "Settings.xml");
             string saved = null;
@@ -223,7 +223,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J24RecipientsListFollowsTheLanguage()
+        public void RecipientsListFollowsTheLanguage()
         {
             Harness.Run(null, () =>
             {
@@ -244,7 +244,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J25AudioVolumeSavedAndTestSoundFailureLogged()
+        public void AudioVolumeSavedAndTestSoundFailureLogged()
         {
             var log = new ListLog();
             ApplicationLog.RegisterLog(log);
@@ -272,7 +272,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J26KeyboardTypeLanguageLayoutSavedAndKeyboardFollows()
+        public void KeyboardTypeLanguageLayoutSavedAndKeyboardFollows()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -295,7 +295,7 @@ namespace DraroDor.Tests
 
                     // A new message: the keyboard's own keys, English in the ISO order.
                     Call(Hub(), "OnMenuItemSelected", MenuCommands.GoToMessages, null);
-                    var keyboard = Jobs12bTests.WriteMessage("Диспетчер Ольга");
+                    var keyboard = ExchangeAndMessageTests.WriteMessage("Диспетчер Ольга");
                     var keys = Field<KeyBoard>(keyboard, "inputPanel");
                     Assert.True(Harness.Ui(() => keys.Visible));
                     Assert.Equal(new[] { "q", "w", "e" }, Harness.Ui(() => keys.Symbols.Take(3).ToArray()));
@@ -304,7 +304,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J27HardwareButtonsMappingSaved()
+        public void HardwareButtonsMappingSaved()
         {
             Harness.Run(null, () =>
             {
@@ -337,7 +337,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J28PrinterPreferencesSavedAndScreenLeavesTheStack()
+        public void PrinterPreferencesSavedAndScreenLeavesTheStack()
         {
             Harness.Run(null, () =>
             {

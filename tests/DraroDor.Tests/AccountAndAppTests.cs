@@ -11,10 +11,10 @@ using static DraroDor.Tests.Internals;
 namespace DraroDor.Tests
 {
     /// <summary>
-    /// Jobs J29-J34 (issue 14): personal info and password, update, statistics, about, minimize and exit,
+    /// Personal info and password, update, statistics, about, minimize and exit,
     /// the preliminary order reminder.
     /// </summary>
-    public class Jobs14bTests
+    public class AccountAndAppTests
     {
         /// <summary>Menu Settings of the main window, then the settings hub's button.</summary>
         static T OpenSettings<T>(string button) where T : Form
@@ -28,7 +28,7 @@ namespace DraroDor.Tests
         static void Type(Control box, string text) { Harness.Ui(() => box.Text = text); }
 
         [Fact]
-        public void J29PersonalInfoLoadsAndSaves()
+        public void PersonalInfoLoadsAndSaves()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -51,7 +51,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J29AfterAChangeOfDriverTheScreenLoadsTheNewDriversInfo()
+        public void AfterAChangeOfDriverTheScreenLoadsTheNewDriversInfo()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -70,7 +70,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J29APhoneNumberTypedIntoTheGridIsSaved()
+        public void APhoneNumberTypedIntoTheGridIsSaved()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -96,7 +96,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J29ChangePasswordRefusesWrongOldPassword()
+        public void ChangePasswordRefusesWrongOldPassword()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -128,7 +128,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J30UpdateChecksDownloadsAndWritesDescription()
+        public void UpdateChecksDownloadsAndWritesDescription()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -155,7 +155,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J30NoUpdateWhenServerVersionIsNotNewer()
+        public void NoUpdateWhenServerVersionIsNotNewer()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -170,7 +170,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J31StatisticsShowsTrafficAndTimePerStatus()
+        public void StatisticsShowsTrafficAndTimePerStatus()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -185,7 +185,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J31TheFramesReceivedBeforeAnyOldCommandCount()
+        public void TheFramesReceivedBeforeAnyOldCommandCount()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -197,7 +197,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J31TheDriversStatusLeavesTheConnectionStateBooked()
+        public void TheDriversStatusLeavesTheConnectionStateBooked()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -210,7 +210,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J32AboutShowsProductVersionCopyrightAndUser()
+        public void AboutShowsProductVersionCopyrightAndUser()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
@@ -228,7 +228,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J33MinimizeHidesAndExitAsksThenSavesSettings()
+        public void MinimizeHidesAndExitAsksThenSavesSettings()
         {
             Harness.Run(null, () =>
             {
@@ -250,7 +250,7 @@ namespace DraroDor.Tests
         }
 
         [Fact]
-        public void J34ReminderAsksAndAnswersTheServer()
+        public void ReminderAsksAndAnswersTheServer()
         {
             using (var server = new StandInServer())
                 Harness.Run(server, () =>
