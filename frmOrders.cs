@@ -346,6 +346,8 @@ namespace MiteVo.DRABETRO.DriverClient
         {
             // The messages panel is rebuilt from the full storage on every change rather than
             // updated item by item.
+            foreach (var oldItem in this.panelMessages.Controls.OfType<Control>().ToArray())
+                oldItem.Dispose();
             this.panelMessages.Controls.Clear();
             this.MessagesReceived(App.Instance.Messages.Messages);
         }
@@ -796,6 +798,8 @@ namespace MiteVo.DRABETRO.DriverClient
                     item.OnRemove();
                 }
                 App.Instance.Messages.Clear();
+                foreach (var oldItem in this.panelMessages.Controls.OfType<Control>().ToArray())
+                    oldItem.Dispose();
                 this.panelMessages.Controls.Clear();
             }
             catch (Exception ex)
@@ -940,6 +944,8 @@ namespace MiteVo.DRABETRO.DriverClient
             {
                 TextOrderInfoEx[] orders = App.Instance.OrdersManager.Orders;
                 // Clears first, so an empty or null list leaves the page empty rather than stale.
+                foreach (var oldItem in this.panelOrders.Controls.OfType<Control>().ToArray())
+                    oldItem.Dispose();
                 this.panelOrders.Controls.Clear();
 
                 if (orders == null || orders.Length == 0)

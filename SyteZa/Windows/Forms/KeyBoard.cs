@@ -352,6 +352,7 @@ namespace SyteZa.Windows.Forms
 
 				OnButtonClick(this, new ButtonClickEventArgs(m_activeButton));
 			}
+			base.OnClick(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
