@@ -66,13 +66,11 @@ namespace MiteVo.DRABETRO.DriverClient
 
         public override void UpdateData()
         {
-            // Refreshes item texts before reading settings; LanguageChanged already selects the
-            // language, so the Text assignment below only repeats it.
+            // Refreshes item texts and selects the stored language before reading settings.
             LanguageChanged();
             var settings = App.Instance.Settings;
             // An index outside 0-1 makes the combo throw.
             cmbKBLayout.SelectedIndex = settings.GetInt("KBLayout");
-            cmbKBLanguage.Text = cmbKBLanguage.Items[cmbKBLanguage.SelectedIndex].ToString();
         }
 
         private void buttonBack_Click(object sender, EventArgs e)

@@ -798,8 +798,6 @@ namespace MiteVo.DRABETRO.DriverClient
                     item.OnRemove();
                 }
                 App.Instance.Messages.Clear();
-                foreach (var oldItem in this.panelMessages.Controls.OfType<Control>().ToArray())
-                    oldItem.Dispose();
                 this.panelMessages.Controls.Clear();
             }
             catch (Exception ex)

@@ -715,7 +715,7 @@ namespace SyteZa.MiteVo.Addresses
             result = (result * 397) ^ corrected.ObjectName.ToLower().GetHashCode();
             result = (result * 397) ^ corrected.HouseNumber.ToLower().GetHashCode();
             result = (result * 397) ^ corrected.ApartmentNumber.ToLower().GetHashCode();
-            result = (result * 397) ^ (GeoPoint != null ? GeoPoint.GetHashCode() : corrected.GeoPoint.GetHashCode());
+            result = (result * 397) ^ corrected.GeoPoint.GetHashCode();
             return result;
         }
 
