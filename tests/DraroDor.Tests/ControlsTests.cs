@@ -105,6 +105,10 @@ namespace DraroDor.Tests
                 form.Controls.Add(keyboard);
                 keyboard.KeyMap = new LanguageMap("en", KeyboardLayout.Alphabet);
                 form.Show();
+                // The 30 symbols fill their last row: the command keys take a row of their own, inside the keyboard.
+                foreach (ButtonRow row in keyboard.Rows)
+                    foreach (KeyButton b in row.Buttons)
+                        Assert.True(keyboard.ClientRectangle.Contains(b.Bounds), b.Text + " " + b.Bounds);
                 text.Focus();
                 Application.DoEvents();
 

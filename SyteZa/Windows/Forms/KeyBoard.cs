@@ -459,9 +459,10 @@ namespace SyteZa.Windows.Forms
 				int cols = Convert.ToInt32(sw/keyWidth);
 				keyWidth = (int)w + Convert.ToInt32((sw - cols*keyWidth)/cols);
 
-				// (Length + 4) / cols is integer division. In the example 30 / 5 = 6 rows, so
-				// round(100 / 6) = 17 pixels per row.
-				rowHeight = Convert.ToInt32(sh/((m_symbolsArray.Length + 4)/cols));
+				// The Length + 4 keys fill whole rows, rounded up. In the example 30 / 5 = 6 rows,
+				// so round(100 / 6) = 17 pixels per row.
+				rowHeight = Convert.ToInt32(sh/((m_symbolsArray.Length + 4 + cols - 1)/cols));
+				int rowLength = cols;
 
 				Rows.Clear();
 
@@ -486,10 +487,19 @@ namespace SyteZa.Windows.Forms
 						b.ImageDown = m_imageKeyDown;
 					}
 
-					// index reaches zero only on the final row, so the four command keys always
-					// sit after the last symbol. m_switchButton is found again on every rebuild.
+					// index reaches zero only on the final row, so the four command keys sit after
+					// the last symbol, or on a row of their own when that row has no room for them.
+					// m_switchButton is found again on every rebuild.
 					if (index == 0) 
 					{
+						if (array.Length + 4 > rowLength)
+						{
+							Rows.Add(row);
+							row = new ButtonRow(new string[0], 0, Rows.Count*rowHeight);
+							row.RowSpace = 0;
+							row.ButtonWidth = keyWidth;
+							row.ButtonHeight = rowHeight;
+						}
 						row.Add("__");
 						if (m_keyType == SyteZa.Windows.Forms.KeyType.Numeric) row.Add("ABC"); else row.Add("123");
 						row.Add("<-");
