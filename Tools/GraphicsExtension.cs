@@ -295,9 +295,7 @@ namespace MiteVo.DRABETRO.DriverClient.Tools
             //Create rectangle element
             var rect = new Rectangle(0, 0, rc.Width, rc.Height);
 
-            // The height passed here is rc.Width, so for a rect that is not square the shape does
-            // not match rc.Height.
-            DrawRoundedRect(gxImage, pen, backColor, new Rectangle(0, 0, rc.Width, rc.Width), size);
+            DrawRoundedRect(gxImage, pen, backColor, new Rectangle(0, 0, rc.Width, rc.Height), size);
 
             //Create a space for an alpha rendering image
             var alphaImage = new Bitmap(240, 320);

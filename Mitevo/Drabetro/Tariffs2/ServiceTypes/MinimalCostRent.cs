@@ -71,7 +71,7 @@ namespace Mitevo.Drabetro.Tariffs2.ServiceTypes
 
         public GroupServiceType GroupServiceType => GroupServiceType.MinimalCostRent;
 
-        public ParameterMeasure ParameterMeasure => ParameterMeasure.Distance;
+        public ParameterMeasure ParameterMeasure => ParameterMeasure.Currency;
 
         public string ParameterConditions
         {
