@@ -690,10 +690,6 @@ namespace MiteVo.DRABETRO.DriverClient
 
         private void buttonAccept_Click(object sender, System.EventArgs e)
         {
-            // The form is popped first; the text is copied back and InputAccepted raised
-            // afterwards.
-            App.Instance.FormStack.Pop(1);
-
             // Copy entered text
             if (m_activeTextBox != null)
             {
@@ -706,9 +702,9 @@ namespace MiteVo.DRABETRO.DriverClient
             // to have been set.
             string s = m_activeTextBox.Text;
 
-            // While recording, Accept only requests a stop and defers sending to
-            // CompleteRecordThreadProc, because RecordData is not filled until the recorder
-            // reports completion.
+            // While recording, Accept only requests a stop and defers sending and popping the
+            // form to CompleteRecordThreadProc, because RecordData is not filled until the
+            // recorder reports completion.
             if (RecordState == RECORDING_START)
             {
                 m_bSendVoice = true;
@@ -716,6 +712,8 @@ namespace MiteVo.DRABETRO.DriverClient
             }
             else
             {
+                // The form is popped first; InputAccepted is raised afterwards.
+                App.Instance.FormStack.Pop(1);
                 m_activeTextBox = null;
                 textBoxInput.Focus();
                 if (InputAccepted != null)
