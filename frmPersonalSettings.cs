@@ -40,6 +40,7 @@ namespace MiteVo.DRABETRO.DriverClient
 		private readonly TextBox txtGridEditor;
 		private EmployeeInfo m_employee;
 		private bool m_isUpdating;
+		private bool m_saveFailed;
 		private int ScreenWidth;
 		private int ScreenHeight;
 		private readonly ComboBox cmbTimeUnits;
@@ -525,6 +526,7 @@ namespace MiteVo.DRABETRO.DriverClient
 		private void SavingComplete(bool result)
 		{
 			btnSavePersonalSettings.Enabled = !result;
+			m_saveFailed = !result;
 		}
 
 		/// <summary>
@@ -721,11 +723,12 @@ namespace MiteVo.DRABETRO.DriverClient
 		/// <summary>
 		/// The second IsPersonalInfoChanged call runs after UpdatePersonalInfo has copied the
 		/// controls into m_employee. Because both sides now hold the same values, it normally
-		/// returns false and the wait cursor is not shown.
+		/// returns false and the wait cursor is not shown. After a failed save m_employee already
+		/// holds the edits, so the retry sends them without a change being seen.
 		/// </summary>
 		private void btnSavePersonalSettings_Click(object sender, EventArgs e)
 		{
-			if (IsPersonalInfoChanged())
+			if (m_saveFailed || IsPersonalInfoChanged())
 			{
 				UpdatePersonalInfo();
 				App.Instance.SetPersonalInfo(m_employee);
@@ -752,6 +755,7 @@ namespace MiteVo.DRABETRO.DriverClient
 		private void UnSubscribeEvents()
 		{
 			App.Instance.PersonalInfoReceived -= OnPersonalInfoReceived;
+			App.Instance.SimpleCarsReceived -= OnCarsReceived;
 			App.Instance.PersonalSettingsSaveComplete -= SavingComplete;
 		}
 

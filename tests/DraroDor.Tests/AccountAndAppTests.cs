@@ -47,6 +47,10 @@ namespace DraroDor.Tests
                     Harness.Until(() => !save.Enabled, "saved");
                     server.Send("show Driver");
                     server.WaitFor("NickName=\"Ваня\"");
+                    // After a failed save the button sends the same data again.
+                    Call(form, "SavingComplete", false);
+                    Post(form, "btnSavePersonalSettings_Click", save, EventArgs.Empty);
+                    Harness.Until(() => server.Lines.Count(l => l.Contains("old SetPersonalInfo")) == 2, "the save sent again");
                 });
         }
 
