@@ -194,8 +194,10 @@ namespace MiteVo.DRABETRO.DriverClient
             switch (Step)
             {
                 case 1:
-                    // Emptying cars lets the next driver tap advance even for the same driver.
+                    // Emptying cars lets the next driver tap advance even for the same driver, and
+                    // with no car choice step 2 fetches that driver's cars.
                     m_cars = new ShortCarInfo[0];
+                    m_selectedCar = -1;
                     labelUserNames.Text = Strings.StrUserNames;
                     // -1 means no cached choice, so the list is requested again. Otherwise the
                     // cached m_drivers is redrawn without a server call.

@@ -146,6 +146,11 @@ namespace DraroDor.Tests
             {
                 Harness.Run(server, () =>
                 {
+                    // Back from his cars to the drivers, the driver's tap shows his cars again.
+                    var login = Harness.Active<frmUserSelection>();
+                    Harness.TapLoginRow(login, 1, 0);
+                    Harness.Until(() => Rows(login).Contains("А123ВС77"), "his cars");
+                    Choose(login, MenuCommands.GoToUserList);
                     LogIn(true);
                     server.WaitFor("old Authentication(", ", 1, А123ВС77)");
                     Assert.Equal("Иванов Иван", App.Instance.UserLogin);
