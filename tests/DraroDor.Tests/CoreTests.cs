@@ -125,5 +125,15 @@ namespace DraroDor.Tests
             Assert.Equal(2, x, 9);
             Assert.Equal(2, y, 9);
         }
+
+        [Fact]
+        public void PolygonChecksKeepAxisParallelEdgesAndTheClosingEdge()
+        {
+            // A bow tie whose top and bottom are horizontal crosses itself; a square does not.
+            Assert.False(GeometryHelper.IsPolygonSimple(new double[] { 0, 2, 0, 2 }, new double[] { 0, 0, 2, 2 }));
+            Assert.True(GeometryHelper.IsPolygonSimple(new double[] { 0, 2, 2, 0 }, new double[] { 0, 0, 2, 2 }));
+            var square = new[] { new PointDbl(0, 0), new PointDbl(2, 0), new PointDbl(2, 2), new PointDbl(0, 2) };
+            Assert.True(GeometryHelper.IsSegmentCrossingPolygon(square, new PointDbl(-1, 1), new PointDbl(1, 1)));
+        }
     }
 }

@@ -234,9 +234,8 @@ namespace Mitevo.Common.Geometry
 			for (int i = 0; i < pointCount; i++)
 			{
 				int j = (i + 1) % pointCount;
-				// A vertex is kept only when both x and y differ from the next vertex, so vertices
-				// followed by an axis-parallel edge are dropped as well as duplicates.
-				if (xArray[i] != xArray[j] && yArray[i] != yArray[j])
+				// A vertex is dropped only when it repeats the next vertex.
+				if (xArray[i] != xArray[j] || yArray[i] != yArray[j])
 				{
 					tmpY.Add(yArray[i]);
 					tmpX.Add(xArray[i]);
@@ -282,11 +281,11 @@ namespace Mitevo.Common.Geometry
 
 		public static bool IsSegmentCrossingPolygon(IList<PointDbl> points, PointDbl initialPoint, PointDbl endPoint)
 		{
-			// Edges run only between consecutive points; the closing edge from the last point back
-			// to the first is not checked.
-			for (int i = 1; i < points.Count; i++)
+			// Edges run between consecutive points; for i = 0 it is the closing edge from the last
+			// point back to the first.
+			for (int i = 0; i < points.Count; i++)
 			{
-				if (DoSegmentsCross(initialPoint, endPoint, points[i - 1], points[i]))
+				if (DoSegmentsCross(initialPoint, endPoint, points[(i + points.Count - 1) % points.Count], points[i]))
 				{
 					return true;
 				}
