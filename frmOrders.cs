@@ -1401,11 +1401,15 @@ namespace MiteVo.DRABETRO.DriverClient
                 // matched no case, nothing was added, so the method stops before showing anything.
                 if (controlsList.Count == bgCnt) return;
 
+                // Each page switch comes here again, so a handler added before is removed first.
                 foreach (Control control in controlsList)
                 {
+                    control.MouseDown -= this.OnMouseDown;
                     control.MouseDown += this.OnMouseDown;
+                    control.MouseUp -= this.OnMouseUp;
                     control.MouseUp += this.OnMouseUp;
                     control.Visible = true;
+                    control.Click -= OnFrmOrdersClick;
                     control.Click += OnFrmOrdersClick;
                     if (control is BourseOrderMessageItem)
                         ((BourseOrderMessageItem)control).MakeVisible(true);
@@ -1416,7 +1420,9 @@ namespace MiteVo.DRABETRO.DriverClient
                     case PageTypes.OrdersPage:
                         foreach (Control control in this.panelOrders.Controls)
                         {
+                            control.MouseDown -= this.OnMouseDown;
                             control.MouseDown += this.OnMouseDown;
+                            control.MouseUp -= this.OnMouseUp;
                             control.MouseUp += this.OnMouseUp;
                         }
                         this.UpdateStatusButton();
@@ -1426,7 +1432,9 @@ namespace MiteVo.DRABETRO.DriverClient
                         this.RealignBourseContainers();
                         foreach (Control control in this.pnlBourseOrders.Controls)
                         {
+                            control.MouseDown -= this.OnMouseDown;
                             control.MouseDown += this.OnMouseDown;
+                            control.MouseUp -= this.OnMouseUp;
                             control.MouseUp += this.OnMouseUp;
                             control.Visible = true;
                         }
