@@ -43,6 +43,11 @@ namespace DraroDor.Tests
             Assert.Equal(2, got.Count);
             parser.Parse("$GPRMC,123520.00,V,4807.0380,N,01131.0000,E,,,141226,,*23");
             Assert.False(got[2].LatitudeValid || got[2].LongitudeValid || got[2].SpeedValid);
+
+            // A GLL sentence of the older form ends with its status, before the checksum.
+            var gll = new GPGLL();
+            new NmeaParser().ParseGLL("$GPGLL,4916.45,N,12311.12,W,225444,A*1D", ref gll);
+            Assert.True(gll.DataValid);
         }
 
         [Fact]

@@ -80,7 +80,7 @@ namespace SyteZa.WindowsMobile.GPS
             try
             {
                 GLL.Sentence = sentence;
-                string[] terms = sentence.Split(',');
+                string[] terms = RemoveCheckSumLabel(sentence).Split(',');
 
                 GLL.Latitude = FractionalToDecimalDegrees(terms[1], terms[2]);
                 GLL.Longitude = FractionalToDecimalDegrees(terms[3], terms[4]);
