@@ -73,11 +73,14 @@ namespace DraroDor.Tests
             public Peer() { m_listener.Start(); }
             public int Port { get { return ((IPEndPoint)m_listener.LocalEndpoint).Port; } }
 
-            public ClientSocket Connect()
+            public ClientSocket Connect(ClientSocket client = null)
             {
-                var client = new ClientSocket(Local, Port);
                 var accept = m_listener.AcceptSocketAsync();
-                client.OnRemoteCommand += new RemoteCommandReceiver().Handle;
+                if (client == null)
+                {
+                    client = new ClientSocket(Local, Port);
+                    client.OnRemoteCommand += new RemoteCommandReceiver().Handle;
+                }
                 client.ConnectToServer();
                 m_socket = accept.Result;
                 m_socket.ReceiveTimeout = 10000;
@@ -138,6 +141,31 @@ namespace DraroDor.Tests
                 Assert.Equal(new[] { new ShortCarInfo(30, "A3") }, cars);
                 var timing = peer.Next();
                 Assert.Equal(new object[] { "SendExecuteCommandTime", "GetCars" }, new object[] { timing.Command, timing.GetParameter<string>("commandName") });
+                socket.Disconnect();
+            }
+        }
+
+        [Fact]
+        public void ASecondConnectKeepsItsNewConnection()
+        {
+            using (var peer = new Peer())
+            {
+                var socket = new ClientSocket(Local, peer.Port);
+                var handling = new ManualResetEvent(false);
+                var release = new ManualResetEvent(false);
+                socket.OnRemoteCommand += command => { handling.Set(); release.WaitOne(); };
+                peer.Connect(socket);
+                var events = new List<ClientCommand>();
+                socket.OnSocketEvent += command => { lock (events) events.Add(command); };
+                // The first connection's receive thread is still in a command when the client connects again; it
+                // ends with its own socket and does not go on to read the new one.
+                peer.Send(new byte[] { 1 });
+                Assert.True(handling.WaitOne(5000));
+                new Thread(() => { Thread.Sleep(300); release.Set(); }) { IsBackground = true }.Start();
+                peer.Connect(socket);
+                Thread.Sleep(500);
+                Assert.True(socket.Connected);
+                lock (events) Assert.Equal("Disconnected Connected", string.Join(" ", events));
                 socket.Disconnect();
             }
         }

@@ -78,8 +78,12 @@ namespace SyteZa.DORLELIO.TCPCore
             try
             {
                 // Closing any earlier socket first means a reconnect never leaves two live
-                // sockets.
+                // sockets. Its receive thread is let finish first, so that it neither reads the
+                // new socket nor clears it when it reports its own disconnection.
                 Disconnect();
+                Thread oldReceive = m_thdRecv;
+                if (oldReceive != null && oldReceive != Thread.CurrentThread)
+                    oldReceive.Join();
                 m_socketClient = new Socket(
                     AddressFamily.InterNetwork,
                     SocketType.Stream,
