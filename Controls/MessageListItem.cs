@@ -184,8 +184,6 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
             try
             {
                 var orders = App.Instance.OrdersForm;
-                // AnswerMessage is offered in the menu but has no case here, so choosing it does
-                // nothing.
                 switch (command)
                 {
                     case MenuCommands.ShowInfo:
@@ -199,6 +197,10 @@ namespace MiteVo.DRABETRO.DriverClient.Controls
                         break;
                     case MenuCommands.RemoveMessage:
                         orders.DeleteMessage(this);
+                        break;
+                    case MenuCommands.AnswerMessage:
+                        // An answer is written as a new message: the recipients, then the keyboard.
+                        orders.ResendMessage(string.Empty, new byte[0]);
                         break;
                     case MenuCommands.ResendMessage:
                         // Requests the active driver and dispatcher lists before resending; the

@@ -179,7 +179,10 @@ namespace DraroDor.Tests
                     Harness.Until(() => !Field<bool>(App.Instance, "m_messageIncome"), "notice seen");
                     Assert.Contains("Подъезжайте к вокзалу", Rows<MessageListItem>("panelMessages").Single().ItemText);
 
-                    var keyboard = WriteMessage("Диспетчер Ольга");
+                    // The message is answered: the recipients, then the keyboard.
+                    var incoming = Rows<MessageListItem>("panelMessages").Single();
+                    SendTo("Диспетчер Ольга", () => Call(incoming, "OnMenuItemSelected", MenuCommands.AnswerMessage, null));
+                    var keyboard = Harness.Active<frmKeyBoard>();
                     Assert.True(Harness.Ui(() => Field<Panel>(keyboard, "panelVoiceRecording").Visible));
                     Harness.Ui(() => Field<TextBox>(keyboard, "textBoxInput").Text = "Еду");
                     Call(keyboard, "buttonAccept_Click", null, EventArgs.Empty);
