@@ -283,14 +283,9 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			try
 			{
-				if (InvokeRequired)
-				{
-					// Invoke is synchronous, so the raising thread waits until the message has
-					// been shown for 2000 ms and then hidden. The same pattern is used for the
-					// not-found and error handlers.
-					Invoke(new Action(OnDiscoverSuccess));
-					return;
-				}
+				// The raising thread waits while the message is shown for 2000 ms and then hidden;
+				// ShowDiscoverLog runs on the UI thread, which stays free to paint the message. The
+				// same pattern is used for the not-found and error handlers.
 				ShowDiscoverLog(true, Strings.StrDiscoverGpsFound, 0);
 				Thread.Sleep(2000);
 				ShowDiscoverLog(false, string.Empty, 0);
@@ -305,11 +300,6 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			try
 			{
-				if (InvokeRequired)
-				{
-					Invoke(new Action<Exception>(OnDiscoverError), e);
-					return;
-				}
 				// A null exception still produces a message, using the generic error text.
 				ShowDiscoverLog(true, string.Format(Strings.StrDiscoverError, (e != null) ? e.Message : Strings.StrError), 0);
 				Thread.Sleep(2000);
@@ -325,11 +315,6 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			try
 			{
-				if (InvokeRequired)
-				{
-					Invoke(new Action(OnGpsNotFound));
-					return;
-				}
 				ShowDiscoverLog(true, Strings.StrDiscoverGpsNotFound, 0);
 				Thread.Sleep(2000);
 				ShowDiscoverLog(false, string.Empty, 0);
@@ -537,6 +522,11 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			try
 			{
+				if (InvokeRequired)
+				{
+					Invoke(new Action<bool, string, int>(ShowDiscoverLog), show, message, errorCode);
+					return;
+				}
 				if (!show)
 				{
 					lblDiscoverMessage.Visible = false;

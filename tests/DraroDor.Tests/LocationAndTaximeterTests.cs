@@ -135,6 +135,15 @@ namespace DraroDor.Tests
                     PickFile(Field<SaveFileDialog>(prefs, "saveFileDialog"), log);
                     Harness.Until(() => App.Instance.GpsDevice.WriteLog && App.Instance.GpsDevice.LogFile == log, "log to record");
 
+                    // With the receiver out of reach, discovery says for two seconds that it found none.
+                    string com4 = Environment.GetEnvironmentVariable("COM4");
+                    Environment.SetEnvironmentVariable("COM4", null);
+                    Call(prefs, "buttonGPSConnect_Click");
+                    var message = Field<Label>(prefs, "lblDiscoverMessage");
+                    Harness.Until(() => Harness.Ui(() => message.Visible && message.Text == Strings.StrDiscoverGpsNotFound), "none found shown", 40000);
+                    Harness.Until(() => !Harness.Ui(() => message.Visible), "none found hidden");
+                    Environment.SetEnvironmentVariable("COM4", com4);
+
                     // No port is set: Start discovers the receiver on COM4 and keeps the port.
                     Call(prefs, "buttonGPSConnect_Click");
                     Harness.Until(() => App.Instance.Settings.GetString("GPSComPort") == "COM4", "port found", 40000);
