@@ -283,9 +283,10 @@ namespace MiteVo.DRABETRO.DriverClient
 		{
 			try
 			{
-				// The raising thread waits while the message is shown for 2000 ms and then hidden;
-				// ShowDiscoverLog runs on the UI thread, which stays free to paint the message. The
-				// same pattern is used for the not-found and error handlers.
+				// The raising thread waits while the message is shown for 2000 ms and then hidden
+				// (GPSStarted hides it sooner once the receiver runs); ShowDiscoverLog runs on the
+				// UI thread, which stays free to paint the message. The same pattern is used for the
+				// not-found and error handlers.
 				ShowDiscoverLog(true, Strings.StrDiscoverGpsFound, 0);
 				Thread.Sleep(2000);
 				ShowDiscoverLog(false, string.Empty, 0);
